@@ -1,0 +1,100 @@
+using UnityEngine;
+
+public class ExplosiveCrate : MonoBehaviour {
+    public AudioClip ignite;
+    public AudioClip boom;
+    public ParticleSystem[] IgniteFXs;
+    public ParticleSystem[] BoomFXs;
+    bool hit = false;
+    public float AutoAction = 0;
+    public bool playerOnly = false;
+    public bool setToDestroy = false;
+    bool danger = false;
+		
+	void Start(){
+		Invoke("DisableUpdatePos", 0.2f);
+		if(AutoAction > 0){
+            Invoke("Action", AutoAction);
+        }
+	}
+	void DisableUpdatePos(){
+		GetComponent<NavMeshAgent> ().updatePosition = false;
+	}
+    public void Action()
+    {	
+		if(Network.isServer){
+			Explode();		
+		}else{
+			networkView.RPC("Explode", RPCMode.Server, new object[0]);
+		}
+	}
+	
+	[RPC]
+	void Explode(){		
+		if(hit)return;
+		hit = true;
+        networkView.RPC("Ignite", RPCMode.Others, new object[0]);
+        Invoke("Explosion", 2);
+	}
+	
+	[RPC]
+	void Ignite(){
+        foreach (ParticleSystem ptc in IgniteFXs)
+        {
+            ptc.Play();
+        }
+		audio.PlayOneShot(ignite);
+		audio.loop = true;
+	}     
+	
+	void Explosion(){		
+		networkView.RPC("ExplodeLocally", RPCMode.Others, new object[0]);
+        setToDestroy = true;
+		Invoke("DestroyThis",4);
+	}	
+	
+	[RPC]
+	void ExplodeLocally(){
+        danger = true;
+        transform.FindChild("TNT_001").renderer.enabled = false;
+        foreach (ParticleSystem ptc in BoomFXs)
+        {
+            ptc.Play();
+        }
+        audio.Stop();
+		audio.PlayOneShot(boom);
+		audio.loop = false;
+		Camera.main.GetComponent<CamFollow>().StartShake(4, 1f);		
+        Destroy(GetComponent<BoxCollider>());
+        gameObject.AddComponent<SphereCollider>();
+        GetComponent<SphereCollider>().isTrigger = true;
+        GetComponent<SphereCollider>().center = new Vector3(0, 1, 0);
+        GetComponent<SphereCollider>().radius = 4.0f;
+        Invoke("StopDamage", 0.5f);
+    }
+
+    void StopDamage()
+    {
+        GetComponent<SphereCollider>().isTrigger = false;
+        GetComponent<SphereCollider>().enabled = false;
+        GetComponent<SphereCollider>().radius = 0.0f;
+    }
+
+    public void DestroyThis()
+    {
+        Network.RemoveRPCs(networkView.viewID);
+		Network.Destroy(gameObject);
+	}
+		
+    void OnTriggerEnter(Collider other)
+    {
+        if (other.GetComponent<CharController>() && danger)
+        {
+            if (playerOnly && other.gameObject.tag != "Player")
+            {
+                return;
+            }
+            other.GetComponent<CharController>().DoDamage(transform.position, 25, transform.position, Network.player, true, false, false);
+        }
+    }
+}

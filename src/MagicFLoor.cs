@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MagicFLoor : MonoBehaviour {
+
+	void OnEnable () {
+	}
+	
+	void Cutoff(float v){
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+class PlayerData
+{
+	public NetworkPlayer networkPlayer;
+	public NetworkViewID vetworkViewID;
+}
