@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using InControl;
 using UnityEngine;
 
 public sealed class Host : IDisposable
@@ -16,6 +17,8 @@ public sealed class Host : IDisposable
 	{
 		this.echo = echo;
 		PlayerLoop.Reset();
+		InputManager.DetachPad();
+		PlayerLoop.RegisterScene("menew", MenewScene.Build);
 		PlayerLoop.RegisterScene("loading", LoadingScene.Build);
 		Debug.Logged += Print;
 		PlayerLoop.SceneLoaded += OnSceneLoaded;
@@ -82,6 +85,10 @@ public sealed class Host : IDisposable
 					Frame();
 					break;
 				case "click": Hold(KeyCode.Mouse0 + Button(arg), 0f); break;
+				case "pad":
+					string[] c = arg.Split(' ');
+					Pad((InputControlType)Enum.Parse(typeof(InputControlType), c[0], true), c.Length > 1 ? Number(c[1]) : 1f);
+					break;
 				case "quit": Application.Quit(); break;
 				default: Print("host: unknown command '" + line + "'"); break;
 			}
@@ -95,6 +102,16 @@ public sealed class Host : IDisposable
 		Frame();
 		if (seconds > 0f) Wait(seconds - Time.deltaTime);
 		Input.Release(k);
+		Frame();
+	}
+
+	// The stand-in pad: a control pushed for one frame, then let go.
+	void Pad(InputControlType control, float value)
+	{
+		InputDevice pad = InputManager.AttachPad();
+		pad.Set(control, value);
+		Frame();
+		pad.Set(control, 0f);
 		Frame();
 	}
 

@@ -837,6 +837,7 @@ public class MenuNavigation : MonoBehaviour
 				names.Add(SteamFriends.GetFriendPersonaName(friendId));
 				serverIDList.Add(pFriendGameInfo.m_steamIDLobby);
 			}
+		}
 			serverList.hOptions = names.ToArray();
 
 
@@ -847,7 +848,6 @@ public class MenuNavigation : MonoBehaviour
 			}
 
 			GotoPage(currentPage,string.Empty, true);
-		}
 	}
 	
 	void QuitGame()

@@ -246,9 +246,13 @@ namespace UnityEngine
 			if (c is MonoBehaviour) { ((MonoBehaviour)c).StopAllCoroutines(); ((MonoBehaviour)c).CancelInvoke(); }
 		}
 
-		// Empties the world and the clock: each test starts from nothing.
+		// Empties the world and the clock, and puts the screen and the sound back: each run starts from nothing.
 		public static void Reset()
 		{
+			Screen.SetResolution(1280, 720, true);
+			QualitySettings.SetQualityLevel(0);
+			QualitySettings.vSyncCount = 0;
+			AudioListener.volume = 1f;
 			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
 			objects.Clear();
 			doomed.Clear();

@@ -4,15 +4,15 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
 
 		public Material(Material source)
 		{
 			name = source.name;
 			color = source.color;
-			mainTexture = source.mainTexture;
 		}
 		public Material() { }
+
+		public Color GetColor(string property) { return color; }
 	}
 
 	public class Renderer : Component
@@ -31,6 +31,10 @@ namespace UnityEngine
 			}
 			set { sharedMaterial = value; instanced = true; }
 		}
+		public Material[] materials
+		{
+			get { return new Material[] { material }; }
+		}
 		internal override bool isEnabled { get { return enabled; } }
 	}
 
@@ -39,6 +43,23 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		public int width, height;
+	}
+
+	public class Texture2D : Texture
+	{
+		public Texture2D(int width, int height)
+		{
+			this.width = width;
+			this.height = height;
+		}
+	}
+
+	public class RenderTexture : Texture { }
+
+	public class Light : Behaviour
+	{
+		public Color color = Color.white;
+		public float intensity = 1f;
 	}
 
 	public class TextMesh : Component

@@ -25,6 +25,10 @@ public abstract class Play : IDisposable
 
 	protected void Run(params string[] commands) { host.Run(commands); }
 
+	// The same command n times (menu steps: "key DownArrow").
+	protected static string[] Times(int n, string command) { return Enumerable.Repeat(command, n).ToArray(); }
+	protected void Run(params string[][] groups) { host.Run(groups.SelectMany(g => g)); }
+
 	// The lines the host printed that contain the text.
 	protected string[] Shown(string text) { return host.lines.Where(l => l.Contains(text)).ToArray(); }
 }
