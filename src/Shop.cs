@@ -78,7 +78,7 @@ public class Shop : MonoBehaviour {
 		myweapon.gameObject.transform.parent = transform;
 		myweapon.Init(currentPlayerWeapon, null);
 		myweapon.price.text = string.Empty;
-		myweapon.name = currentPlayerWeapon.name;
+		myweapon.gameObject.name = currentPlayerWeapon.name;
 		myweapon.transform.position = myWeaponPosition.position;
 		conditionColor = myweapon.conditionText.color;
 		if (currentPlayerWeapon.conditionPercentage == 0)
@@ -89,7 +89,7 @@ public class Shop : MonoBehaviour {
 				ShopWeaponItem swi = Instantiate(shopWeaponItem) as ShopWeaponItem;
 				swi.gameObject.transform.parent = transform;
 				swi.Init(pw, currentPlayerWeapon);
-				swi.name = pw.name;
+				swi.gameObject.name = pw.name;
 				weaponListDisplay.Add(swi);
 				if (pw == gameMgr.currentPlayerWeapon) {
 					swi.sold = true;
@@ -568,7 +568,7 @@ public class Shop : MonoBehaviour {
 			myweapon.gameObject.transform.parent = transform;
 			myweapon.Init(gameMgr.currentPlayerWeapon, null);
 			myweapon.price.text = string.Empty;
-			myweapon.name = gameMgr.currentPlayerWeapon.name;
+			myweapon.gameObject.name = gameMgr.currentPlayerWeapon.name;
 			myweapon.transform.position = myWeaponPosition.position;
 			myweapon.conditionText.color = conditionColor;
 			myweapon.gameObject.SetActive(true);
@@ -612,7 +612,7 @@ public class Shop : MonoBehaviour {
 			myweapon.gameObject.transform.parent = transform;
 			myweapon.Init(gameMgr.currentPlayerWeapon, null);
 			myweapon.price.text = string.Empty;
-			myweapon.name = gameMgr.currentPlayerWeapon.name;
+			myweapon.gameObject.name = gameMgr.currentPlayerWeapon.name;
 			gameMgr.savedConditionPercentage = gameMgr.currentPlayerWeapon.conditionPercentage;
 			myweapon.transform.position = myWeaponPosition.position;
 			myweapon.gameObject.SetActive(true);

@@ -33,6 +33,7 @@ namespace InControl
 		}
 
 		public static implicit operator float(InputControl c) { return c.value; }
+		public static implicit operator bool(InputControl c) { return c.IsPressed; }
 	}
 
 	public class TwoAxisInputControl

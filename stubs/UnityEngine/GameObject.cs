@@ -180,6 +180,9 @@ namespace UnityEngine
 				if (g.activeInHierarchy) g.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 		}
 
+		// Poses the object as the clip at that time: the stand-in's clips have no curves, so nothing moves.
+		public void SampleAnimation(AnimationClip clip, float time) { }
+
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Light light { get { return GetComponent<Light>(); } }

@@ -14,6 +14,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static List<Component> pending;
+		static readonly List<Action> endOfFrame = new List<Action>();
 		static string nextScene;
 
 		public static string loadedScene { get; private set; }
@@ -161,6 +162,7 @@ namespace UnityEngine
 			Each(live, "LateUpdate");
 			Each(live, "OnGUI");
 			RunCoroutines(live, true);
+			RunEndOfFrame();
 			DestroyDue();
 			Input.EndFrame();
 			if (nextScene != null)
@@ -180,6 +182,16 @@ namespace UnityEngine
 				foreach (Coroutine co in mb.coroutines.ToArray())
 					if (endOfFrame ? co.atEndOfFrame && !co.done : co.Ready) co.Step();
 			}
+		}
+
+		// Engine work queued for the end of this frame (network events).
+		internal static void AtEndOfFrame(Action a) { endOfFrame.Add(a); }
+
+		static void RunEndOfFrame()
+		{
+			Action[] due = endOfFrame.ToArray();
+			endOfFrame.Clear();
+			foreach (Action a in due) a();
 		}
 
 		internal static void RequestLoad(string name) { nextScene = name; }
@@ -256,6 +268,9 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
 			objects.Clear();
 			doomed.Clear();
+			endOfFrame.Clear();
+			Network.Reset();
+			Physics.Reset();
 			nextScene = null;
 			loadedScene = null;
 			quit = false;

@@ -1,18 +1,35 @@
-// Stand-in for UnityEngine's render parts: Renderer, Material, textures, TextMesh (state only, nothing is drawn).
+// Stand-in for UnityEngine's render parts: Renderer, Material, textures, lights, projectors, TextMesh (state only, nothing is drawn).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
+	// A material keeps its shader properties by name; color is "_Color".
 	public class Material : Object
 	{
-		public Color color = Color.white;
+		readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
 		public Material(Material source)
 		{
 			name = source.name;
-			color = source.color;
+			values = new Dictionary<string, object>(source.values);
 		}
 		public Material() { }
 
-		public Color GetColor(string property) { return color; }
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+
+		public void SetColor(string property, Color value) { values[property] = value; }
+		public Color GetColor(string property)
+		{
+			object v;
+			if (values.TryGetValue(property, out v)) return (Color)v;
+			return property == "_Color" ? Color.white : Color.clear;
+		}
+		public void SetFloat(string property, float value) { values[property] = value; }
+		public float GetFloat(string property)
+		{
+			object v;
+			return values.TryGetValue(property, out v) ? (float)v : 0f;
+		}
 	}
 
 	public class Renderer : Component
@@ -36,22 +53,70 @@ namespace UnityEngine
 			get { return new Material[] { material }; }
 		}
 		internal override bool isEnabled { get { return enabled; } }
+
+		// The world box of the object: its position and its scale.
+		public Bounds bounds
+		{
+			get
+			{
+				Vector3 s = transform.lossyScale;
+				return new Bounds(transform.position, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			}
+		}
 	}
 
 	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
 
 	public class Texture : Object
 	{
 		public int width, height;
 	}
 
+	// A pixel array, blank (clear) unless set; reads answer from it.
 	public class Texture2D : Texture
 	{
+		Color[] pixels;
+
 		public Texture2D(int width, int height)
 		{
 			this.width = width;
 			this.height = height;
+			pixels = new Color[width * height];
 		}
+
+		public Color GetPixel(int x, int y)
+		{
+			if (pixels.Length == 0) return Color.clear;
+			return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
+		}
+		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+
+		// Bilinear between the four pixels around (u, v), in 0..1 texture space, wrapping as Unity's default Repeat.
+		public Color GetPixelBilinear(float u, float v)
+		{
+			if (pixels.Length == 0) return Color.clear;
+			float x = u * width - 0.5f, y = v * height - 0.5f;
+			int x0 = Mathf.FloorToInt(x), y0 = Mathf.FloorToInt(y);
+			float fx = x - x0, fy = y - y0;
+			Color a = Color.Lerp(Wrapped(x0, y0), Wrapped(x0 + 1, y0), fx);
+			Color b = Color.Lerp(Wrapped(x0, y0 + 1), Wrapped(x0 + 1, y0 + 1), fx);
+			return Color.Lerp(a, b, fy);
+		}
+
+		Color Wrapped(int x, int y)
+		{
+			x %= width; if (x < 0) x += width;
+			y %= height; if (y < 0) y += height;
+			return pixels[y * width + x];
+		}
+
+		public void SetPixel(int x, int y, Color c)
+		{
+			if (x >= 0 && x < width && y >= 0 && y < height) pixels[y * width + x] = c;
+		}
+		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
+		public void Apply() { }
 	}
 
 	public class RenderTexture : Texture { }
@@ -61,6 +126,10 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public float intensity = 1f;
 	}
+
+	public class Projector : Behaviour { }
+
+	public class Font : Object { }
 
 	public class TextMesh : Component
 	{

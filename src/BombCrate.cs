@@ -1,0 +1,7 @@
+using UnityEngine;
+
+//refills the potions on a melee hit, then is spent
+public class BombCrate : MonoBehaviour {
+	public void Desactivate() {
+	}
+}
