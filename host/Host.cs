@@ -20,6 +20,7 @@ public sealed class Host : IDisposable
 		InputManager.DetachPad();
 		PlayerLoop.RegisterScene("menew", MenewScene.Build);
 		PlayerLoop.RegisterScene("loading", LoadingScene.Build);
+		PlayerLoop.RegisterScene("game", GameScene.Build);
 		Debug.Logged += Print;
 		PlayerLoop.SceneLoaded += OnSceneLoaded;
 	}

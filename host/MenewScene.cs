@@ -175,8 +175,6 @@ static class MenewScene
 		e.pageOnClick = onClick;
 		e.functionOnClick = click;
 		e.functionOnArrow = arrow;
-		e.optionSelectSounds = new AudioClip[0];
-		e.price = new int[0];
 		e.leftArrow = Child(go, "<", go.transform.position);
 		e.rightArrow = Child(go, ">", go.transform.position);
 		e.leftArrow.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.5f, 0.2f);

@@ -1,7 +1,13 @@
 using UnityEngine;
 
-//refills the potions on a melee hit, then is spent
+//refills the potions on a melee hit (Shot gives them), then is spent
 public class BombCrate : MonoBehaviour {
-	public void Desactivate() {
+	//the bombs shown in the crate
+	public GameObject bombs;
+
+	public void Desactivate(){
+		collider.enabled = false;
+		bombs.SetActive(false);
+		audio.Play();
 	}
 }

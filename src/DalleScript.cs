@@ -1,15 +1,93 @@
 using UnityEngine;
 
-//a lava floor tile
+//a lava floor tile: once armed (isOn), a player stepping on it makes it fall; over a fallen tile the lava burns
 public class DalleScript : MonoBehaviour {
 	//armed: the tile can fall
 	public bool isOn;
 	//the tile has fallen
 	public bool felt;
+	//seconds between a player's step and the fall
+	public float fallDelay = 1f;
+	public float fallDepth = 10f;
+	public float fallTime = 1f;
+	//the lava's damage to a player over a fallen tile, every lavaTick seconds
+	public int lavaDamage = 100;
+	public float lavaTick = 1f;
 
-	public void DoReset() {
+	GameManager gameMgr;
+	Vector3 startPos;
+	//the tile's place on the floor
+	Bounds area;
+	bool falling = false;
+	float lastBurn = 0;
+
+	void Start(){
+		gameMgr = GameObject.Find("GameManager").GetComponent<GameManager>();
+		startPos = transform.position;
+		area = collider.bounds;
 	}
 
-	public void DoFall() {
+	void Update(){
+		//the server decides the falls
+		if(Network.isServer && isOn && !felt && !falling){
+			foreach(GameObject player in gameMgr.AIplayerList){
+				if(player && OnTile(player.transform.position)){
+					falling = true;
+					networkView.RPC("Crack", RPCMode.All);
+					Invoke("DoFall", fallDelay);
+					break;
+				}
+			}
+		}
+
+		//each machine burns its own player, unless the magic floor covers the lava
+		if(felt && gameMgr.selfPlayer && !gameMgr.lavaMagicFloor.activeInHierarchy && Time.time - lastBurn > lavaTick){
+			CharController control = gameMgr.selfPlayer.GetComponent<CharController>();
+			if(!control.dead && OnTile(control.transform.position)){
+				lastBurn = Time.time;
+				control.DoDamage(control.transform.position, lavaDamage, transform.position, Network.player, false);
+			}
+		}
+	}
+
+	bool OnTile(Vector3 p){
+		return p.x >= area.min.x && p.x <= area.max.x && p.z >= area.min.z && p.z <= area.max.z;
+	}
+
+	//server
+	public void DoReset(){
+		networkView.RPC("ResetTile", RPCMode.All);
+	}
+
+	//server; only an armed tile falls
+	public void DoFall(){
+		if(!isOn || felt){
+			return;
+		}
+		networkView.RPC("Fall", RPCMode.All);
+	}
+
+	[RPC]
+	void Crack(){
+		audio.Play();
+	}
+
+	[RPC]
+	void Fall(){
+		felt = true;
+		falling = false;
+		collider.enabled = false;
+		iTween.MoveTo(gameObject, iTween.Hash("position", startPos + Vector3.down * fallDepth, "time", fallTime, "easetype", iTween.EaseType.easeInCubic));
+	}
+
+	[RPC]
+	void ResetTile(){
+		CancelInvoke("DoFall");
+		iTween.Stop(gameObject);
+		transform.position = startPos;
+		collider.enabled = true;
+		isOn = false;
+		felt = false;
+		falling = false;
 	}
 }

@@ -4,28 +4,29 @@ using UnityEngine;
 [System.Serializable]
 public class MovementSetup {
 	//detection radius
-	public float AggroDistance;
-	//detection radius once the enemy has been hit
-	public float OptionnalAggroDistOnceHit;
+	public float AggroDistance = 15f;
+	//detection radius once the enemy has been hit (0 = unchanged)
+	public float OptionnalAggroDistOnceHit = 0f;
 	//fighting distance
-	public float ContactDistance;
+	public float ContactDistance = 8f;
 	//flying unit
 	public bool aero;
 	//approach from the side
 	public bool flank;
-	public float changePositionOnContactDelayMin;
-	public float changePositionOnContactDelayMax;
+	//seconds at contact before moving to another spot
+	public float changePositionOnContactDelayMin = 2f;
+	public float changePositionOnContactDelayMax = 5f;
 	//seconds between dodge rolls, 0 = never
-	public float rollDelay;
+	public float rollDelay = 0f;
 	//pause after attacking
-	public float moveDelayAfterShooting;
+	public float moveDelayAfterShooting = 0f;
 	//leash distance from the start position
-	public float maxCampDistance;
+	public float maxCampDistance = 30f;
 	//sprint between contacts
 	public bool drunkSpeedBoost;
 	//wander when idle
 	public bool roam;
-	public float roamDelayMin;
-	public float roamDelayMax;
-	public float roamDistance;
+	public float roamDelayMin = 3f;
+	public float roamDelayMax = 6f;
+	public float roamDistance = 5f;
 }

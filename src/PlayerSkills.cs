@@ -1,27 +1,48 @@
 using UnityEngine;
 
 public class PlayerSkills : MonoBehaviour {
-	public float playerMoveSpeed;
+	//run speed (CharacterMotorC.movement.maxForwardSpeed follows it)
+	public float playerMoveSpeed = 6f;
 	//seconds to recharge a roll
-	public float playerRollSpeed;
+	public float playerRollSpeed = 2f;
 	//seconds to revive a teammate
-	public float playerRezSpeed;
+	public float playerRezSpeed = 3f;
 
-	public float revolverSpeed;
-	public float revolverReload;
-	public float revolverDistance;
+	//bullet speed, reload seconds, range
+	public float revolverSpeed = 20f;
+	public float revolverReload = 1.5f;
+	public float revolverDistance = 10f;
 
-	public float rifleDamage;
-	public float rifleReload;
-	public float rifleDistance;
+	//damage multiplier, reload seconds, range (also the camera height while the rifle is drawn)
+	public float rifleDamage = 1f;
+	public float rifleReload = 2f;
+	public float rifleDistance = 20f;
 	public bool riflePierce;
 
-	public float shotgunCapacity;
-	public float shotgunSpread;
-	public float shotgunDistance;
+	//shells, pellets a shot, range
+	public float shotgunCapacity = 8f;
+	public float shotgunSpread = 5f;
+	public float shotgunDistance = 6f;
 	public bool shotgunSlug;
+
+	float[] weaponBase;
+
+	void Awake() {
+		weaponBase = new float[] {revolverSpeed, revolverReload, revolverDistance, rifleDamage, rifleReload, rifleDistance, shotgunCapacity, shotgunSpread, shotgunDistance};
+	}
 
 	//back to the values before the weapon's stats are applied
 	public void ResetSkills() {
+		revolverSpeed = weaponBase[0];
+		revolverReload = weaponBase[1];
+		revolverDistance = weaponBase[2];
+		rifleDamage = weaponBase[3];
+		rifleReload = weaponBase[4];
+		rifleDistance = weaponBase[5];
+		shotgunCapacity = weaponBase[6];
+		shotgunSpread = weaponBase[7];
+		shotgunDistance = weaponBase[8];
+		riflePierce = false;
+		shotgunSlug = false;
 	}
 }

@@ -5,7 +5,7 @@ using UnityEngine;
 public class WeaponSlot {
 	//rounds in the magazine
 	public int currentAmmo;
-	//reserve ammo
+	//reserve of the special ammo (the standard ammo, type 0, never runs out)
 	public int carryAmmo;
 	//magazine size
 	public int capacity;
@@ -13,4 +13,6 @@ public class WeaponSlot {
 	public int currentAmmoType;
 	public float reloadTime;
 	public float meleeDamageMod = 1f;
+	//the Shot prefab of each ammo type
+	public Shot[] shots;
 }

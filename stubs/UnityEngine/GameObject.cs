@@ -75,6 +75,7 @@ namespace UnityEngine
 		public Component AddComponent(Type t)
 		{
 			Component c = (Component)Activator.CreateInstance(t, true);
+			Cloner.Defaults(c);
 			c.go = this;
 			components.Add(c);
 			PlayerLoop.Added(c);

@@ -196,6 +196,8 @@ namespace UnityEngine
 		// No RPC is buffered here: there is nothing to remove.
 		public static void RemoveRPCs(NetworkViewID viewID) { }
 		public static void RemoveRPCs(NetworkPlayer player) { }
+		// No other player is ever here: there is nothing of theirs to destroy.
+		public static void DestroyPlayerObjects(NetworkPlayer player) { }
 
 		// Sends a message to every MonoBehaviour of the scene's active objects.
 		static void SendToAll(string method, object arg, bool hasArg)

@@ -125,6 +125,12 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public float intensity = 1f;
+		public Texture cookie;
+	}
+
+	public static class RenderSettings
+	{
+		public static Color ambientLight = Color.black;
 	}
 
 	public class Projector : Behaviour { }
