@@ -54,6 +54,10 @@ static class GameScene
 		ui.coinFXPrefab = Prefab<CoinUIFX>("CoinFX");
 		ui.scoreUIFXPrefab = Prefab<ScoreUIFX>("ScoreFX");
 		ui.comboUIFXPrefab = Prefab<ComboUIFX>("ComboFX");
+		ui.credit1 = Credit("credit1", ui);
+		ui.credit2 = Credit("credit2", ui);
+		ui.credit3 = Credit("credit3", ui);
+		Path("endPath", new Vector3(0, 15, -20), new Vector3(0, 15, 20));
 		ui.chatboxes = Placeholders.Part("chatboxes", uiCam.transform);
 		for (int i = 0; i < 5; i++) Placeholders.Part("Line" + i, ui.chatboxes.transform).AddComponent<TextMesh>();
 		Placeholders.Fill(ui, "hpSlots", 20, "rollSlots", 3, "endLevelScoreLabels", 8, "endLevelScoreValues", 8,
@@ -86,9 +90,7 @@ static class GameScene
 		level.levelNameFR = n == 0 ? "Balade" : levelNamesFR[n - 1];
 		level.introtexts = new[] { "Chapter " + n + ": the story so far." };
 		level.introtextsFR = new[] { "Chapitre " + n + " : l'histoire jusqu'ici." };
-		iTweenPath path = level.gameObject.AddComponent<iTweenPath>();
-		path.pathName = "level" + n;
-		for (int i = 0; i < 10; i++) path.nodes.Add(new Vector3(i * 5, 15, -20));
+		Path("level" + n, new Vector3(0, 15, -20), new Vector3(45, 15, -20));
 		if (n == 1)
 			level.checkpoints = new[] {
 				Kill(Objective(level, 1, CheckPoint.ObjectiveType.kill, 2, "Kill the bandits", "Tuez les bandits", 0), 25),
@@ -135,12 +137,12 @@ static class GameScene
 	static CheckPoint Click(CheckPoint cp)
 	{
 		GameObject objects = new GameObject("Objects");
-		objects.transform.parent = cp.transform;
+		objects.transform.SetParent(cp.transform, false);
 		for (int i = 1; i <= cp.objectiveParam; i++)
 		{
 			GameObject clicker = Placeholders.Part("Clicker" + i, objects.transform);
 			clicker.tag = "ObjectToClick";
-			clicker.transform.localPosition = new Vector3(i * 6 - 9, 0, 5);
+			clicker.transform.localPosition = i == 1 ? new Vector3(0, 0, 1.5f) : new Vector3(1.5f * (i - 1), 0, 0);
 			clicker.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
 			clicker.AddComponent<ObjectToClick>();
 		}
@@ -259,6 +261,23 @@ static class GameScene
 		Placeholders.Part("playerlight", p.transform);
 		Placeholders.Fill(control, "playerMats", 4);
 		return p;
+	}
+
+	// A camera path of ten nodes along a line.
+	static void Path(string name, Vector3 from, Vector3 to)
+	{
+		iTweenPath path = new GameObject(name).AddComponent<iTweenPath>();
+		path.pathName = name;
+		for (int i = 0; i < 10; i++) path.nodes.Add(Vector3.Lerp(from, to, i / 9f));
+	}
+
+	// A line of the end credits, hidden until they roll.
+	static GameObject Credit(string name, UIManager ui)
+	{
+		GameObject go = Placeholders.Part(name, ui.transform);
+		go.AddComponent<TextMesh>();
+		go.SetActive(false);
+		return go;
 	}
 
 	// A part of the HUD with its text.

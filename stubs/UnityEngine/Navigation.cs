@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's navigation, plain: the whole world is walkable, a path is the straight line, an agent walks it at its speed.
+// Stand-in for UnityEngine's navigation, plain: the whole world is walkable and flat (an agent stays at the height
+// where it starts or is warped), a path is the straight line, an agent walks it at its speed.
 namespace UnityEngine
 {
 	public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
@@ -44,6 +45,7 @@ namespace UnityEngine
 		public bool updateRotation = true;
 		Vector3 target;
 		bool moving, stopped;
+		float? ground;
 
 		public Vector3 velocity { get; private set; }
 		public bool hasPath { get { return moving; } }
@@ -97,6 +99,7 @@ namespace UnityEngine
 		public bool Warp(Vector3 position)
 		{
 			transform.position = position;
+			ground = position.y;
 			moving = false;
 			velocity = Vector3.zero;
 			return true;
@@ -106,9 +109,14 @@ namespace UnityEngine
 		internal override void Tick()
 		{
 			velocity = Vector3.zero;
-			if (!moving || stopped || !updatePosition) return;
+			if (!updatePosition) return;
+			if (ground == null) ground = transform.position.y;
 			Vector3 from = transform.position;
+			from.y = ground.Value;
+			transform.position = from;
+			if (!moving || stopped) return;
 			Vector3 to = target - from;
+			to.y = 0f;
 			float left = to.magnitude - stoppingDistance;
 			float step = speed * Time.deltaTime;
 			if (left <= step)
