@@ -4,7 +4,7 @@
 using System;
 using UnityEngine;
 
-static class GameScene
+static partial class GameScene
 {
 	static readonly string[] zones = {
 		"Forest", "Forest2", "Farm", "Fort_Riviera", "Bandito_Entrance", "Bandito_Town", "Bandito_Desert", "Satanist",
@@ -94,9 +94,9 @@ static class GameScene
 		if (n == 1)
 			level.checkpoints = new[] {
 				Kill(Objective(level, 1, CheckPoint.ObjectiveType.kill, 2, "Kill the bandits", "Tuez les bandits", 0), 25),
-				Click(Objective(level, 2, CheckPoint.ObjectiveType.click, 2, "Open the crates", "Ouvrez les caisses", 40)),
-				Named(Objective(level, 3, CheckPoint.ObjectiveType.named, 1, "Kill the leader", "Tuez le chef", 60)),
-				Objective(level, 4, CheckPoint.ObjectiveType.time, 20, "Hold out", "Tenez bon", 100) };
+				Click(Objective(level, 2, CheckPoint.ObjectiveType.click, 2, "Open the crates", "Ouvrez les caisses", 30)),
+				Named(Objective(level, 3, CheckPoint.ObjectiveType.named, 1, "Kill the leader", "Tuez le chef", 45)),
+				Objective(level, 4, CheckPoint.ObjectiveType.time, 20, "Hold out", "Tenez bon", 80) };
 		else
 			level.checkpoints = new[] { Objective(level, 1, CheckPoint.ObjectiveType.time, 30, "Survive", "Survivez", 0) };
 		return level;

@@ -136,7 +136,10 @@ namespace UnityEngine
 		{
 			foreach (Component c in live)
 				if (c is MonoBehaviour && c.isEnabled && c.started && !c.destroyed && c.go.activeInHierarchy)
+				{
+					if (method == "OnGUI") GUI.changed = false;
 					Call(c, method, null, false);
+				}
 		}
 
 		// One frame: Start, physics, Update, Invoke, coroutines, LateUpdate, OnGUI, end of frame, destroys, scene load.
@@ -275,6 +278,7 @@ namespace UnityEngine
 			loadedScene = null;
 			quit = false;
 			Time.Reset();
+			Random.seed = 1;
 			Input.Reset();
 		}
 	}
