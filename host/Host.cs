@@ -21,6 +21,8 @@ public sealed class Host : IDisposable
 		PlayerLoop.RegisterScene("menew", MenewScene.Build);
 		PlayerLoop.RegisterScene("loading", LoadingScene.Build);
 		PlayerLoop.RegisterScene("game", GameScene.Build);
+		PlayerLoop.RegisterScene("menu", MenuScene.Build);
+		PlayerLoop.RegisterScene("trav", TravScene.Build);
 		Debug.Logged += Print;
 		PlayerLoop.SceneLoaded += OnSceneLoaded;
 	}
