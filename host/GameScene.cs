@@ -78,6 +78,9 @@ static partial class GameScene
 		gameMgr.freeRoamLevel = Level(0);
 		new GameObject("PlayerAim");
 		gameMgr.playerPrefab = Player();
+		Bosses(gameMgr);
+		Shops(gameMgr);
+		Combat(gameMgr);
 		Placeholders.Fill(gameMgr, "musics", 4, "stingers", 6);
 	}
 
@@ -307,6 +310,7 @@ static partial class GameScene
 			KeyCode[] keys = { KeyCode.W, KeyCode.S, KeyCode.A, KeyCode.D, KeyCode.E, KeyCode.Space, KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.Alpha3, KeyCode.F, KeyCode.R, KeyCode.Mouse0, KeyCode.Mouse1, KeyCode.LeftShift };
 			for (int i = 0; i < prefs.Length; i++) PlayerPrefs.SetInt(prefs[i], Array.IndexOf(codes, keys[i]));
 		}
+		if (!PlayerPrefs.HasKey("padSensitivity")) PlayerPrefs.SetInt("padSensitivity", 5);
 		if (!GameObject.Find("GameParams"))
 		{
 			GameObject gp = new GameObject("GameParams", typeof(AudioSource));

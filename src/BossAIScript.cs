@@ -60,6 +60,7 @@ public class BossAIScript : MonoBehaviour {
 	void RPCBossIntro(){
 		AIControl ai = GetComponent<AIControl>();
 		ai.gameMgr.uimgr.DoBossIntro(transform, ai.bossName, ai.tag, ai.introText);
+		ai.gameMgr.uimgr.bossIntro.Show(ai.bossName, ai.tag, ai.introText);
 		if(ai.bossVoiceOverIntro){
 			audio.PlayOneShot(ai.bossVoiceOverIntro);
 		}

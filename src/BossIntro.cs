@@ -6,6 +6,18 @@ public class BossIntro : MonoBehaviour {
 	public bool running;
 	public float showTime = 4f;
 	public float fadeTime = 0.5f;
+	//the boss's name, title and intro line
+	public TextMesh nameText;
+	public TextMesh tagText;
+	public TextMesh introText;
+
+	//shows the card of a boss (its DoBossIntro)
+	public void Show(string bossName, string tag, string intro) {
+		nameText.text = bossName;
+		tagText.text = tag;
+		introText.text = intro;
+		gameObject.SetActive(true);
+	}
 
 	void OnEnable() {
 		if(running) {

@@ -79,15 +79,16 @@ public class CamFollow : MonoBehaviour {
 	}
 
 	//1 high, 2 right, 3 left (custom game camera); the UI keeps it as the camera's rotation
+	//the camera turns as PlayerControl turns the moves (180, 90, -90), so that up stays up on the screen
 	public void SetCamRot(int mode, UIManager uimgr) {
 		if(mode == 1){
-			transform.rotation = Quaternion.Euler(80, 0, 0);
+			transform.rotation = Quaternion.Euler(80, 180, 0);
 		}
 		else if(mode == 2){
-			transform.rotation = Quaternion.Euler(55, 45, 0);
+			transform.rotation = Quaternion.Euler(55, 90, 0);
 		}
 		else if(mode == 3){
-			transform.rotation = Quaternion.Euler(55, -45, 0);
+			transform.rotation = Quaternion.Euler(55, -90, 0);
 		}
 		uimgr.camRot = transform.rotation;
 	}

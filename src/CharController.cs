@@ -118,6 +118,8 @@ public class CharController : MonoBehaviour {
 	public float stopEffectTime = 1.5f;
 	//seconds of death screen before the checkpoint restarts
 	public float respawnDelay = 4f;
+	//seconds before the owner removes a dead enemy (its model, thisObject, stays as a corpse)
+	public float corpseDelay = 2f;
 
 	public Color[] charColors = {Color.red, Color.blue, Color.green, Color.yellow};
 	public AudioClip[] aggroSFX;
@@ -315,7 +317,7 @@ public class CharController : MonoBehaviour {
 		collider.enabled = false;
 		if(ai.bossHpStarted) stopBossHP();
 		//the spawn manager sees it dead
-		gameMgr.AddCorpse(gameObject);
+		gameMgr.AddCorpse(thisObject);
 		if(ai.donselleType == 0){
 			int n = nCoin;
 			if(gameMgr.gameParams) n *= gameMgr.gameParams.custoMoneyDrop;
@@ -344,6 +346,8 @@ public class CharController : MonoBehaviour {
 		if(bossAIScript){
 			bossAIScript.BossDead();
 		}
+		//then it is gone (a boss sniper's window closes, a pack's count drops)
+		Invoke("DestroyCharacter", corpseDelay);
 	}
 
 	void PlayerDied() {

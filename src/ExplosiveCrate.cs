@@ -33,7 +33,7 @@ public class ExplosiveCrate : MonoBehaviour {
 	void Explode(){		
 		if(hit)return;
 		hit = true;
-        networkView.RPC("Ignite", RPCMode.Others, new object[0]);
+        networkView.RPC("Ignite", RPCMode.All, new object[0]);
         Invoke("Explosion", 2);
 	}
 	
@@ -48,7 +48,7 @@ public class ExplosiveCrate : MonoBehaviour {
 	}     
 	
 	void Explosion(){		
-		networkView.RPC("ExplodeLocally", RPCMode.Others, new object[0]);
+		networkView.RPC("ExplodeLocally", RPCMode.All, new object[0]);
         setToDestroy = true;
 		Invoke("DestroyThis",4);
 	}	

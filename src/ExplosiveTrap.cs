@@ -34,7 +34,7 @@ public class ExplosiveTrap : MonoBehaviour {
 	}
 		
 	void Explosion(){		
-		networkView.RPC("ExplodeLocally", RPCMode.Others, new object[0]);
+		networkView.RPC("ExplodeLocally", RPCMode.All, new object[0]);
 		Invoke("DestroyThis",4);
 	}	
 	

@@ -31,6 +31,19 @@ public class PlayerSkills : MonoBehaviour {
 		weaponBase = new float[] {revolverSpeed, revolverReload, revolverDistance, rifleDamage, rifleReload, rifleDistance, shotgunCapacity, shotgunSpread, shotgunDistance};
 	}
 
+	//the local player gets back what he bought in the upgrade shop (saved as stat_1..stat_17)
+	void Start() {
+		if(!networkView.isMine){
+			return;
+		}
+		ShopNavigation shop = GameObject.Find("GameManager").GetComponent<GameManager>().shop;
+		for(int n = 1; n <= 17; n++){
+			if(PlayerPrefs.GetInt("stat_" + n) > 0){
+				shop.ForceSetStat(n, PlayerPrefs.GetInt("stat_" + n));
+			}
+		}
+	}
+
 	//back to the values before the weapon's stats are applied
 	public void ResetSkills() {
 		revolverSpeed = weaponBase[0];

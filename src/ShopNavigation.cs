@@ -71,7 +71,7 @@ public class ShopNavigation : MonoBehaviour
 				clickMousePos = gameMgr.selfPlayer.GetComponent<PlayerControl>().mousePosition;
 				waitForClickRelease = true;//do not accept to quickly click on elements switching menu context
 
-				if(currentMenuElem){//if current elem raycasted
+				if(currentMenuElem && !arrowCollision){//if current elem raycasted
 					GotoPage(currentMenuElem.pageOnClick,currentMenuElem.functionOnClick);//goto linked page and make linked func
 				}else if(arrowCollision){//else if right or left arrow pointed
 					GetComponent<AudioSource>().PlayOneShot(clickSide);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 //spawns an encounter of a checkpoint (on the server) when a player comes near, and tells the checkpoint when they are dead
@@ -73,7 +74,20 @@ public class SpawnManager : MonoBehaviour {
 			GameObject o = Network.Instantiate(enemies[i], point.position, point.rotation, 0) as GameObject;
 			o.GetComponent<CharController>().spawnManager = this;
 			SpawnedEnemy.Add(o);
+		}
 
+		if(waypoints.Length > 0 || manualTarget){
+			StartCoroutine(GiveOrders(new List<GameObject>(SpawnedEnemy)));
+		}
+	}
+
+	//once the enemies have started (AIControl.Start draws the weapon and makes them idle): the walk, the target
+	IEnumerator GiveOrders(List<GameObject> spawnedEnemies) {
+		yield return null;
+		foreach(GameObject o in spawnedEnemies){
+			if(!o){
+				continue;
+			}
 			if(waypoints.Length > 0){
 				o.GetComponent<AIControl>().FollowWaypoints(waypoints);
 			}

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's navigation, plain: the whole world is walkable and flat (an agent stays at the height
-// where it starts or is warped), a path is the straight line, an agent walks it at its speed.
+// Stand-in for UnityEngine's navigation, plain: the whole solid ground is walkable and flat (an agent stays at the
+// height where it starts or is warped), a path is the straight line, an agent walks it at its speed.
 namespace UnityEngine
 {
 	public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
@@ -18,11 +18,24 @@ namespace UnityEngine
 
 	public static class NavMesh
 	{
-		// Every point is on the mesh: the nearest point is the point itself.
+		// The mesh covers the solid ground: the nearest point is the one on the ground under (or over) the point
+		// within maxDistance (the top of a solid box that isn't a character), else the point itself.
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
 			hit = new NavMeshHit();
 			hit.position = sourcePosition;
+			Ray down = new Ray(sourcePosition + Vector3.up * maxDistance, Vector3.down);
+			float best = 2f * maxDistance;
+			foreach (Collider c in Physics.Colliders())
+			{
+				float d;
+				if (c.isTrigger || c is CharacterController || c.GetComponent<NavMeshAgent>() != null) continue;
+				if (c.bounds.IntersectRay(down, out d) && d <= best)
+				{
+					best = d;
+					hit.position = down.GetPoint(d);
+				}
+			}
 			return true;
 		}
 

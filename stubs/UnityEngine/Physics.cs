@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's physics, plain: colliders are world axis-aligned boxes; raycasts find the nearest;
-// rigidbodies move by their velocity and gravity; boxes that start to overlap get OnTriggerEnter or OnCollisionEnter.
+// rigidbodies move by their velocity and gravity and rest on the static boxes they fall onto; boxes that start to
+// overlap get OnTriggerEnter or OnCollisionEnter.
 using System;
 using System.Collections.Generic;
 
@@ -168,13 +169,23 @@ namespace UnityEngine
 			AddTorque(Vector3.Cross(position - transform.position, force));
 		}
 
-		// One frame of motion: gravity, then velocity and spin.
+		// One frame of motion: gravity, then velocity and spin; it comes to rest on the static solid boxes (no
+		// rigidbody, no controller) that it falls onto.
 		internal void Move()
 		{
 			if (isKinematic) return;
 			float dt = Time.deltaTime;
 			if (useGravity) velocity += Physics.gravity * dt;
+			Collider own = GetComponent<Collider>();
+			float bottom = own != null ? own.bounds.min.y : 0f;
 			transform.position += velocity * dt;
+			Collider ground = own != null && own.enabled && !own.isTrigger && velocity.y < 0f ? Physics.Solid(own, own.bounds) : null;
+			if (ground != null && !(ground is CharacterController) && ground.attachedRigidbody == null && ground.bounds.max.y <= bottom + 0.01f)
+			{
+				transform.position += new Vector3(0f, ground.bounds.max.y - own.bounds.min.y, 0f);
+				velocity = Vector3.zero;
+				angularVelocity = Vector3.zero;
+			}
 			if (angularVelocity != Vector3.zero)
 				transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
 		}
@@ -183,9 +194,11 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-		static HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+		// The pairs that overlap, with whether each was a trigger: one that turns into a trigger (or back) meets again
+		// what it overlaps, as Unity re-creates its shape.
+		static HashSet<(Collider, bool, Collider, bool)> touching = new HashSet<(Collider, bool, Collider, bool)>();
 
-		static IEnumerable<Collider> Colliders()
+		internal static IEnumerable<Collider> Colliders()
 		{
 			foreach (GameObject go in PlayerLoop.SceneObjects())
 				if (go.activeInHierarchy)
@@ -244,7 +257,7 @@ namespace UnityEngine
 			foreach (Component c in live)
 				if (c is Collider && !c.destroyed && c.isEnabled && c.go.activeInHierarchy) colliders.Add((Collider)c);
 			Bounds[] boxes = colliders.ConvertAll(c => c.bounds).ToArray();
-			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+			HashSet<(Collider, bool, Collider, bool)> now = new HashSet<(Collider, bool, Collider, bool)>();
 			List<KeyValuePair<Collider, Collider>> entered = new List<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
@@ -254,8 +267,8 @@ namespace UnityEngine
 					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
 					if (ra != null && ra == rb) continue;
 					KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(a, b);
-					now.Add(pair);
-					if (!touching.Contains(pair)) entered.Add(pair);
+					now.Add((a, a.isTrigger, b, b.isTrigger));
+					if (!touching.Contains((a, a.isTrigger, b, b.isTrigger))) entered.Add(pair);
 				}
 			touching = now;
 			foreach (KeyValuePair<Collider, Collider> pair in entered)

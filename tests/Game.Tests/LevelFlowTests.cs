@@ -102,7 +102,7 @@ public class LevelFlowTests : Play
 	public void G8_after_the_last_chapter_the_credits_roll_then_the_menu_comes_back()
 	{
 		Start(8);
-		Run("key N", "wait 7", "key Space", "wait 120");
+		Run("key N", "wait 1", "key N", "wait 1", "key N", "wait 7", "key Space", "wait 120");
 		Assert.Single(Shown("UI/credit2: ALEX MORIN"));
 		Assert.Equal(1, PlayerPrefs.GetInt("hardUnlock"));
 		Assert.Equal(0, PlayerPrefs.GetInt("saveLevel"));
