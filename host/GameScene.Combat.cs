@@ -260,7 +260,7 @@ static partial class GameScene
 	}
 
 	// What the screen shows that isn't a text, as texts the host prints. The HUD's icons: the hearts (and their
-	// low-HP pulse), the roll charges, the bullets of the drawn weapon (full and empty), the red flash of the screen
+	// low-HP pulse), the roll charges, the wanted stars, the terrain's zones in view, the bullets of the drawn weapon (full and empty), the red flash of the screen
 	// overlay when hit. The camera's view: where the player stands and faces once still (or rolls), and the
 	// characters in sight.
 	public class ScreenIcons : MonoBehaviour
@@ -269,7 +269,7 @@ static partial class GameScene
 		GameManager gameMgr;
 		Camera view;
 		ScreenOverlay overlay;
-		TextMesh hearts, rolls, flash, player, sight;
+		TextMesh hearts, rolls, flash, player, sight, stars, zones;
 		TextMesh[] bullets;
 		Vector3 lastPosition;
 		float lastYaw;
@@ -282,6 +282,8 @@ static partial class GameScene
 			overlay = view.GetComponent<ScreenOverlay>();
 			hearts = Text(ui.hpUI, "hearts");
 			rolls = Text(ui.rollUI, "rolls");
+			stars = Text(ui.wantedLevelUI, "stars");
+			zones = Text(GameObject.Find("Terrain"), "zones");
 			flash = Text(gameObject, "damageFlash");
 			bullets = new[] { Text(ui.revolverAmmo, "bullets"), Text(ui.rifleAmmo, "bullets"), Text(ui.shotgunAmmo, "bullets") };
 			player = Text(view.gameObject, "player");
@@ -299,6 +301,11 @@ static partial class GameScene
 		{
 			hearts.text = Icons(ui.hpSlots, "♥", 0) + (ui.hpSlots[0].activeSelf && ui.hpSlots[0].GetComponent<iTween>() ? " (pulsing)" : "");
 			rolls.text = Icons(ui.rollSlots, "●", 0);
+			stars.text = Icons(ui.wantedStars, "★", 0);
+			string open = "";
+			foreach (GameObject z in gameMgr.TerrainZones)
+				if (z && z.activeSelf && !z.name.StartsWith("Collisions")) open += (open.Length > 0 ? ", " : "") + z.name;
+			zones.text = open;
 			flash.text = overlay.intensity > 0.01f ? "red flash" : "";
 			GameObject[][] full = { Active(ui.revolverAmmos1, ui.revolverAmmos2, ui.revolverAmmos3), Active(ui.rifleAmmos1, ui.rifleAmmos2, ui.rifleAmmos3), Active(ui.shotgunAmmos1, ui.shotgunAmmos2, ui.shotgunAmmos3) };
 			GameObject[][] empty = { ui.revolverAmmosEmpty, ui.rifleAmmosEmpty, ui.shotgunAmmosEmpty };

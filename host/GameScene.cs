@@ -66,7 +66,7 @@ static partial class GameScene
 			"rifleAmmos1", 10, "rifleAmmos2", 10, "rifleAmmos3", 10, "rifleAmmosEmpty", 10,
 			"shotgunAmmos1", 10, "shotgunAmmos2", 10, "shotgunAmmos3", 10, "shotgunAmmosEmpty", 10);
 
-		GameObject gm = new GameObject("GameManager", typeof(NetworkView), typeof(AudioSource), typeof(NetworkManager), typeof(Chat));
+		GameObject gm = new GameObject("GameManager", typeof(NetworkView), typeof(AudioSource), typeof(NetworkManager), typeof(Chat), typeof(MasterServerSetup));
 		GameManager gameMgr = gm.AddComponent<GameManager>();
 		gm.AddComponent<ItemManager>();
 		gameMgr.uimgr = ui;
@@ -76,6 +76,14 @@ static partial class GameScene
 		gameMgr.levels = new Level[levelNames.Length];
 		for (int i = 0; i < levelNames.Length; i++) gameMgr.levels[i] = Level(i + 1);
 		gameMgr.freeRoamLevel = Level(0);
+		FreeRoam(gameMgr);
+		gameMgr.playerTombs = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+		{
+			gameMgr.playerTombs[i] = Placeholders.Part("Tomb", null, true);
+			gameMgr.playerTombs[i].tag = "revive";
+			gameMgr.playerTombs[i].AddComponent<BoxCollider>().isTrigger = true;
+		}
 		new GameObject("PlayerAim");
 		gameMgr.playerPrefab = Player();
 		Bosses(gameMgr);
@@ -103,6 +111,27 @@ static partial class GameScene
 		else
 			level.checkpoints = new[] { Objective(level, 1, CheckPoint.ObjectiveType.time, 30, "Survive", "Survivez", 0) };
 		return level;
+	}
+
+	// Free roam (co-op mode 1): bandits ahead whose kills raise the wanted level, and to the right the portals of
+	// the zones of chapters 1 to 8, which open as the player walks through them.
+	static void FreeRoam(GameManager gameMgr)
+	{
+		CheckPoint cp = gameMgr.freeRoamLevel.checkpoints[0];
+		cp.killsPerStar = 1;
+		foreach (GameObject star in gameMgr.uimgr.wantedStars) star.SetActive(false);
+		Kill(cp, 25);
+		gameMgr.zonePortals = new GameObject[8];
+		for (int i = 0; i < 8; i++)
+		{
+			GameObject portal = Placeholders.Part("Portal" + (i + 1), cp.transform);
+			portal.transform.localPosition = new Vector3(6 + 4 * i, 0, 0);
+			BoxCollider box = portal.AddComponent<BoxCollider>();
+			box.size = new Vector3(1, 4, 20);
+			box.isTrigger = true;
+			portal.SetActive(false);
+			gameMgr.zonePortals[i] = portal;
+		}
 	}
 
 	// A checkpoint of a level, inactive until the level reaches it; the player starts on it.

@@ -60,7 +60,7 @@ static class MenewScene
 		nav.specialFreeRoam = new[] { nav.chapterMeCoop.gameObject, diffCoop.gameObject };
 		nav.CustoElements = new[] {
 			Option(host, "Hearts", "SetCustoHeart", 2, Range("HEARTS ", 1, 10), Range("COEURS ", 1, 10)),
-			Option(host, "Weapon", "SetCustoStartWeapon", 0, new[] { "WEAPON REVOLVER", "WEAPON RIFLE", "WEAPON SHOTGUN" }, new[] { "ARME REVOLVER", "ARME FUSIL", "ARME FUSIL A POMPE" }),
+			Option(host, "Weapon", "SetCustoStartWeapon", 0, new[] { "WEAPON REVOLVER", "WEAPON SHOTGUN", "WEAPON RIFLE" }, new[] { "ARME REVOLVER", "ARME FUSIL A POMPE", "ARME FUSIL" }),
 			Option(host, "Quality", "SetCustoWeaponQuality", 0, new[] { "WEAPON OLD", "WEAPON STANDARD", "WEAPON UNIQUE" }, new[] { "ARME VIEILLE", "ARME STANDARD", "ARME UNIQUE" }),
 			Option(host, "Mode", "SetCustoGameMode", 0, new[] { "MODE NORMAL", "MODE FREE ROAM", "MODE SPEEDRUN" }, new[] { "MODE NORMAL", "MODE LIBRE", "MODE SPEEDRUN" }),
 			Option(host, "Money", "SetCustoMoneyDrop", 0, Range("MONEY x", 1, 5), Range("ARGENT x", 1, 5)),

@@ -147,6 +147,13 @@ public class CharController : MonoBehaviour {
 		anim = thisObject.GetComponent<Animator>();
 	}
 
+	//a teammate who leaves the game takes his head off the HUD
+	void OnDestroy() {
+		if(pc && pc.playerID > 0 && !networkView.isMine && gameMgr && gameMgr.uimgr){
+			gameMgr.uimgr.RemoveHeadID(pc.playerID);
+		}
+	}
+
 	void Update() {
 		if(agent){
 			anim.SetFloat("Speed", agent.velocity.magnitude);
@@ -853,7 +860,16 @@ public class CharController : MonoBehaviour {
 
 	//the local player picks the coins up
 	void OnTriggerEnter(Collider other) {
-		if(other.tag != "coin" || dead || !LocalPlayer()){
+		if(dead || !LocalPlayer()){
+			return;
+		}
+		//free roam: a zone portal opens its zone, where the player comes back after a death
+		int zone = System.Array.IndexOf(gameMgr.zonePortals, other.gameObject) + 1;
+		if(zone > 0 && gameMgr.zoneOnRepop != zone){
+			gameMgr.zoneOnRepop = zone;
+			gameMgr.FreeRoamLevelZone(zone);
+		}
+		if(other.tag != "coin"){
 			return;
 		}
 		int v = lucky ? coinValue*2 : coinValue;

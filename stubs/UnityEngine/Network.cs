@@ -129,7 +129,7 @@ namespace UnityEngine
 
 	public static class Network
 	{
-		static int lastViewID;
+		static int lastViewID, lastPlayer;
 
 		public static NetworkPeerType peerType { get; private set; }
 		public static bool isServer { get { return peerType == NetworkPeerType.Server; } }
@@ -199,6 +199,15 @@ namespace UnityEngine
 		// No other player is ever here: there is nothing of theirs to destroy.
 		public static void DestroyPlayerObjects(NetworkPlayer player) { }
 
+		// The far side of the loopback, which the tests drive: a player joins this server, or leaves it.
+		public static NetworkPlayer Join()
+		{
+			NetworkPlayer p = new NetworkPlayer(++lastPlayer);
+			SendToAll("OnPlayerConnected", p, true);
+			return p;
+		}
+		public static void Leave(NetworkPlayer p) { SendToAll("OnPlayerDisconnected", p, true); }
+
 		// Sends a message to every MonoBehaviour of the scene's active objects.
 		static void SendToAll(string method, object arg, bool hasArg)
 		{
@@ -213,6 +222,7 @@ namespace UnityEngine
 			peerType = NetworkPeerType.Disconnected;
 			isMessageQueueRunning = true;
 			lastViewID = 0;
+			lastPlayer = 0;
 		}
 	}
 

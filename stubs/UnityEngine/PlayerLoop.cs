@@ -240,7 +240,9 @@ namespace UnityEngine
 			{
 				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
 				bool wasActive = go.activeInHierarchy;
-				foreach (Component c in go.components.ToArray()) Remove(c, wasActive);
+				Component[] parts = go.components.ToArray();
+				foreach (Component c in parts) Notify(c, wasActive);
+				foreach (Component c in parts) Finish(c);
 				go.destroyed = true;
 				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
 				objects.Remove(go);
@@ -252,11 +254,23 @@ namespace UnityEngine
 			comp.go.components.Remove(comp);
 		}
 
-		static void Remove(Component c, bool wasActive)
+		// OnDisable and OnDestroy: while an object's parts hear them, its other parts are still there.
+		static void Notify(Component c, bool wasActive)
 		{
 			if (c.destroyed) return;
 			if (wasActive) Deactivate(c, true);
 			if (c.awoken && c is MonoBehaviour) Call(c, "OnDestroy", null, false);
+		}
+
+		static void Remove(Component c, bool wasActive)
+		{
+			if (c.destroyed) return;
+			Notify(c, wasActive);
+			Finish(c);
+		}
+
+		static void Finish(Component c)
+		{
 			c.destroyed = true;
 			if (c is MonoBehaviour) { ((MonoBehaviour)c).StopAllCoroutines(); ((MonoBehaviour)c).CancelInvoke(); }
 		}
