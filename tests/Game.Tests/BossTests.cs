@@ -10,8 +10,6 @@ using Xunit;
 // specials are played as a player plays them: kicks, shots, steps.
 public class BossTests : Play
 {
-	GameManager Game { get { return GameObject.Find("GameManager").GetComponent<GameManager>(); } }
-	CharController Self { get { return Game.selfPlayer.GetComponent<CharController>(); } }
 	CharController boss;
 	List<GameObject> Enemies { get { return boss.spawnManager.SpawnedEnemy; } }
 	int chapter, checkpoint;

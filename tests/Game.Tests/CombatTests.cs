@@ -7,24 +7,9 @@ using Xunit;
 // catches up with the player within a second of a walk.
 public class CombatTests : Play
 {
-	GameManager Game { get { return GameObject.Find("GameManager").GetComponent<GameManager>(); } }
-	CharController Self { get { return Game.selfPlayer.GetComponent<CharController>(); } }
 	MyCharacter Score { get { return Game.selfPlayer.GetComponent<MyCharacter>(); } }
 	CharController[] Named(string name) { return Object.FindObjectsOfType<CharController>().Where(c => c.name == name + "(Clone)").ToArray(); }
 	int Coins { get { return Object.FindObjectsOfType<GameObject>().Count(g => g.tag == "coin"); } }
-
-	void Start()
-	{
-		host.Load("game");
-		Run("wait 3.6", "key Space", "wait 1.2");
-	}
-
-	// The mouse on the ground at that point.
-	static string[] Aim(Vector3 ground)
-	{
-		Vector3 s = Camera.main.WorldToScreenPoint(ground);
-		return new[] { "mouse " + (int)s.x + " " + (int)s.y, "wait 0.1" };
-	}
 
 	// Fires at the living enemies of that name until none is left or the time is out.
 	void ShootDown(string name, float seconds = 15)
@@ -40,7 +25,7 @@ public class CombatTests : Play
 	[Fact]
 	public void G2_the_keys_move_the_player_the_mouse_aims_space_rolls_and_shift_turns_him_to_the_aim()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Run("hold W 1", "hold D 0.5", "wait 1");
 		Assert.EndsWith("facing 90° (right on the screen)", Shown("Main Camera/player: stands at (3.0, ").Last());
 		Run(Aim(new Vector3(-2, 0, 12)));
@@ -74,7 +59,7 @@ public class CombatTests : Play
 	[Fact]
 	public void G3_shots_kill_the_bandits_the_bullets_count_down_and_R_reloads()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Run("hold W 2", "wait 1");
 		ShootDown("Bandit");
 		Assert.All(Named("Bandit"), b => Assert.True(b.dead));
@@ -90,7 +75,7 @@ public class CombatTests : Play
 	[Fact]
 	public void Switching_to_the_shotgun_draws_it_after_the_switch_time_and_a_shot_fires_its_pellets()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Self.GetComponent<PlayerControl>().EquipWeapon(3);
 		Assert.True(Self.switchingWeapon);
 		Run("wait 0.4");
@@ -107,7 +92,7 @@ public class CombatTests : Play
 		PlayerPrefs.SetInt("weapon_save", 1);
 		PlayerPrefs.SetString("saveWeaponName", "Old Rusty Plinker");
 		PlayerPrefs.SetInt("saveWeaponcondition", 1);
-		Start();
+		StartGame(null, 1.2f);
 		Run(Aim(new Vector3(0, 0, -8)));
 		int seed = Enumerable.Range(0, 1000).First(s => { Random.seed = s; return Random.Range(0, 100) == 99; });
 		Random.seed = seed;
@@ -123,7 +108,7 @@ public class CombatTests : Play
 	[Fact]
 	public void G4_bandits_spawn_as_the_player_comes_near_aim_at_him_shoot_and_killed_drop_coins_and_give_score_and_combo()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Assert.Empty(Named("Bandit"));
 		Run("hold W 2", "wait 3");
 		Assert.Equal(2, Named("Bandit").Length);
@@ -144,7 +129,7 @@ public class CombatTests : Play
 	[Fact]
 	public void Encounters_spawn_near_the_player_the_kidnapper_walks_his_way_then_aims_at_the_damsel_the_outlaw_roams()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Run("key N", "wait 1", "hold S 1.5", "hold A 0.8", "wait 0.2");
 		AIControl kidnapper = Named("Kidnapper").Single().GetComponent<AIControl>();
 		Vector3 post = Named("Outlaw").Single().transform.position;
@@ -160,7 +145,7 @@ public class CombatTests : Play
 	[Fact]
 	public void G5_the_hud_shows_hearts_bullets_rolls_and_explosives_flashes_red_when_hit_and_pulses_at_two_hearts()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Assert.Single(Shown("UI/hpUI/hearts: ♥♥♥♥♥♥"));
 		Run("hold W 2");
 		for (int i = 0; i < 40 && Self.hitPoints > 2; i++) Run("wait 0.2");
@@ -178,7 +163,7 @@ public class CombatTests : Play
 	[InlineData(3, 1, 3, false, 0)]
 	public void Damage_takes_hit_points_an_extra_life_refills_them_and_the_last_one_kills_and_drops_the_coins(int damage, int extraLives, int left, bool dead, int coins)
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Run("hold W 1.2");
 		CharController bandit = Named("Bandit")[0];
 		bandit.AIextraLife = extraLives;
@@ -193,7 +178,7 @@ public class CombatTests : Play
 	[InlineData(2, true, 60)]
 	public void A_killed_bandit_drops_coins_that_the_player_picks_up(int moneyDrop, bool lucky, int cash)
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Game.gameParams.custoMoneyDrop = moneyDrop;
 		Self.lucky = lucky;
 		Run("hold W 1.2");
@@ -209,7 +194,7 @@ public class CombatTests : Play
 	[Fact]
 	public void Five_hits_raise_the_combo_a_hit_taken_resets_it_it_falls_back_after_5_s_and_kills_score_times_it()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		MyCharacter m = Score;
 		for (int shot = 1; shot <= 5; shot++) m.AddHit(shot, Vector3.zero);
 		m.AddHit(5, Vector3.zero);
@@ -228,7 +213,7 @@ public class CombatTests : Play
 	[Fact]
 	public void G9_kicks_open_the_chest_the_bomb_crate_the_cage_and_the_shutters_and_shots_break_the_bottles()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Run("hold W 0.7", "hold A 2", "click right", "wait 1", "hold S 0.3", "hold A 0.7", "hold W 0.5");
 		Assert.True(Game.cash > 0);
 		Run("key E", "wait 0.5", "hold D 0.47", "hold W 0.5", "click right", "wait 0.5");
@@ -248,7 +233,7 @@ public class CombatTests : Play
 	[Fact]
 	public void A_shot_lights_the_explosive_crate_which_blows_2_s_later_and_kills_the_player_within_4_m()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Run("hold W 2.6", "wait 1");
 		Run(Aim(new Vector3(4, 0, 18)), new[] { "click left", "wait 1" });
 		ExplosiveCrate crate = Object.FindObjectOfType<ExplosiveCrate>();
@@ -262,7 +247,7 @@ public class CombatTests : Play
 	[Fact]
 	public void Walking_into_the_tripwire_blows_the_trap_on_the_player()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Run("hold W 0.5", "hold D 1.17", "hold W 1", "wait 0.5");
 		Assert.True(Self.dead);
 		Assert.Single(Shown("UI/infoText: You have died!"));
@@ -272,7 +257,7 @@ public class CombatTests : Play
 	[Fact]
 	public void The_barrel_blows_5_s_after_its_checkpoint_starts_and_hurts_the_player_by_it()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Run("key N", "wait 1", "hold S 1.5", "hold D 0.45");
 		Assert.NotNull(GameObject.Find("ExplosiveBarrel"));
 		Run("wait 3");
@@ -284,7 +269,7 @@ public class CombatTests : Play
 	[Fact]
 	public void A_thrown_explosive_lands_and_blows_where_it_lies()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Run("hold W 0.5", "hold D 0.67", "hold W 1.55", "wait 1");
 		Run(Aim(new Vector3(4, 0, 20)), new[] { "key E", "wait 1.5" });
 		Shot bomb = Object.FindObjectsOfType<Shot>().Single(s => s.isPlayerExplosive);
@@ -298,7 +283,7 @@ public class CombatTests : Play
 	[Fact]
 	public void FX_triggers_play_where_the_player_walks_in_and_the_rocks_of_the_slide_crush_a_runner()
 	{
-		Start();
+		StartGame(null, 1.2f);
 		Run("hold W 0.5", "hold D 1.17");
 		Assert.True(GameObject.Find("Dust(Clone)").GetComponent<ParticleSystem>().isPlaying);
 		Run("hold A 1.17", "hold W 1.2", "hold D 1.17", "hold W 1.5", "wait 0.5");

@@ -4,7 +4,6 @@ using Xunit;
 // Scene "game" started as the menu leaves it: chapter 1, solo.
 public class GameStartTests : Play
 {
-	GameManager Game { get { return GameObject.Find("GameManager").GetComponent<GameManager>(); } }
 
 	[Fact]
 	public void G1_the_player_spawns_with_the_default_weapon_the_intro_runs_and_a_key_skips_it_to_the_hud()

@@ -5,29 +5,11 @@ using Xunit;
 // Chapter 1 of scene "game": kill the two bandits ahead, open two crates, kill the leader, hold out 20 s.
 public class LevelFlowTests : Play
 {
-	GameManager Game { get { return GameObject.Find("GameManager").GetComponent<GameManager>(); } }
-	CharController Self { get { return Game.selfPlayer.GetComponent<CharController>(); } }
 
 	// Starts chapter `chapter` with `hearts` hearts and skips the intro.
 	void Start(int chapter = 1, int hearts = 10)
 	{
-		host.Load("game");
-		GameParams p = GameObject.Find("GameParams").GetComponent<GameParams>();
-		p.chapterStart = chapter;
-		p.custoHeart = hearts;
-		Run("wait 3.6", "key Space", "wait 0.5");
-	}
-
-	// Aims at the living enemies, in turn, and shoots until none is left or the time is out.
-	void ShootEnemies(float seconds)
-	{
-		for (float t = 0; t < seconds; t += 0.4f)
-		{
-			AIControl target = Object.FindObjectsOfType<AIControl>().FirstOrDefault(a => !a.GetComponent<CharController>().dead);
-			if (target == null) return;
-			Vector3 s = Camera.main.WorldToScreenPoint(target.transform.position + Vector3.up);
-			Run("mouse " + (int)s.x + " " + (int)s.y, "click left", "wait 0.33");
-		}
+		StartGame(p => { p.chapterStart = chapter; p.custoHeart = hearts; }, 0.5f);
 	}
 
 	// Walks north (W) up to that z.

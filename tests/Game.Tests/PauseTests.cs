@@ -8,14 +8,6 @@ using Xunit;
 // options; controls = the 14 keys, reset, gamepad, back; pad), the help, the screenshots and the chat.
 public class PauseTests : Play
 {
-	GameManager Game { get { return GameObject.Find("GameManager").GetComponent<GameManager>(); } }
-	CharController Self { get { return Game.selfPlayer.GetComponent<CharController>(); } }
-
-	void Start()
-	{
-		host.Load("game");
-		Run("wait 4", "key Space", "wait 1");
-	}
 
 	static string[] Down(int n) { return Times(n, "key DownArrow"); }
 	static readonly string[] Enter = { "key Return" };
@@ -23,7 +15,7 @@ public class PauseTests : Play
 	[Fact]
 	public void G12_escape_opens_and_closes_the_pause_menu_whose_quit_leads_to_the_menu()
 	{
-		Start();
+		StartGame();
 		Run("key Escape", "wait 0.3");
 		Assert.True(Game.uimgr.escapeMenu.activeSelf);
 		Assert.True(Game.disablePlayerInput);
@@ -38,7 +30,7 @@ public class PauseTests : Play
 	[Fact]
 	public void The_sound_option_sets_the_volume()
 	{
-		Start();
+		StartGame();
 		Run(new[] { "key Escape" }, Down(2), Enter, Down(5), new[] { "key LeftArrow", "key LeftArrow" });
 		Assert.Single(Shown("Options/Sound: SOUND 8"));
 		Assert.Equal(0.8f, PlayerPrefs.GetFloat("sfxvolume"), 3);
@@ -48,7 +40,7 @@ public class PauseTests : Play
 	[Fact]
 	public void A_key_bound_in_the_pause_menu_moves_the_player_once_it_is_closed()
 	{
-		Start();
+		StartGame();
 		Run(new[] { "key Escape" }, Down(3), Enter, Enter, new[] { "key I" }, Down(16), Enter, Enter, new[] { "hold I 0.5" });
 		Assert.Single(Shown("Controls/k_up: I"));
 		Assert.False(Game.uimgr.escapeMenu.activeSelf);
@@ -58,7 +50,7 @@ public class PauseTests : Play
 	[Fact]
 	public void A_pad_button_bound_in_the_pause_menu_fires_once_it_is_closed()
 	{
-		Start();
+		StartGame();
 		Run(new[] { "key Escape" }, Down(3), Enter, Down(15), Enter, Enter, new[] { "pad Action3", "key Escape", "wait 0.3" });
 		Assert.Single(Shown("Pad/Fire: Action3"));
 		Assert.StartsWith("Fire=Action3", PlayerPrefs.GetString("Bindings"));
@@ -70,7 +62,7 @@ public class PauseTests : Play
 	[Fact]
 	public void G13_shooting_the_help_sign_shows_the_help_and_escape_hides_it()
 	{
-		Start();
+		StartGame();
 		Run("mouse 484 250", "wait 0.2", "click left", "wait 1");
 		Assert.True(Game.uimgr.help.activeSelf);
 		Assert.Single(Shown("UI/help/text: HELP"));
@@ -89,7 +81,7 @@ public class PauseTests : Play
 		Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", docs);
 		try
 		{
-			Start();
+			StartGame();
 			Run("key F12", "click 3");
 			Assert.Equal(new[] { "Screenshot0.png", "Screenshot1.png" }, Directory.GetFiles(docs).Select(Path.GetFileName).OrderBy(f => f));
 		}
@@ -103,7 +95,7 @@ public class PauseTests : Play
 	[Fact]
 	public void G15_T_opens_a_chat_line_that_keeps_the_keys_from_the_player_and_Return_sends_it()
 	{
-		Start();
+		StartGame();
 		Run("key T", "hold W 0.5", "type hello partner");
 		Assert.True(Game.GetComponent<Chat>().OnInput);
 		Assert.Equal(0, Self.transform.position.z, 2);

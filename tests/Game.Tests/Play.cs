@@ -40,10 +40,11 @@ public abstract class Play : IDisposable
 		host.Load("game");
 	}
 
-	// The same, then skips the level intro.
+	// The same (without settings: as the builder makes them), then skips the level intro.
 	protected void StartGame(Action<GameParams> settings = null, float after = 1f)
 	{
-		LoadGame(settings ?? delegate { });
+		if (settings != null) LoadGame(settings);
+		else host.Load("game");
 		Run("wait 3.6", "key Space", "wait " + after.ToString(System.Globalization.CultureInfo.InvariantCulture));
 	}
 

@@ -7,16 +7,14 @@ using Xunit;
 // revolver, rifle, shotgun; the first Down selects the first entry).
 public class ShopTests : Play
 {
-	GameManager Game { get { return GameObject.Find("GameManager").GetComponent<GameManager>(); } }
-	CharController Self { get { return Game.selfPlayer.GetComponent<CharController>(); } }
 	PlayerSkills Skills { get { return Game.selfPlayer.GetComponent<PlayerSkills>(); } }
 	ItemManager Items { get { return Game.GetComponent<ItemManager>(); } }
 
 	void Start(int cash = 0)
 	{
 		PlayerPrefs.SetInt("cashbackup", cash);
-		host.Load("game");
-		Run("wait 4", "key Space", "wait 1", "mouse 640 360");
+		StartGame();
+		Run("mouse 640 360");
 	}
 
 	void Open(string walk) { Run(walk, "click right", "wait 0.5"); }
