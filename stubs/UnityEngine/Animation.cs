@@ -121,16 +121,8 @@ namespace UnityEngine
 		public bool GetBool(string name) { return Get<bool>(name); }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { return Get<float>(name); }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return Get<int>(name); }
-		public void SetTrigger(string name) { parameters[name] = true; }
 
 		public void SetLayerWeight(int layer, float weight) { weights[layer] = weight; }
-		public float GetLayerWeight(int layer)
-		{
-			float w;
-			return weights.TryGetValue(layer, out w) ? w : layer == 0 ? 1f : 0f;
-		}
 
 		// Layer -1 means the base layer here.
 		public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }

@@ -14,8 +14,6 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 
 		public static void LoadLevel(string name) { PlayerLoop.RequestLoad(name); }
-		public static string loadedLevelName { get { return PlayerLoop.loadedScene; } }
-		public static int loadedLevel { get { return PlayerLoop.SceneIndex(PlayerLoop.loadedScene); } }
 		public static void Quit() { PlayerLoop.quit = true; }
 
 		// Writes a blank (black) PNG of the screen's size: nothing is drawn here.

@@ -24,7 +24,6 @@ namespace UnityEngine
 			if (held.Remove(k)) up.Add(k);
 		}
 		public static void Type(string text) { inputString = (inputString ?? "") + text; }
-		public static void SetAxis(string name, float value) { axes[name] = value; }
 
 		internal static void EndFrame()
 		{

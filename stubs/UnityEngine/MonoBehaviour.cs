@@ -10,9 +10,7 @@ namespace UnityEngine
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<Invocation> invokes = new List<Invocation>();
 
-		public bool useGUILayout = true;
 
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -21,7 +19,6 @@ namespace UnityEngine
 			object r = PlayerLoop.Invoke(this, methodName, value, value != null);
 			return r is IEnumerator ? StartCoroutine((IEnumerator)r, methodName) : null;
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		Coroutine StartCoroutine(IEnumerator routine, string methodName)
 		{

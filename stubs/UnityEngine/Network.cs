@@ -18,7 +18,6 @@ namespace UnityEngine
 
 	public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
 	public enum NetworkPeerType { Disconnected = 0, Server = 1, Client = 2, Connecting = 3 }
-	public enum NetworkStateSynchronization { Off = 0, ReliableDeltaCompressed = 1, Unreliable = 2 }
 
 	public struct NetworkPlayer
 	{
@@ -39,7 +38,6 @@ namespace UnityEngine
 
 		internal NetworkViewID(int id) { this.id = id; }
 
-		public static NetworkViewID unassigned { get { return new NetworkViewID(0); } }
 		public static bool operator ==(NetworkViewID a, NetworkViewID b) { return a.id == b.id; }
 		public static bool operator !=(NetworkViewID a, NetworkViewID b) { return a.id != b.id; }
 		public override bool Equals(object o) { return o is NetworkViewID && ((NetworkViewID)o).id == id; }
@@ -57,8 +55,6 @@ namespace UnityEngine
 	public class NetworkView : Behaviour
 	{
 		NetworkViewID id = Network.AllocateViewID();
-		public Component observed;
-		public NetworkStateSynchronization stateSynchronization = NetworkStateSynchronization.ReliableDeltaCompressed;
 		public int group;
 		internal NetworkPlayer ownerPlayer;
 
@@ -137,7 +133,6 @@ namespace UnityEngine
 		public static NetworkPlayer player { get { return new NetworkPlayer(0); } }
 		public static NetworkPlayer[] connections { get { return new NetworkPlayer[0]; } }
 		public static bool isMessageQueueRunning = true;
-		public static int sendRate = 15;
 		public static string natFacilitatorIP = "";
 		public static int natFacilitatorPort = 50005;
 
@@ -226,14 +221,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class HostData
-	{
-		public string gameName = "", comment = "", guid = "";
-		public string[] ip = new string[0];
-		public int port, connectedPlayers, playerLimit;
-		public bool useNat;
-	}
-
 	// The master server lists no host.
 	public static class MasterServer
 	{
@@ -242,23 +229,6 @@ namespace UnityEngine
 
 		public static void RegisterHost(string gameTypeName, string gameName) { }
 		public static void RegisterHost(string gameTypeName, string gameName, string comment) { }
-		public static void UnregisterHost() { }
-		public static void RequestHostList(string gameTypeName) { }
-		public static HostData[] PollHostList() { return new HostData[0]; }
-		public static void ClearHostList() { }
-	}
-
-	// What OnSerializeNetworkView reads or writes; no one sends it here.
-	public sealed class BitStream
-	{
-		public bool isWriting { get { return true; } }
-		public bool isReading { get { return false; } }
-
-		public void Serialize(ref bool value) { }
-		public void Serialize(ref int value) { }
-		public void Serialize(ref float value) { }
-		public void Serialize(ref Vector3 value) { }
-		public void Serialize(ref Quaternion value) { }
 	}
 
 	// No address answers a ping: done at once, time -1.

@@ -13,7 +13,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
-		public int GetInstanceID() { return id; }
 
 		public static bool operator ==(Object a, Object b)
 		{
@@ -35,7 +34,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object o) { Destroy(o, 0f); }
 		public static void Destroy(Object o, float t) { if (o) PlayerLoop.ScheduleDestroy(o, t); }
-		public static void DestroyImmediate(Object o) { if (o) PlayerLoop.DestroyNow(o); }
 
 		public static void DontDestroyOnLoad(Object o)
 		{

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 
 	[Flags]
 	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
@@ -146,18 +145,6 @@ namespace UnityEngine
 		public bool useGravity = true;
 		public float mass = 1f;
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-		public void AddForce(Vector3 force, ForceMode mode)
-		{
-			if (isKinematic) return;
-			switch (mode)
-			{
-				case ForceMode.Force: velocity += force / mass * Time.deltaTime; break;
-				case ForceMode.Acceleration: velocity += force * Time.deltaTime; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
-				case ForceMode.VelocityChange: velocity += force; break;
-			}
-		}
 		public void AddTorque(Vector3 torque)
 		{
 			if (isKinematic) return;
@@ -165,7 +152,7 @@ namespace UnityEngine
 		}
 		public void AddForceAtPosition(Vector3 force, Vector3 position)
 		{
-			AddForce(force);
+			if (!isKinematic) velocity += force / mass * Time.deltaTime;
 			AddTorque(Vector3.Cross(position - transform.position, force));
 		}
 

@@ -28,7 +28,6 @@ namespace UnityEngine
 			if (!scenes.ContainsKey(name)) sceneOrder.Add(name);
 			scenes[name] = builder;
 		}
-		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 		internal static int SceneIndex(string name) { return sceneOrder.IndexOf(name); }
 
 		internal static void Register(GameObject go) { objects.Add(go); }

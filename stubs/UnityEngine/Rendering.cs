@@ -85,24 +85,9 @@ namespace UnityEngine
 			pixels = new Color[width * height];
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			if (pixels.Length == 0) return Color.clear;
-			return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-		}
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 
 		// Bilinear between the four pixels around (u, v), in 0..1 texture space, wrapping as Unity's default Repeat.
-		public Color GetPixelBilinear(float u, float v)
-		{
-			if (pixels.Length == 0) return Color.clear;
-			float x = u * width - 0.5f, y = v * height - 0.5f;
-			int x0 = Mathf.FloorToInt(x), y0 = Mathf.FloorToInt(y);
-			float fx = x - x0, fy = y - y0;
-			Color a = Color.Lerp(Wrapped(x0, y0), Wrapped(x0 + 1, y0), fx);
-			Color b = Color.Lerp(Wrapped(x0, y0 + 1), Wrapped(x0 + 1, y0 + 1), fx);
-			return Color.Lerp(a, b, fy);
-		}
 
 		Color Wrapped(int x, int y)
 		{
@@ -111,11 +96,6 @@ namespace UnityEngine
 			return pixels[y * width + x];
 		}
 
-		public void SetPixel(int x, int y, Color c)
-		{
-			if (x >= 0 && x < width && y >= 0 && y < height) pixels[y * width + x] = c;
-		}
-		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
 		public void Apply() { }
 	}
 
@@ -142,6 +122,5 @@ namespace UnityEngine
 		public string text = "";
 		public Color color = Color.white;
 		public int fontSize;
-		public float characterSize = 1f;
 	}
 }

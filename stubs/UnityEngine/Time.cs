@@ -9,11 +9,7 @@ namespace UnityEngine
 
 		public static float time { get; private set; }
 		public static float deltaTime { get { return frame * scale; } }
-		public static float fixedDeltaTime { get { return frame; } set { } }
-		public static float unscaledDeltaTime { get { return frame; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelStart; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale
 		{

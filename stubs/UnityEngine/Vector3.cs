@@ -62,11 +62,6 @@ namespace UnityEngine
 		{
 			return v.sqrMagnitude > max * max ? v.normalized * max : v;
 		}
-		public static Vector3 Project(Vector3 v, Vector3 n)
-		{
-			float s = Dot(n, n);
-			return s < 1e-10f ? zero : n * Dot(v, n) / s;
-		}
 		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 velocity, float smoothTime)
 		{
 			return new Vector3(
