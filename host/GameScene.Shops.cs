@@ -20,7 +20,7 @@ static partial class GameScene
 		UpgradeShop(gameMgr, ui);
 		PauseMenu(gameMgr, ui);
 
-		UIText(ui.help.transform, "text", 0, 0, "HELP | MOVE W A S D, AIM WITH THE MOUSE | SHOOT LEFT CLICK, MELEE RIGHT CLICK | ROLL SPACE, RELOAD R, WEAPONS 1 2 3 | CHAT T, PAUSE ESCAPE");
+		UIText(ui.help.transform, "text", 0, 0, "HELP | MOVE W A S D, AIM WITH THE MOUSE | SHOOT LEFT CLICK, MELEE RIGHT CLICK | ROLL SPACE, RELOAD R, EXPLOSIVE E | CHAT T, PAUSE ESCAPE");
 		ui.help.SetActive(false);
 		GameObject sign = ShopStand("HelpSign", new Vector3(-4, 0, -4));
 		sign.tag = "help";
