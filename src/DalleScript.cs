@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//a lava floor tile: once armed (isOn), a player stepping on it makes it fall; over a fallen tile the lava burns
+//a lava floor tile: once armed (isOn), a player stepping on it makes it fall; over a fallen tile the lava kills
 public class DalleScript : MonoBehaviour {
 	//armed: the tile can fall
 	public bool isOn;
@@ -10,16 +10,12 @@ public class DalleScript : MonoBehaviour {
 	public float fallDelay = 1f;
 	public float fallDepth = 10f;
 	public float fallTime = 1f;
-	//the lava's damage to a player over a fallen tile, every lavaTick seconds
-	public int lavaDamage = 100;
-	public float lavaTick = 1f;
 
 	GameManager gameMgr;
 	Vector3 startPos;
 	//the tile's place on the floor
 	Bounds area;
 	bool falling = false;
-	float lastBurn = 0;
 
 	void Start(){
 		gameMgr = GameObject.Find("GameManager").GetComponent<GameManager>();
@@ -40,12 +36,12 @@ public class DalleScript : MonoBehaviour {
 			}
 		}
 
-		//each machine burns its own player, unless the magic floor covers the lava
-		if(felt && gameMgr.selfPlayer && !gameMgr.lavaMagicFloor.activeInHierarchy && Time.time - lastBurn > lavaTick){
-			CharController control = gameMgr.selfPlayer.GetComponent<CharController>();
-			if(!control.dead && OnTile(control.transform.position)){
-				lastBurn = Time.time;
-				control.DoDamage(control.transform.position, lavaDamage, transform.position, Network.player, false);
+		//the server kills the players over the lava, on their machines, unless the magic floor covers it
+		if(Network.isServer && felt && !gameMgr.lavaMagicFloor.activeInHierarchy){
+			foreach(GameObject player in gameMgr.AIplayerList){
+				if(player && !player.GetComponent<CharController>().dead && OnTile(player.transform.position)){
+					gameMgr.networkView.RPC("RemoteKill", player.networkView.owner);
+				}
 			}
 		}
 	}

@@ -154,6 +154,14 @@ public class BossTests : Play
 	}
 
 	[Fact]
+	public void The_lava_under_a_fallen_tile_kills_the_player()
+	{
+		Reach(6, 2);
+		Run("wait 2", "hold W 0.7", "hold S 0.7", "wait 1", "hold W 0.7", "wait 0.3");
+		Assert.True(Self.dead);
+	}
+
+	[Fact]
 	public void G16_the_Sheriffs_snipers_open_a_window_every_10_s_and_it_closes_once_the_sniper_is_dead()
 	{
 		Reach(5, 2);
