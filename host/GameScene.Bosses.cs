@@ -11,14 +11,10 @@ using UnityEngine;
 static partial class GameScene
 {
 	static GameManager bossGame;
-	static AIDialogUIFX bossSay;
 
 	static void Bosses(GameManager gm)
 	{
 		bossGame = gm;
-		GameObject say = Placeholders.Part("BossSay", null, true);
-		bossSay = say.AddComponent<AIDialogUIFX>();
-		bossSay.text = say.AddComponent<TextMesh>();
 		// the boss HP bar, hidden until a fight starts; the boss's title card
 		UIManager ui = gm.uimgr;
 		ui.bossName.transform.SetParent(ui.bossUI.transform, false);
@@ -54,7 +50,7 @@ static partial class GameScene
 		Level level = bossGame.levels[chapter - 1];
 		CheckPoint cp = Objective(level, level.checkpoints.Length + 1, CheckPoint.ObjectiveType.named, 1, name, nameFR, 0);
 		cp.transform.position = at;
-		cp.named = Spawner(cp, boss.name, new Vector3(0, 0, 12), boss.gameObject).gameObject;
+		cp.named = Spawner(cp.transform, boss.name, new Vector3(0, 0, 12), boss.gameObject).gameObject;
 		CheckPoint[] all = level.checkpoints;
 		Array.Resize(ref all, all.Length + 1);
 		all[all.Length - 1] = cp;
@@ -70,7 +66,7 @@ static partial class GameScene
 		ai.bossName = ai.bossNameFR = name;
 		ai.tag = title;
 		ai.introText = intro;
-		ai.aiSay = bossSay;
+		ai.aiSay = speech;
 		ai.oneliners = ai.onelinersFR = new TextAsset { text = string.Join("\n", lines) };
 		ai.weaponSetup.shootCadence = 2;
 		ai.weaponSetup.randomAimRange = 2;
@@ -95,7 +91,7 @@ static partial class GameScene
 		return e;
 	}
 
-	// Points of the arena (spawn points, props...), at offsets from it.
+	// Named points (name1, name2...: spawn points, waypoints, props...) at offsets from a place (an arena).
 	static GameObject[] Points(string name, Vector3 at, params Vector3[] offsets)
 	{
 		GameObject[] points = new GameObject[offsets.Length];
@@ -266,7 +262,7 @@ static partial class GameScene
 		}
 		bossGame.CavernDetonator = detonators;
 		GameObject cables = Placeholders.Part("Cables", null);
-		cables.AddComponent<Animation>().clip = new AnimationClip { name = "Cables_burn" };
+		Animated(new[] { cables }, "Cables_burn", false);
 		bossGame.CavernCables = Points("Cable", at, Row(8, new Vector3(1.5f, 0, 1), new Vector3(3, 0, 0)));
 		foreach (GameObject c in bossGame.CavernCables) c.transform.SetParent(cables.transform, true);
 		bossGame.CavernBoomFx = Points("BoomFx", at, Row(8, new Vector3(-10.5f, 0, 20), new Vector3(3, 0, 0)));
@@ -298,13 +294,7 @@ static partial class GameScene
 		for (int r = 0; r < rows; r++)
 			for (int c = 0; c < columns; c++)
 			{
-				GameObject t = Points(name, at, first + new Vector3(c * 2, 0, r * 2))[0];
-				t.name = name + (r * columns + c + 1);
-				t.AddComponent<NetworkView>();
-				t.AddComponent<AudioSource>().clip = new AudioClip();
-				BoxCollider box = t.AddComponent<BoxCollider>();
-				box.size = new Vector3(2, 1, 2);
-				box.center = new Vector3(0, -0.5f, 0);
+				GameObject t = Prop("Untagged", null, at + first + new Vector3(c * 2, 0, r * 2), new Vector3(2, 1, 2), name + (r * columns + c + 1), new Vector3(0, -0.5f, 0));
 				tiles[r * columns + c] = t.AddComponent<DalleScript>();
 			}
 		return tiles;
@@ -371,13 +361,7 @@ static partial class GameScene
 		Vector3 at = Arena(chapter);
 		SkelethalBossScript boss = Boss<SkelethalBossScript>("Skelethal", 10, "Lord of the bones", "Bones never die.", "Bones never die.");
 		boss.GetComponent<CharController>().AIextraLife = 9;
-		GameObject portal = Placeholders.Part("Portal", null, true);
-		portal.tag = "destructible";
-		portal.AddComponent<NetworkView>();
-		portal.AddComponent<AudioSource>().clip = new AudioClip();
-		BoxCollider box = portal.AddComponent<BoxCollider>();
-		box.size = new Vector3(2, 3, 0.5f);
-		box.center = new Vector3(0, 1.5f, 0);
+		GameObject portal = Prop("destructible", null, Vector3.zero, new Vector3(2, 3, 0.5f), "Portal", prefab: true);
 		Destructible d = portal.AddComponent<Destructible>();
 		d.hitPoints = 3;
 		d.spawnDelay = 15;
@@ -403,10 +387,8 @@ static partial class GameScene
 			ui = GetComponent<UIManager>();
 			gameMgr = GameObject.Find("GameManager").GetComponent<GameManager>();
 			full = ui.bossBar.transform.localScale.x;
-			bar = new GameObject("bar").AddComponent<TextMesh>();
-			bar.transform.SetParent(ui.bossUI.transform, false);
-			props = new GameObject("bossProps").AddComponent<TextMesh>();
-			props.transform.SetParent(transform, false);
+			bar = ScreenIcons.Text(ui.bossUI, "bar");
+			props = ScreenIcons.Text(gameObject, "bossProps");
 		}
 
 		void LateUpdate()

@@ -14,7 +14,6 @@ static partial class GameScene
 	static void Combat(GameManager gameMgr)
 	{
 		UIManager ui = gameMgr.uimgr;
-		if (!ui.cursorFX.GetComponent<ParticleSystem>()) ui.cursorFX.AddComponent<ParticleSystem>();
 		GameObject.Find("Main Camera").GetComponent<ScreenOverlay>().intensity = 0;
 		foreach (GameObject heart in ui.hpSlots) heart.SetActive(false);
 		ui.gameObject.AddComponent<ScreenIcons>();
@@ -34,7 +33,7 @@ static partial class GameScene
 		Transform forest = GameObject.Find("Terrain").transform.FindChild("Forest");
 		CheckPoint[] checkpoints = gameMgr.levels[0].checkpoints;
 		CoinChest chest = Prop("CoinChest", forest, new Vector3(-7, 0, 4), new Vector3(1.5f, 1, 1)).AddComponent<CoinChest>();
-		chest.gameObject.AddComponent<Animation>().clip = new AnimationClip { name = "chest_open" };
+		Animated(new[] { chest.gameObject }, "chest_open", false);
 		chest.coinPrefab = coin;
 		BombCrate bombs = Prop("bombCrate", forest, new Vector3(-7, 0, 8), new Vector3(1, 1, 1)).AddComponent<BombCrate>();
 		bombs.bombs = Placeholders.Part("bombs", bombs.transform);
@@ -54,9 +53,10 @@ static partial class GameScene
 		spawner.AddComponent<ExplosiveCrateSpawner>().ExplosiveCratePrefab = ExplosiveCrate();
 		Barrel(checkpoints[1].transform, new Vector3(3, 0, 21));
 
-		SpawnManager kidnapper = Encounter("Kidnapper", forest, new Vector3(-15, 0, 18), Talker(Enemy("Kidnapper", 3)));
+		SpawnManager kidnapper = Spawner(forest, "Kidnapper", new Vector3(-15, 0, 18), Talker(Enemy("Kidnapper", 3)));
 		kidnapper.spawnDistance = 12;
-		kidnapper.waypoints = new[] { Spot("KidnapperPath1", forest, new Vector3(-12, 0, 16)), Spot("KidnapperPath2", forest, new Vector3(-9, 0, 13)) };
+		kidnapper.waypoints = Array.ConvertAll(Points("KidnapperPath", Vector3.zero, new Vector3(-12, 0, 16), new Vector3(-9, 0, 13)), g => g.transform);
+		foreach (Transform waypoint in kidnapper.waypoints) waypoint.SetParent(forest, true);
 		kidnapper.manualTarget = damsel.transform;
 		GameObject outlaw = Talker(Enemy("Outlaw", 3));
 		MovementSetup roam = outlaw.GetComponent<AIControl>().movementSetup;
@@ -64,20 +64,12 @@ static partial class GameScene
 		roam.roamDistance = 6;
 		roam.roamDelayMin = 1;
 		roam.roamDelayMax = 3;
-		Encounter("Patrol", forest, new Vector3(-22, 0, 30), outlaw);
+		Spawner(forest, "Patrol", new Vector3(-22, 0, 30), outlaw);
 	}
-
-	static AIDialogUIFX speech;
 
 	// An enemy that may surrender and says a line on aggro now and then (a speech bubble on the UI camera).
 	static GameObject Talker(GameObject enemy)
 	{
-		if (!speech)
-		{
-			GameObject s = Placeholders.Part("Speech", null, true);
-			speech = s.AddComponent<AIDialogUIFX>();
-			speech.text = s.AddComponent<TextMesh>();
-		}
 		AIControl ai = enemy.GetComponent<AIControl>();
 		ai.surrender = true;
 		ai.aiSay = speech;
@@ -86,33 +78,26 @@ static partial class GameScene
 		return enemy;
 	}
 
-	// A solid box with its tag, sound and network view, standing on the ground.
-	static GameObject Prop(string tag, Transform zone, Vector3 at, Vector3 size)
+	// A solid box with its tag, sound and network view, named after its tag unless given a name; the box stands on the
+	// ground unless given its center; a template if `prefab`.
+	static GameObject Prop(string tag, Transform zone, Vector3 at, Vector3 size, string name = null, Vector3? center = null, bool prefab = false)
 	{
-		GameObject go = Placeholders.Part(tag, zone);
+		GameObject go = Placeholders.Part(name ?? tag, zone, prefab);
 		go.tag = tag;
 		go.transform.position = at;
 		go.AddComponent<NetworkView>();
 		go.AddComponent<AudioSource>().clip = new AudioClip();
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.size = size;
-		box.center = new Vector3(0, size.y / 2, 0);
+		box.center = center ?? new Vector3(0, size.y / 2, 0);
 		return go;
-	}
-
-	static Transform Spot(string name, Transform zone, Vector3 at)
-	{
-		Transform t = new GameObject(name).transform;
-		t.SetParent(zone, false);
-		t.position = at;
-		return t;
 	}
 
 	// The damsel's cage, opened by a kick.
 	static DonzelleCage Cage(Transform zone, Vector3 at)
 	{
 		DonzelleCage cage = Prop("donzelleCage", zone, at, new Vector3(3, 2, 3)).AddComponent<DonzelleCage>();
-		cage.gameObject.AddComponent<Animation>().clip = new AnimationClip { name = "cage_open" };
+		Animated(new[] { cage.gameObject }, "cage_open", false);
 		return cage;
 	}
 
@@ -131,12 +116,7 @@ static partial class GameScene
 	// A bottle on a post, at the height the shots fly (with its post, as wide as a shot's step in a frame).
 	static void Bottle(Transform zone, Vector3 at)
 	{
-		GameObject b = Placeholders.Part("bottle", zone);
-		b.tag = "bottle";
-		b.transform.position = at;
-		b.AddComponent<NetworkView>();
-		b.AddComponent<AudioSource>().clip = new AudioClip();
-		b.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.8f);
+		GameObject b = Prop("bottle", zone, at, new Vector3(0.8f, 0.8f, 0.8f), center: Vector3.zero);
 		ComboBottle bottle = b.AddComponent<ComboBottle>();
 		bottle.breakFX = Placeholders.Part("breakFX", b.transform).AddComponent<ParticleSystem>();
 	}
@@ -151,12 +131,10 @@ static partial class GameScene
 		{
 			volets[n + i] = Placeholders.Part("Shutter" + (i + 1), zone);
 			volets[n + i].transform.position = new Vector3(-10, 2, 20 + 2 * i);
-			volets[n + i].AddComponent<Animation>().clip = new AnimationClip { name = "Windows_anim_close" };
-			volets[n + i].AddComponent<AudioSource>().clip = new AudioClip();
 		}
+		Animated(new[] { volets[n], volets[n + 1] }, "Windows_anim_close");
 		gameMgr.Volets = volets;
-		ObjectToClick lever = Prop("ObjectToClick", zone, new Vector3(-7, 0, 21), new Vector3(0.5f, 1, 0.5f)).AddComponent<ObjectToClick>();
-		lever.name = "ShutterLever";
+		ObjectToClick lever = Prop("ObjectToClick", zone, new Vector3(-7, 0, 21), new Vector3(0.5f, 1, 0.5f), "ShutterLever").AddComponent<ObjectToClick>();
 		lever.target = gameMgr.gameObject;
 		lever.message = "toggleVolet";
 	}
@@ -249,16 +227,6 @@ static partial class GameScene
 		barrel.AddComponent<ExplosiveBarrel>().Tnt = charge;
 	}
 
-	// An encounter of the zone, outside the objectives: spawned when a player comes within its spawn distance.
-	static SpawnManager Encounter(string name, Transform zone, Vector3 at, params GameObject[] enemies)
-	{
-		SpawnManager sm = new GameObject(name).AddComponent<SpawnManager>();
-		sm.transform.SetParent(zone, false);
-		sm.transform.position = at;
-		sm.enemies = enemies;
-		return sm;
-	}
-
 	// What the screen shows that isn't a text, as texts the host prints. The HUD's icons: the hearts (and their
 	// low-HP pulse), the roll charges, the wanted stars, the terrain's zones in view, the bullets of the drawn weapon (full and empty), the red flash of the screen
 	// overlay when hit. The camera's view: where the player stands and faces once still (or rolls), and the
@@ -290,7 +258,8 @@ static partial class GameScene
 			sight = Text(view.gameObject, "sight");
 		}
 
-		static TextMesh Text(GameObject on, string name)
+		// A text the host prints, on that object.
+		internal static TextMesh Text(GameObject on, string name)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(on.transform, false);

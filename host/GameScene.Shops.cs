@@ -1,9 +1,10 @@
 // Scene "game", the shops and screens: the gunsmith in the level (Shop, ShopClicker, tag "ShopToClick"), the
 // counters of the item shop (ItemManager) and of the upgrade shop (ShopNavigation), their screens in the UI's shop
 // screen, the pause menu (EscNavigation and its pages), the help screen and the help sign (tag "help").
-// The UI stands in front of the UI camera: a point (x, y) of a screen is 10 units ahead of it.
-using System.Collections.Generic;
+// The UI stands in front of the UI camera: a point (x, y) of a screen is 10 units ahead of it. The menus' pages are
+// built as the menu's (MenewScene).
 using UnityEngine;
+using static MenewScene;
 
 static partial class GameScene
 {
@@ -13,6 +14,7 @@ static partial class GameScene
 	{
 		UIManager ui = gameMgr.uimgr;
 		uiRoot = ui.transform;
+		origin = uiRoot.position + new Vector3(0, 0, 10);
 		// The cursor of the shops and menus: its sparks on a click.
 		ui.cursorFX.AddComponent<ParticleSystem>();
 		Gunsmith(ui);
@@ -22,17 +24,14 @@ static partial class GameScene
 
 		UIText(ui.help.transform, "text", 0, 0, "HELP | MOVE W A S D, AIM WITH THE MOUSE | SHOOT LEFT CLICK, MELEE RIGHT CLICK | ROLL SPACE, RELOAD R, EXPLOSIVE E | CHAT T, PAUSE ESCAPE");
 		ui.help.SetActive(false);
-		GameObject sign = ShopStand("HelpSign", new Vector3(-4, 0, -4));
-		sign.tag = "help";
+		Prop("help", null, new Vector3(-4, 0, -4), new Vector3(1, 2, 1), "HelpSign");
 	}
 
 	// Chapter 1 starts at (0, 0, 0) facing +z: the gunsmith stands on the right, the item shop on the left, the
 	// upgrade shop behind, the help sign behind on the left.
 	static void Gunsmith(UIManager ui)
 	{
-		GameObject kiosk = ShopStand("Gunsmith", new Vector3(4, 0, 0));
-		kiosk.tag = "ShopToClick";
-		kiosk.AddComponent<AudioSource>();
+		GameObject kiosk = Prop("ShopToClick", null, new Vector3(4, 0, 0), new Vector3(1, 2, 1), "Gunsmith");
 		kiosk.AddComponent<ShopClicker>();
 		Shop shop = kiosk.AddComponent<Shop>();
 
@@ -85,7 +84,7 @@ static partial class GameScene
 		ItemManager items = gameMgr.GetComponent<ItemManager>();
 		Transform screen = UIPanel(ui.shopUI.transform, "ItemShop");
 		screen.gameObject.SetActive(false);
-		ShopStand("ItemShop", new Vector3(-4, 0, 0)).AddComponent<ShopCounter>().screen = screen.gameObject;
+		Prop("Untagged", null, new Vector3(-4, 0, 0), new Vector3(1, 2, 1), "ItemShop").AddComponent<ShopCounter>().screen = screen.gameObject;
 
 		items.cash = 1000;
 		items.UICam = ui.camera;
@@ -169,7 +168,7 @@ static partial class GameScene
 		screen.gameObject.AddComponent<AudioSource>();
 		ShopNavigation nav = screen.gameObject.AddComponent<ShopNavigation>();
 		gameMgr.shop = nav;
-		ShopStand("UpgradeShop", new Vector3(0, 0, -4)).AddComponent<ShopCounter>().screen = screen.gameObject;
+		Prop("Untagged", null, new Vector3(0, 0, -4), new Vector3(1, 2, 1), "UpgradeShop").AddComponent<ShopCounter>().screen = screen.gameObject;
 
 		nav.gameMgr = gameMgr;
 		nav.UICAM = ui.camera;
@@ -182,20 +181,20 @@ static partial class GameScene
 
 		MenuPage main = MenuPageOf(screen, "Shop", true), character = MenuPageOf(screen, "Character"), revolver = MenuPageOf(screen, "Revolver"),
 			rifle = MenuPageOf(screen, "Rifle"), shotgun = MenuPageOf(screen, "Shotgun");
-		MenuEntry(main, "Character", "CHARACTER", "PERSONNAGE", character, "SetCharTexture");
-		MenuEntry(main, "Revolver", "REVOLVER", "REVOLVER", revolver);
-		UpgradeItem(MenuEntry(main, "Rifle", "RIFLE", "FUSIL", rifle, "rifle"), "A rifle", 1, 200);
-		UpgradeItem(MenuEntry(main, "Shotgun", "SHOTGUN", "FUSIL A POMPE", shotgun, "shotgun"), "A shotgun", 1, 200);
-		MenuEntry(main, "Quit", "QUIT", "QUITTER", null, "QuitShop");
+		Element(main, "Character", L("CHARACTER", "PERSONNAGE"), character, "SetCharTexture");
+		Element(main, "Revolver", L("REVOLVER", "REVOLVER"), revolver);
+		UpgradeItem(Element(main, "Rifle", L("RIFLE", "FUSIL"), rifle, "rifle"), "A rifle", 1, 200);
+		UpgradeItem(Element(main, "Shotgun", L("SHOTGUN", "FUSIL A POMPE"), shotgun, "shotgun"), "A shotgun", 1, 200);
+		Element(main, "Quit", L("QUIT", "QUITTER"), null, "QuitShop");
 		UpgradeLevels(character, "char0", new[] { "RUN SPEED", "ROLL", "REVIVE" }, new[] { "VITESSE", "ROULADE", "RESURRECTION" });
 		UpgradeLevels(revolver, "guna0", new[] { "VELOCITY", "RELOAD", "RANGE" }, new[] { "VITESSE", "RECHARGE", "DISTANCE" });
-		UpgradeItem(MenuEntry(revolver, "Dual", "DUAL PISTOLS", "DEUX PISTOLETS", null, "guna04"), "Dual pistols", 1, 500);
+		UpgradeItem(Element(revolver, "Dual", L("DUAL PISTOLS", "DEUX PISTOLETS"), null, "guna04"), "Dual pistols", 1, 500);
 		UpgradeLevels(rifle, "gunb0", new[] { "DAMAGE", "RELOAD", "RANGE" }, new[] { "DEGATS", "RECHARGE", "DISTANCE" });
-		UpgradeItem(MenuEntry(rifle, "Pierce", "ARMOR PIERCING", "PERFORATION", null, "gunb04"), "Armor piercing", 1, 500);
+		UpgradeItem(Element(rifle, "Pierce", L("ARMOR PIERCING", "PERFORATION"), null, "gunb04"), "Armor piercing", 1, 500);
 		UpgradeLevels(shotgun, "gunc0", new[] { "CAPACITY", "PELLETS", "RANGE" }, new[] { "CAPACITE", "PLOMBS", "DISTANCE" });
-		UpgradeItem(MenuEntry(shotgun, "Slug", "SLUG", "BALLE", null, "gunc04"), "Slug rounds", 1, 500);
+		UpgradeItem(Element(shotgun, "Slug", L("SLUG", "BALLE"), null, "gunc04"), "Slug rounds", 1, 500);
 		foreach (MenuPage page in new[] { character, revolver, rifle, shotgun })
-			MenuEntry(page, "Back", "BACK", "RETOUR", main);
+			Element(page, "Back", L("BACK", "RETOUR"), main);
 		nav.menuPages = new[] { main, character, revolver, rifle, shotgun };
 		Placeholders.Fill(nav);
 	}
@@ -211,10 +210,7 @@ static partial class GameScene
 				levels[l] = en[i] + " " + (l + 1);
 				levelsFR[l] = fr[i] + " " + (l + 1);
 			}
-			MenuElement e = MenuEntry(page, en[i].Replace(" ", ""), "", "", null, function + (i + 1));
-			e.hOptions = levels;
-			e.hOptionsFR = levelsFR;
-			UpgradeItem(e, en[i], 10, 50);
+			UpgradeItem(Element(page, en[i].Replace(" ", ""), new[] { levels, levelsFR }, null, function + (i + 1)), en[i], 10, 50);
 		}
 	}
 
@@ -247,51 +243,43 @@ static partial class GameScene
 
 		MenuPage pause = MenuPageOf(menu.transform, "Pause", true), options = MenuPageOf(menu.transform, "Options"),
 			controls = MenuPageOf(menu.transform, "Controls"), pad = MenuPageOf(menu.transform, "Pad");
-		MenuEntry(pause, "Resume", "RESUME", "REPRENDRE", null, "Resume");
-		MenuEntry(pause, "Options", "OPTIONS", "OPTIONS", options);
-		MenuEntry(pause, "Controls", "CONTROLS", "CONTROLES", controls);
-		MenuEntry(pause, "Quit", "QUIT TO THE MENU", "RETOUR AU MENU", null, "QuitGame");
+		Element(pause, "Resume", L("RESUME", "REPRENDRE"), null, "Resume");
+		Element(pause, "Options", L("OPTIONS", "OPTIONS"), options);
+		Element(pause, "Controls", L("CONTROLS", "CONTROLES"), controls);
+		Element(pause, "Quit", L("QUIT TO THE MENU", "RETOUR AU MENU"), null, "QuitGame");
 
-		esc.resMenuElement = MenuEntry(options, "Resolution", "", "", null);
+		esc.resMenuElement = Element(options, "Resolution", L("", ""));
 		esc.resMenuElement.checkRes = true;
-		MenuChoice(options, "FullScreen", "SetFullScreen", 1, new[] { "WINDOWED", "FULL SCREEN" }, new[] { "FENETRE", "PLEIN ECRAN" }).checkFS = true;
-		MenuChoice(options, "Quality", "SetQualityA", 0, new[] { "QUALITY LOW", "QUALITY MEDIUM", "QUALITY HIGH" }, new[] { "QUALITE BASSE", "QUALITE MOYENNE", "QUALITE HAUTE" }).checkQuality = true;
-		MenuChoice(options, "Vsync", "SetVsync", 0, new[] { "VSYNC OFF", "VSYNC ON" }, new[] { "VSYNC OFF", "VSYNC ON" }).checkVsync = true;
-		MenuEntry(options, "Apply", "APPLY", "APPLIQUER", null, "ApplyGraphics");
-		MenuChoice(options, "Sound", "SetVolume", 5, MenuSteps("SOUND ", 0, 11), MenuSteps("SON ", 0, 11)).checkVolume = true;
-		MenuChoice(options, "Music", "SetMusic", 5, MenuSteps("MUSIC ", 0, 11), MenuSteps("MUSIQUE ", 0, 11)).checkMusic = true;
-		MenuChoice(options, "PadSensitivity", "SetPadSensitivy", 4, MenuSteps("PAD SENSITIVITY ", 1, 9), MenuSteps("SENSIBILITE PAD ", 1, 9)).checkPadSensitivity = true;
-		MenuEntry(options, "Back", "BACK", "RETOUR", pause);
+		Option(options, "FullScreen", "SetFullScreen", 1, new[] { "WINDOWED", "FULL SCREEN" }, new[] { "FENETRE", "PLEIN ECRAN" }).checkFS = true;
+		Option(options, "Quality", "SetQualityA", 0, new[] { "QUALITY LOW", "QUALITY MEDIUM", "QUALITY HIGH" }, new[] { "QUALITE BASSE", "QUALITE MOYENNE", "QUALITE HAUTE" }).checkQuality = true;
+		Option(options, "Vsync", "SetVsync", 0, new[] { "VSYNC OFF", "VSYNC ON" }, new[] { "VSYNC OFF", "VSYNC ON" }).checkVsync = true;
+		Element(options, "Apply", L("APPLY", "APPLIQUER"), null, "ApplyGraphics");
+		Option(options, "Sound", "SetVolume", 5, Range("SOUND ", 0, 11), Range("SON ", 0, 11)).checkVolume = true;
+		Option(options, "Music", "SetMusic", 5, Range("MUSIC ", 0, 11), Range("MUSIQUE ", 0, 11)).checkMusic = true;
+		Option(options, "PadSensitivity", "SetPadSensitivy", 4, Range("PAD SENSITIVITY ", 1, 10), Range("SENSIBILITE PAD ", 1, 10)).checkPadSensitivity = true;
+		Element(options, "Back", L("BACK", "RETOUR"), pause);
 
-		foreach (string k in new[] { "up", "down", "left", "right", "draw", "roll", "w1", "w2", "w3", "potion1", "reload", "shoot", "melee", "mirroraim" })
+		foreach (string k in keyNames)
 		{
-			MenuElement key = MenuEntry(controls, "k_" + k, null, null, null, "ListenInput");
+			MenuElement key = Element(controls, "k_" + k, new string[0][], null, "ListenInput");
 			key.isKey = true;
 			key.prefString = "k_" + k;
 			UIText(key.transform, "action", -5, key.transform.position.y - uiRoot.position.y, k.ToUpper());
 		}
-		MenuEntry(controls, "Reset", "RESET", "REINITIALISER", null, "ResetKeyboard");
-		MenuEntry(controls, "Pad", "GAMEPAD", "MANETTE", pad, "upPad");
-		MenuEntry(controls, "Back", "BACK", "RETOUR", pause, "SetControl");
+		Element(controls, "Reset", L("RESET", "REINITIALISER"), null, "ResetKeyboard");
+		Element(controls, "Pad", L("GAMEPAD", "MANETTE"), pad, "upPad");
+		Element(controls, "Back", L("BACK", "RETOUR"), pause, "SetControl");
 
-		string[] binds = { "Fire", "Melee", "Roll", "Bomb" };
-		esc.padElem = new MenuElement[binds.Length];
-		for (int i = 0; i < binds.Length; i++)
+		esc.padElem = new MenuElement[padBinds.Length];
+		for (int i = 0; i < padBinds.Length; i++)
 		{
-			esc.padElem[i] = MenuEntry(pad, binds[i], null, null, null, "Bind" + binds[i]);
-			UIText(esc.padElem[i].transform, "action", -5, esc.padElem[i].transform.position.y - uiRoot.position.y, binds[i].ToUpper());
+			esc.padElem[i] = Element(pad, padBinds[i], new string[0][], null, "Bind" + padBinds[i]);
+			UIText(esc.padElem[i].transform, "action", -5, esc.padElem[i].transform.position.y - uiRoot.position.y, padBinds[i].ToUpper());
 		}
-		MenuEntry(pad, "Reset", "RESET", "REINITIALISER", null, "ResetPad");
-		MenuEntry(pad, "Back", "BACK", "RETOUR", controls, "SetControl");
+		Element(pad, "Reset", L("RESET", "REINITIALISER"), null, "ResetPad");
+		Element(pad, "Back", L("BACK", "RETOUR"), controls, "SetControl");
 		esc.menuPages = new[] { pause, options, controls, pad };
 		Placeholders.Fill(esc);
-	}
-
-	static string[] MenuSteps(string label, int from, int n)
-	{
-		string[] r = new string[n];
-		for (int i = 0; i < n; i++) r[i] = label + (from + i);
-		return r;
 	}
 
 	// A page of a menu, shown by its navigation (the first one at the start).
@@ -303,36 +291,6 @@ static partial class GameScene
 		MenuPage page = go.AddComponent<MenuPage>();
 		page.menuElements = new MenuElement[0];
 		return page;
-	}
-
-	// An entry of a page, stacked under the page's other entries, as in the menu: its text, its box, "<" and ">".
-	static MenuElement MenuEntry(MenuPage page, string name, string en, string fr, MenuPage onClick, string click = "", string arrow = "")
-	{
-		float y = 4.5f - page.menuElements.Length * 0.55f;
-		GameObject go = UIBox(UISpot(page.transform, name, 0, y).gameObject, 5, 0.5f);
-		go.AddComponent<AudioSource>();
-		MenuElement e = go.AddComponent<MenuElement>();
-		e.text = go.AddComponent<TextMesh>();
-		e.hOptions = en == null ? new string[0] : new[] { en };
-		e.hOptionsFR = fr == null ? new string[0] : new[] { fr };
-		e.pageOnClick = onClick;
-		e.functionOnClick = click;
-		e.functionOnArrow = arrow;
-		e.leftArrow = UIBox(UISpot(go.transform, "<", 0, y).gameObject, 0.4f, 0.5f);
-		e.rightArrow = UIBox(UISpot(go.transform, ">", 0, y).gameObject, 0.4f, 0.5f);
-		List<MenuElement> list = new List<MenuElement>(page.menuElements);
-		list.Add(e);
-		page.menuElements = list.ToArray();
-		return e;
-	}
-
-	static MenuElement MenuChoice(MenuPage page, string name, string arrow, int start, string[] en, string[] fr)
-	{
-		MenuElement e = MenuEntry(page, name, null, null, null, "", arrow);
-		e.hOptions = en;
-		e.hOptionsFR = fr;
-		e.defautHoptions = start;
-		return e;
 	}
 
 	// A screen of the UI (a child of the shop screen or of a menu).
@@ -380,16 +338,5 @@ static partial class GameScene
 			parts[i].SetActive(false);
 		}
 		return parts;
-	}
-
-	// A counter of the level (a solid box the player walks up to and hits).
-	static GameObject ShopStand(string name, Vector3 at)
-	{
-		GameObject go = Placeholders.Part(name, null);
-		go.transform.position = at;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = new Vector3(1, 2, 1);
-		box.center = new Vector3(0, 1, 0);
-		return go;
 	}
 }

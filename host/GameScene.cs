@@ -50,7 +50,6 @@ static partial class GameScene
 		ui.scoreDisplay = UIPart<ScoreDisplay>("Score", ui);
 		ui.bossIntro = UIPart<BossIntro>("BossIntro", ui);
 		ui.bossIntro.gameObject.SetActive(false);
-		ui.dialog = UIPart<Dialog>("Dialog", ui);
 		ui.coinFXPrefab = Prefab<CoinUIFX>("CoinFX");
 		ui.scoreUIFXPrefab = Prefab<ScoreUIFX>("ScoreFX");
 		ui.comboUIFXPrefab = Prefab<ComboUIFX>("ComboFX");
@@ -152,14 +151,16 @@ static partial class GameScene
 	static CheckPoint Kill(CheckPoint cp, float ahead)
 	{
 		for (int i = 1; i <= cp.objectiveParam; i++)
-			Spawner(cp, "checkpoint" + i, new Vector3(i * 6 - 9, 0, ahead), bandit);
+			Spawner(cp.transform, "checkpoint" + i, new Vector3(i * 6 - 9, 0, ahead), bandit);
 		return cp;
 	}
 
-	static SpawnManager Spawner(CheckPoint cp, string name, Vector3 offset, params GameObject[] enemies)
+	// A spawn manager of a checkpoint (its enemies come as the checkpoint starts) or of a zone (outside the objectives:
+	// they come when a player comes within its spawn distance), at an offset from it.
+	static SpawnManager Spawner(Transform parent, string name, Vector3 offset, params GameObject[] enemies)
 	{
 		SpawnManager sm = new GameObject(name).AddComponent<SpawnManager>();
-		sm.transform.parent = cp.transform;
+		sm.transform.SetParent(parent, false);
 		sm.transform.localPosition = offset;
 		sm.enemies = enemies;
 		return sm;
@@ -186,12 +187,14 @@ static partial class GameScene
 	{
 		GameObject leader = Enemy("Leader", 6);
 		leader.GetComponent<AIControl>().bossName = "Big Jim";
-		cp.named = Spawner(cp, "Leader", new Vector3(0, 0, 25), leader).gameObject;
+		cp.named = Spawner(cp.transform, "Leader", new Vector3(0, 0, 25), leader).gameObject;
 		return cp;
 	}
 
 	static Shot bullet, rifle, pellet, melee, explosive;
 	static GameObject coin, bandit;
+	// The speech bubble (on the UI camera) of the enemies and bosses that say lines.
+	static AIDialogUIFX speech;
 
 	// A shot template: a small trigger box that flies.
 	static Shot ShotPrefab(string name)
@@ -205,7 +208,6 @@ static partial class GameScene
 		s.mesh = Placeholders.Part("mesh", g.transform);
 		s.speed = 20;
 		s.isRevolver = true;
-		s.damage = 1;
 		return s;
 	}
 
@@ -236,6 +238,9 @@ static partial class GameScene
 		coin.isPrefab = true;
 		coin.tag = "coin";
 		coin.AddComponent<BoxCollider>().isTrigger = true;
+		GameObject say = Placeholders.Part("Speech", null, true);
+		speech = say.AddComponent<AIDialogUIFX>();
+		speech.text = say.AddComponent<TextMesh>();
 		bandit = Enemy("Bandit", 3);
 	}
 
@@ -266,13 +271,8 @@ static partial class GameScene
 		Character(e).baseHP = hp;
 		Placeholders.Fill(e.AddComponent<Outliner>(), "mesh", 1);
 		AIControl ai = e.AddComponent<AIControl>();
-		ai.weaponSetup.weaponToUse = WeaponSetup.WeaponToUse.revolver;
-		ai.weaponSetup.ammo = 6;
 		ai.weaponSetup.shootCadence = 1.5f;
-		ai.weaponSetup.reloadTime = 2;
-		ai.movementSetup.AggroDistance = 15;
 		ai.movementSetup.ContactDistance = 6;
-		ai.movementSetup.maxCampDistance = 30;
 		ai.DepopPlayerDistance = 60;
 		e.GetComponent<NavMeshAgent>().speed = 3;
 		return e;
@@ -335,9 +335,8 @@ static partial class GameScene
 		if (!PlayerPrefs.HasKey("k_up"))
 		{
 			KeyCode[] codes = (KeyCode[])Enum.GetValues(typeof(KeyCode));
-			string[] prefs = { "k_up", "k_down", "k_left", "k_right", "k_draw", "k_roll", "k_w1", "k_w2", "k_w3", "k_potion1", "k_reload", "k_shoot", "k_melee", "k_mirroraim" };
 			KeyCode[] keys = { KeyCode.W, KeyCode.S, KeyCode.A, KeyCode.D, KeyCode.E, KeyCode.Space, KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.Alpha3, KeyCode.F, KeyCode.R, KeyCode.Mouse0, KeyCode.Mouse1, KeyCode.LeftShift };
-			for (int i = 0; i < prefs.Length; i++) PlayerPrefs.SetInt(prefs[i], Array.IndexOf(codes, keys[i]));
+			for (int i = 0; i < keys.Length; i++) PlayerPrefs.SetInt("k_" + MenewScene.keyNames[i], Array.IndexOf(codes, keys[i]));
 		}
 		if (!PlayerPrefs.HasKey("padSensitivity")) PlayerPrefs.SetInt("padSensitivity", 5);
 		if (!GameObject.Find("GameParams"))

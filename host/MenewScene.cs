@@ -1,17 +1,22 @@
 // Scene "menew": the game's menu of pages (MenuNavigation, MenuElement, MenuPage), its camera, music and the
 // persistent GameParams object; art is a blank placeholder.
-using System.Collections.Generic;
+// Its page builders serve the game's pause menu and upgrade shop too (GameScene.Shops).
+using System;
 using UnityEngine;
 
 static class MenewScene
 {
-	static readonly Dictionary<MenuPage, List<MenuElement>> elements = new Dictionary<MenuPage, List<MenuElement>>();
-	static Material blank;
+	// The keys of the controls pages (PlayerPrefs "k_" + name) and the pad's binds, in their pages' order.
+	internal static readonly string[] keyNames = { "up", "down", "left", "right", "draw", "roll", "w1", "w2", "w3", "potion1", "reload", "shoot", "melee", "mirroraim" };
+	internal static readonly string[] padBinds = { "Fire", "Melee", "Roll", "Bomb" };
+
+	// Where the menu being built stands: the first entry of a page 4.5 above it. The menu's is the origin (its camera
+	// 10 behind); the game's stands 10 ahead of the UI camera.
+	internal static Vector3 origin;
 
 	public static void Build()
 	{
-		elements.Clear();
-		blank = new Material();
+		origin = Vector3.zero;
 		GameObject paramsObject = new GameObject("GameParams", typeof(AudioSource));
 		paramsObject.audio.clip = new AudioClip();
 		paramsObject.audio.loop = true;
@@ -28,7 +33,7 @@ static class MenewScene
 
 		nav.menudecor = new GameObject("Decor");
 		GameObject logo = Child(nav.menudecor, "Logo", Vector3.up * 5);
-		logo.AddComponent<MeshRenderer>().sharedMaterial = blank;
+		logo.AddComponent<MeshRenderer>().sharedMaterial = Placeholders.blank;
 		logo.AddComponent<MatLangSwapper>().frMat = new Material { name = "logo_fr" };
 		Child(nav.menudecor, "Backdrop", Vector3.forward * 5).AddComponent<BoxCollider>().size = new Vector3(40, 30, 0.1f);
 		nav.loadingPage = Child(null, "LoadingPage", Vector3.zero);
@@ -99,8 +104,7 @@ static class MenewScene
 		lang.functionOnClick = "SetLang";
 		Element(options, "Back", L("BACK", "RETOUR"), main);
 
-		string[] keys = { "up", "down", "left", "right", "draw", "roll", "w1", "w2", "w3", "potion1", "reload", "shoot", "melee", "mirroraim" };
-		foreach (string k in keys)
+		foreach (string k in keyNames)
 		{
 			MenuElement key = Element(controls, "k_" + k, new string[0][], null, "ListenInput");
 			key.isKey = true;
@@ -111,10 +115,9 @@ static class MenewScene
 		Element(controls, "Pad", L("GAMEPAD", "MANETTE"), pad, "upPad");
 		Element(controls, "Back", L("BACK", "RETOUR"), main);
 
-		string[] binds = { "Fire", "Melee", "Roll", "Bomb" };
-		nav.padElem = new MenuElement[binds.Length];
-		for (int i = 0; i < binds.Length; i++)
-			Caption(nav.padElem[i] = Element(pad, binds[i], new string[0][], null, "Bind" + binds[i]), binds[i].ToUpper());
+		nav.padElem = new MenuElement[padBinds.Length];
+		for (int i = 0; i < padBinds.Length; i++)
+			Caption(nav.padElem[i] = Element(pad, padBinds[i], new string[0][], null, "Bind" + padBinds[i]), padBinds[i].ToUpper());
 		Element(pad, "Reset", L("RESET", "REINITIALISER"), null, "ResetPad");
 		Element(pad, "Back", L("BACK", "RETOUR"), controls);
 
@@ -128,17 +131,15 @@ static class MenewScene
 			nav.hiScores[i].SetActive(false);
 		}
 
-		nav.menuPages = new List<MenuPage>(elements.Keys).ToArray();
-		foreach (KeyValuePair<MenuPage, List<MenuElement>> kv in elements)
-		{
-			kv.Key.menuElements = kv.Value.ToArray();
-			kv.Key.gameObject.SetActive(kv.Key == main);
-		}
+		nav.menuPages = new[] { main, solo, coop, host, join, options, controls, pad, scores };
+		foreach (MenuPage page in nav.menuPages) page.gameObject.SetActive(page == main);
 	}
 
-	static string[][] L(string en, string fr) { return new[] { new[] { en }, new[] { fr } }; }
+	// An entry's labels: English, French.
+	internal static string[][] L(string en, string fr) { return new[] { new[] { en }, new[] { fr } }; }
 	static string[] OnOff(string label) { return new[] { label + "OFF", label + "ON" }; }
-	static string[] Range(string label, int from, int to)
+	// The labels of the numbers from..to-1.
+	internal static string[] Range(string label, int from, int to)
 	{
 		string[] r = new string[to - from];
 		for (int i = 0; i < r.Length; i++) r[i] = label + (from + i);
@@ -153,20 +154,15 @@ static class MenewScene
 		return go;
 	}
 
-	static MenuPage Page(string name)
-	{
-		MenuPage page = new GameObject(name).AddComponent<MenuPage>();
-		elements[page] = new List<MenuElement>();
-		return page;
-	}
+	static MenuPage Page(string name) { return new GameObject(name).AddComponent<MenuPage>(); }
 
 	// An entry of a page: its text, its box, the "<" and ">" arrows, stacked under the page's other entries.
-	static MenuElement Element(MenuPage page, string name, string[][] labels, MenuPage onClick = null, string click = "", string arrow = "")
+	internal static MenuElement Element(MenuPage page, string name, string[][] labels, MenuPage onClick = null, string click = "", string arrow = "")
 	{
-		List<MenuElement> list = elements[page];
-		GameObject go = Child(page.gameObject, name, new Vector3(0, 4.5f - list.Count * 0.55f, 0));
+		MenuElement[] entries = page.menuElements;
+		GameObject go = Child(page.gameObject, name, origin + new Vector3(0, 4.5f - entries.Length * 0.55f, 0));
 		go.AddComponent<BoxCollider>().size = new Vector3(5, 0.5f, 0.2f);
-		go.AddComponent<MeshRenderer>().sharedMaterial = blank;
+		go.AddComponent<MeshRenderer>().sharedMaterial = Placeholders.blank;
 		go.AddComponent<AudioSource>();
 		MenuElement e = go.AddComponent<MenuElement>();
 		e.text = go.AddComponent<TextMesh>();
@@ -179,11 +175,14 @@ static class MenewScene
 		e.rightArrow = Child(go, ">", go.transform.position);
 		e.leftArrow.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.5f, 0.2f);
 		e.rightArrow.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.5f, 0.2f);
-		list.Add(e);
+		Array.Resize(ref entries, entries.Length + 1);
+		entries[entries.Length - 1] = e;
+		page.menuElements = entries;
 		return e;
 	}
 
-	static MenuElement Option(MenuPage page, string name, string arrow, int start, string[] en, string[] fr)
+	// An entry whose arrows choose among its labels, from `start`.
+	internal static MenuElement Option(MenuPage page, string name, string arrow, int start, string[] en, string[] fr)
 	{
 		MenuElement e = Element(page, name, new[] { en, fr }, null, "", arrow);
 		e.defautHoptions = start;

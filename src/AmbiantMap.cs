@@ -17,13 +17,10 @@ public class AmbiantMap : MonoBehaviour {
 			colors = ambiantMap.GetPixels();
 		}
 
-		Vector3 pos = Camera.main.transform.position;
-		int x = Mathf.FloorToInt(pos.x + offSet.x);
-		int y = Mathf.FloorToInt(pos.z + offSet.y);
-		int index = 256 * (y - 1) + x;
-		if (index >= 0 && index < colors.Length)
+		Color c;
+		if (DirectionalLightMap.Sample(colors, offSet, out c))
 		{
-			RenderSettings.ambientLight = Color.Lerp(RenderSettings.ambientLight, colors[index], Time.deltaTime);
+			RenderSettings.ambientLight = Color.Lerp(RenderSettings.ambientLight, c, Time.deltaTime);
 		}
 	}
 }

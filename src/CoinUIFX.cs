@@ -12,9 +12,7 @@ public class CoinUIFX : MonoBehaviour {
 	public void Init(Vector3 worldPos, int coins, Camera uiCamera) {
 		Vector3 cashPos = uiCamera.GetComponent<UIManager>().cashText.transform.position;
 		//the pick-up's place on the screen, at the cash counter's depth
-		Vector3 screenPos = Camera.main.WorldToScreenPoint(worldPos);
-		screenPos.z = uiCamera.WorldToScreenPoint(cashPos).z;
-		transform.position = uiCamera.ScreenToWorldPoint(screenPos);
+		transform.position = ScoreUIFX.OnHUD(worldPos, cashPos, uiCamera);
 
 		for(int i = 0; i < coins; i++) {
 			GameObject c = Instantiate(coinPrefab, transform.position + Random.insideUnitSphere * 0.2f, coinPrefab.transform.rotation) as GameObject;

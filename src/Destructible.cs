@@ -24,10 +24,7 @@ public class Destructible : MonoBehaviour {
 		while(true){
 			yield return new WaitForSeconds(spawnDelay);
 			if(spawnManager && spawnManager.SpawnedEnemy.Count < maxEnemies){
-				GameObject g = Network.Instantiate(addPrefab, transform.position + transform.forward * 2, transform.rotation, 0) as GameObject;
-				g.GetComponent<CharController>().spawnManager = spawnManager;
-				g.GetComponent<CharController>().isAddCreature = true;
-				spawnManager.SpawnedEnemy.Add(g);
+				spawnManager.Add(addPrefab, transform.position + transform.forward * 2, transform.rotation).GetComponent<CharController>().isAddCreature = true;
 			}
 		}
 	}

@@ -22,19 +22,24 @@ public class DirectionalLightMap : MonoBehaviour {
 			colors = dLightMap.GetPixels();
 		}
 
-		Vector3 pos = Camera.main.transform.position;
-		int x = Mathf.FloorToInt(pos.x + offSet.x);
-		int y = Mathf.FloorToInt(pos.z + offSet.y);
-		int index = 256 * (y - 1) + x;
-		if (index >= 0 && index < colors.Length)
+		Color c;
+		if (Sample(colors, offSet, out c))
 		{
-			light.color = Color.Lerp(light.color, colors[index], Time.deltaTime);
+			light.color = Color.Lerp(light.color, c, Time.deltaTime);
 		}
 
 		if (clouds)
 		{
 			transform.position += new Vector3(cloudSpeed.x, 0, cloudSpeed.y) * Time.deltaTime;
 		}
+	}
+
+	//the map's pixel under the camera, read as FogMap reads its map; false off the map
+	public static bool Sample(Color[] colors, Vector2 offSet, out Color c) {
+		Vector3 pos = Camera.main.transform.position;
+		int index = 256 * (Mathf.FloorToInt(pos.z + offSet.y) - 1) + Mathf.FloorToInt(pos.x + offSet.x);
+		c = index >= 0 && index < colors.Length ? colors[index] : Color.black;
+		return index >= 0 && index < colors.Length;
 	}
 
 	public void EnableCloud() {

@@ -62,7 +62,8 @@ public class NetworkManager : MonoBehaviour {
 		gameMgr.LostGameServer();
 	}
 
-	//no player exists yet, so GameManager.LostGameServer can't run: the same message and way back to the menu
+	//no player exists yet, so GameManager.LostGameServer (which reads him) can't run: the failure shows in
+	//connectInfo, and a key goes back to the menu as it does
 	void OnFailedToConnect(NetworkConnectionError error) {
 		Debug.Log("Could not connect to server: " + error);
 		gameMgr.uimgr.connectInfo.text = "Could not connect to server\nPress any key to continue";

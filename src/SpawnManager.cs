@@ -71,14 +71,20 @@ public class SpawnManager : MonoBehaviour {
 				point = spawnPoints[i % spawnPoints.Length];
 			}
 
-			GameObject o = Network.Instantiate(enemies[i], point.position, point.rotation, 0) as GameObject;
-			o.GetComponent<CharController>().spawnManager = this;
-			SpawnedEnemy.Add(o);
+			Add(enemies[i], point.position, point.rotation);
 		}
 
 		if(waypoints.Length > 0 || manualTarget){
 			StartCoroutine(GiveOrders(new List<GameObject>(SpawnedEnemy)));
 		}
+	}
+
+	//server: one more enemy of this encounter
+	public GameObject Add(GameObject prefab, Vector3 position, Quaternion rotation) {
+		GameObject o = Network.Instantiate(prefab, position, rotation, 0) as GameObject;
+		o.GetComponent<CharController>().spawnManager = this;
+		SpawnedEnemy.Add(o);
+		return o;
 	}
 
 	//once the enemies have started (AIControl.Start draws the weapon and makes them idle): the walk, the target

@@ -70,7 +70,6 @@ namespace UnityEngine
 			s.playing = true;
 			return true;
 		}
-		public void CrossFade(string name) { Play(name); }
 		public void Stop()
 		{
 			foreach (AnimationState s in states.Values) { s.playing = false; s.time = 0f; }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag(string t) { return go.tag == t; }
 		// Unity 4's obsolete shortcut for its GameObject's active state.
 		public bool active { get { return go.active; } set { go.active = value; } }
 
@@ -28,8 +27,6 @@ namespace UnityEngine
 		public void SendMessage(string method) { go.SendMessage(method); }
 		public void SendMessage(string method, object value) { go.SendMessage(method, value); }
 		public void SendMessage(string method, object value, SendMessageOptions options) { go.SendMessage(method, value, options); }
-		public void BroadcastMessage(string method) { go.BroadcastMessage(method); }
-		public void BroadcastMessage(string method, object value) { go.BroadcastMessage(method, value); }
 
 		public Renderer renderer { get { return go.renderer; } }
 		public AudioSource audio { get { return go.audio; } }
@@ -39,7 +36,6 @@ namespace UnityEngine
 		public Animation animation { get { return go.animation; } }
 		public Collider collider { get { return go.collider; } }
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
-		public ParticleSystem particleSystem { get { return go.particleSystem; } }
 
 		// The engine's own work for this part, once a frame while its object is active (movement, playback).
 		internal virtual void Tick() { }

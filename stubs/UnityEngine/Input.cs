@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Input: a keyboard, mouse and typed-text device that the host and the tests drive.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +8,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
-		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static Vector3 mousePosition;
 		public static string inputString { get; private set; }
@@ -34,7 +32,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			held.Clear(); down.Clear(); up.Clear(); axes.Clear();
+			held.Clear(); down.Clear(); up.Clear();
 			inputString = "";
 			mousePosition = Vector3.zero;
 		}
@@ -42,28 +40,16 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode k) { return held.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return up.Contains(k); }
-		public static bool GetKey(string k) { return GetKey(Parse(k)); }
-		public static bool GetKeyDown(string k) { return GetKeyDown(Parse(k)); }
 		public static bool GetMouseButton(int b) { return GetKey(KeyCode.Mouse0 + b); }
 		public static bool GetMouseButtonDown(int b) { return GetKeyDown(KeyCode.Mouse0 + b); }
 		public static bool GetMouseButtonUp(int b) { return GetKeyUp(KeyCode.Mouse0 + b); }
 		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 
-		public static float GetAxis(string name)
-		{
-			float v;
-			return axes.TryGetValue(name, out v) ? v : 0f;
-		}
+		// No joystick is plugged in through the Input Manager (the stand-in pad is InControl's): no axis moves.
+		public static float GetAxis(string name) { return 0f; }
 		public static bool GetButtonDown(string name) { return false; }
 		public static string[] GetJoystickNames() { return new string[0]; }
 
-		static KeyCode Parse(string k)
-		{
-			string n = k.Replace(" ", "");
-			if (n.Length == 1 && char.IsDigit(n[0])) n = "Alpha" + n;
-			KeyCode code;
-			return Enum.TryParse(n, true, out code) ? code : KeyCode.None;
-		}
 	}
 }

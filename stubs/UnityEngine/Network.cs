@@ -45,13 +45,6 @@ namespace UnityEngine
 		public override string ToString() { return "AllocatedID: " + id; }
 	}
 
-	public struct NetworkMessageInfo
-	{
-		public NetworkPlayer sender;
-		public NetworkView networkView;
-		public double timestamp;
-	}
-
 	public class NetworkView : Behaviour
 	{
 		NetworkViewID id = Network.AllocateViewID();
@@ -84,10 +77,6 @@ namespace UnityEngine
 		void Run(string name, object[] args)
 		{
 			args = args ?? new object[0];
-			NetworkMessageInfo info = new NetworkMessageInfo();
-			info.sender = Network.player;
-			info.networkView = this;
-			info.timestamp = Time.realtimeSinceStartup;
 			bool received = false;
 			foreach (Component c in go.components.ToArray())
 			{
@@ -95,29 +84,21 @@ namespace UnityEngine
 				MethodInfo m = Find(c.GetType(), name, args.Length);
 				if (m == null) continue;
 				received = true;
-				object[] a = args;
-				if (m.GetParameters().Length == args.Length + 1)
-				{
-					a = new object[args.Length + 1];
-					args.CopyTo(a, 0);
-					a[args.Length] = info;
-				}
-				try { m.Invoke(c, a); }
+				try { m.Invoke(c, args); }
 				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 				catch (ArgumentException e) { Debug.LogException(e); }
 			}
 			if (!received) Debug.LogError("RPC call failed because the function '" + name + "' does not exist in any script attached to '" + go.name + "'");
 		}
 
-		// The [RPC] method of that name taking those arguments, or those and a trailing NetworkMessageInfo.
+		// The [RPC] method of that name taking that many arguments.
 		static MethodInfo Find(Type t, string name, int args)
 		{
 			for (Type k = t; k != null && k != typeof(MonoBehaviour); k = k.BaseType)
 				foreach (MethodInfo m in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (m.Name != name || !m.IsDefined(typeof(RPCAttribute), true)) continue;
-					ParameterInfo[] p = m.GetParameters();
-					if (p.Length == args || (p.Length == args + 1 && p[args].ParameterType == typeof(NetworkMessageInfo))) return m;
+					if (m.GetParameters().Length == args) return m;
 				}
 			return null;
 		}
@@ -131,7 +112,6 @@ namespace UnityEngine
 		public static bool isServer { get { return peerType == NetworkPeerType.Server; } }
 		public static bool isClient { get { return peerType == NetworkPeerType.Client; } }
 		public static NetworkPlayer player { get { return new NetworkPlayer(0); } }
-		public static NetworkPlayer[] connections { get { return new NetworkPlayer[0]; } }
 		public static bool isMessageQueueRunning = true;
 		public static string natFacilitatorIP = "";
 		public static int natFacilitatorPort = 50005;
@@ -191,7 +171,7 @@ namespace UnityEngine
 		// No RPC is buffered here: there is nothing to remove.
 		public static void RemoveRPCs(NetworkViewID viewID) { }
 		public static void RemoveRPCs(NetworkPlayer player) { }
-		// No other player is ever here: there is nothing of theirs to destroy.
+		// No other player's objects are ever here: there is nothing of theirs to destroy.
 		public static void DestroyPlayerObjects(NetworkPlayer player) { }
 
 		// The far side of the loopback, which the tests drive: a player joins this server, or leaves it.
@@ -228,7 +208,6 @@ namespace UnityEngine
 		public static int port = 23466;
 
 		public static void RegisterHost(string gameTypeName, string gameName) { }
-		public static void RegisterHost(string gameTypeName, string gameName, string comment) { }
 	}
 
 	// No address answers a ping: done at once, time -1.

@@ -19,13 +19,10 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
-	// The argument of OnCollisionEnter: the other collider and how fast the two met.
+	// The argument of OnCollisionEnter: the other collider.
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 relativeVelocity { get; internal set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public class Collider : Component
@@ -213,14 +210,6 @@ namespace UnityEngine
 		}
 
 		// The colliders whose box reaches within radius of the position, on the layers of the mask.
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, -1); }
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
-		{
-			List<Collider> l = new List<Collider>();
-			foreach (Collider c in Colliders())
-				if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.SqrDistance(position) <= radius * radius) l.Add(c);
-			return l.ToArray();
-		}
 
 		// A solid (not trigger) collider outside self's hierarchy whose box overlaps this box (touching is not overlapping); or null.
 		internal static Collider Solid(Collider self, Bounds box)
@@ -270,12 +259,9 @@ namespace UnityEngine
 				}
 				else if (ra != null || rb != null)
 				{
-					Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
 					Collision ca = new Collision(), cb = new Collision();
 					ca.collider = b;
-					ca.relativeVelocity = vb - va;
 					cb.collider = a;
-					cb.relativeVelocity = va - vb;
 					Send(a, "OnCollisionEnter", ca);
 					Send(b, "OnCollisionEnter", cb);
 				}

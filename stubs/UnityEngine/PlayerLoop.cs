@@ -17,11 +17,9 @@ namespace UnityEngine
 		static readonly List<Action> endOfFrame = new List<Action>();
 		static string nextScene;
 
-		public static string loadedScene { get; private set; }
 		public static bool quit { get; internal set; }
 		public static event Action<string> SceneLoaded;
 		// Components the game or a test adds whose Awake is deferred until they are all in place.
-		internal static bool building { get { return pending != null; } }
 
 		public static void RegisterScene(string name, Action builder)
 		{
@@ -92,7 +90,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		internal static bool Responds(Component c, string method) { return Find(c.GetType(), method, 0) != null || Find(c.GetType(), method, 1) != null; }
 
 		// Calls a method named by a string, whatever its visibility, as Unity does; logs what it throws.
 		internal static object Invoke(Component c, string method, object arg, bool hasArg)
@@ -205,8 +202,6 @@ namespace UnityEngine
 				if (!go.destroyed && !go.isPrefab && go.transform.parent == null && !go.dontDestroy) DestroyNow(go);
 			foreach (GameObject go in objects.ToArray())
 				if (go.isPrefab && !go.dontDestroy) DestroyNow(go);
-			loadedScene = name;
-			Time.LevelLoaded();
 			if (SceneLoaded != null) SceneLoaded(name);
 			Action builder;
 			if (!scenes.TryGetValue(name, out builder))
@@ -288,7 +283,6 @@ namespace UnityEngine
 			Network.Reset();
 			Physics.Reset();
 			nextScene = null;
-			loadedScene = null;
 			quit = false;
 			Time.Reset();
 			Random.seed = 1;

@@ -66,7 +66,6 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
 
 	public class Texture : Object
 	{
@@ -86,17 +85,6 @@ namespace UnityEngine
 		}
 
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-
-		// Bilinear between the four pixels around (u, v), in 0..1 texture space, wrapping as Unity's default Repeat.
-
-		Color Wrapped(int x, int y)
-		{
-			x %= width; if (x < 0) x += width;
-			y %= height; if (y < 0) y += height;
-			return pixels[y * width + x];
-		}
-
-		public void Apply() { }
 	}
 
 	public class RenderTexture : Texture { }

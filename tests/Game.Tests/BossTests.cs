@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Steamworks;
 using UnityEngine;
 using Xunit;
 
@@ -19,11 +18,7 @@ public class BossTests : Play
 	{
 		this.chapter = chapter;
 		this.checkpoint = checkpoint;
-		host.Load("game");
-		GameParams p = GameObject.Find("GameParams").GetComponent<GameParams>();
-		p.chapterStart = chapter;
-		p.checkPointStart = checkpoint;
-		p.custoHeart = hearts;
+		LoadGame(p => { p.chapterStart = chapter; p.checkPointStart = checkpoint; p.custoHeart = hearts; });
 		Run("wait 3.2");
 		boss = Game.currentBossScript.GetComponent<CharController>();
 	}
@@ -47,9 +42,7 @@ public class BossTests : Play
 		Assert.Equal(checkpoint + 1, Game.levels[chapter - 1].GetCurrentCheckpointIndex());
 	}
 
-	static bool Achieved(string id) { bool got; SteamUserStats.GetAchievement(id, out got); return got; }
-
-	bool Said(string line) { return Shown("BossSay(Clone): " + line).Length > 0; }
+	bool Said(string line) { return Shown("Speech(Clone): " + line).Length > 0; }
 
 	[Theory]
 	[InlineData(2, 1, "Executioner", "The rope... waits...", null)]

@@ -11,17 +11,6 @@ public class CombatTests : Play
 	CharController[] Named(string name) { return Object.FindObjectsOfType<CharController>().Where(c => c.name == name + "(Clone)").ToArray(); }
 	int Coins { get { return Object.FindObjectsOfType<GameObject>().Count(g => g.tag == "coin"); } }
 
-	// Fires at the living enemies of that name until none is left or the time is out.
-	void ShootDown(string name, float seconds = 15)
-	{
-		for (float t = 0; t < seconds; t += 0.4f)
-		{
-			CharController e = Named(name).FirstOrDefault(c => !c.dead);
-			if (e == null) return;
-			Run(Aim(e.transform.position), new[] { "click left", "wait 0.2" });
-		}
-	}
-
 	[Fact]
 	public void G2_the_keys_move_the_player_the_mouse_aims_space_rolls_and_shift_turns_him_to_the_aim()
 	{
@@ -47,8 +36,7 @@ public class CombatTests : Play
 	public void With_a_camera_angle_of_the_custom_rules_W_still_moves_the_player_up_the_screen(int angle)
 	{
 		host.Load("menew");
-		Run(new[] { "wait 0.5" }, Times(2, "key DownArrow"), Times(2, "key Return"), Times(7, "key DownArrow"), Times(angle, "key RightArrow"),
-			Times(8, "key DownArrow"), new[] { "key Return", "wait 9" });
+		Run(Wait, Down(2), Enter, Enter, Down(7), Right(angle), Down(8), Enter, new[] { "wait 9" });
 		Vector3 from = Self.transform.position;
 		Run("hold W 0.5");
 		Vector3 up = Camera.main.transform.forward;
@@ -61,7 +49,7 @@ public class CombatTests : Play
 	{
 		StartGame(null, 1.2f);
 		Run("hold W 2", "wait 1");
-		ShootDown("Bandit");
+		ShootEnemies(15, c => c.name == "Bandit(Clone)");
 		Assert.All(Named("Bandit"), b => Assert.True(b.dead));
 		Assert.NotEmpty(Shown("UI/revolverAmmo/bullets: ▮▮▮▮▮▯"));
 		Run("wait 2", "click left", "key R", "wait 1");
@@ -117,7 +105,7 @@ public class CombatTests : Play
 		Marker marker = Named("Bandit")[0].markerScript;
 		Assert.True(marker.GetComponent<Projector>().enabled);
 		Assert.InRange(Vector3.Distance(Self.transform.position + Vector3.up * 6, marker.transform.position), 0, 0.3f);
-		ShootDown("Bandit");
+		ShootEnemies(15, c => c.name == "Bandit(Clone)");
 		Assert.Equal(6, Coins + Game.cash / 5);
 		Assert.NotEmpty(Shown("UI/Score: 100"));
 		Assert.NotEmpty(Shown("UI/comboText: 2"));
@@ -157,11 +145,11 @@ public class CombatTests : Play
 		Assert.Single(Shown("UI/potion1: 2"));
 	}
 
+	// Short of a kill (the kill: the next test).
 	[Theory]
-	[InlineData(1, 0, 2, false, 0)]
-	[InlineData(3, 0, 0, true, 3)]
-	[InlineData(3, 1, 3, false, 0)]
-	public void Damage_takes_hit_points_an_extra_life_refills_them_and_the_last_one_kills_and_drops_the_coins(int damage, int extraLives, int left, bool dead, int coins)
+	[InlineData(1, 0, 2)]
+	[InlineData(3, 1, 3)]
+	public void Damage_takes_hit_points_and_an_extra_life_refills_them(int damage, int extraLives, int left)
 	{
 		StartGame(null, 1.2f);
 		Run("hold W 1.2");
@@ -169,14 +157,15 @@ public class CombatTests : Play
 		bandit.AIextraLife = extraLives;
 		bandit.DoDamage(bandit.transform.position, damage, Self.transform.position, Network.player, false, playerID: 1);
 		Run("wait 0.1");
-		Assert.Equal(new object[] { left, dead, coins, dead ? 100 : 0 }, new object[] { bandit.hitPoints, bandit.dead, Coins, Score.GetScore() });
+		Assert.Equal(new object[] { left, false, 0, 0 }, new object[] { bandit.hitPoints, bandit.dead, Coins, Score.GetScore() });
 	}
 
-	// Each coin is worth 5$ (10$ when lucky); a bandit drops 3 times the money drop of the custom rules.
+	// The last hit point lost kills the bandit: 100 points, and he drops 3 times the money drop of the custom rules in
+	// coins, each worth 5$ (10$ when lucky).
 	[Theory]
 	[InlineData(1, false, 15)]
 	[InlineData(2, true, 60)]
-	public void A_killed_bandit_drops_coins_that_the_player_picks_up(int moneyDrop, bool lucky, int cash)
+	public void The_last_hit_point_kills_the_bandit_who_scores_and_drops_coins_that_the_player_picks_up(int moneyDrop, bool lucky, int cash)
 	{
 		StartGame(null, 1.2f);
 		Game.gameParams.custoMoneyDrop = moneyDrop;
@@ -185,6 +174,7 @@ public class CombatTests : Play
 		CharController bandit = Named("Bandit")[0];
 		bandit.DoDamage(bandit.transform.position, 3, Self.transform.position, Network.player, false, playerID: 1);
 		Run("wait 0.1");
+		Assert.Equal(new object[] { 0, true, 3 * moneyDrop, 100 }, new object[] { bandit.hitPoints, bandit.dead, Coins, Score.GetScore() });
 		foreach (GameObject coin in Object.FindObjectsOfType<GameObject>().Where(g => g.tag == "coin")) coin.transform.position = Self.transform.position;
 		Run("wait 0.1");
 		Assert.Equal(cash, Game.cash);

@@ -17,7 +17,7 @@ public class CoopTests : Play
 		Run("wait 0.1");
 		Assert.Equal(2, Game.nHumanPlaying);
 		Network.Leave(friend);
-		Run("wait 0.1", "key N", "wait 1", "key N", "wait 1", "key N", "wait 1", "key N", "wait 8");
+		Run(new[] { "wait 0.1" }, Checkpoints(4), new[] { "wait 7" });
 		Assert.Equal(1, Game.nHumanPlaying);
 		Assert.Single(Game.multiScoresToDisplay);
 		Assert.NotEmpty(Shown("UI/multiScoreTitle: The Forest STANDINGS"));
@@ -94,12 +94,10 @@ public class CoopTests : Play
 	public void G19_a_finished_chapter_sets_its_steam_stat_and_achievement()
 	{
 		StartGame();
-		Run("key N", "wait 1", "key N", "wait 1", "key N", "wait 1", "key N", "wait 2");
-		bool achieved;
-		SteamUserStats.GetAchievement("ACH_LEVEL_1", out achieved);
+		Run(Checkpoints(4), new[] { "wait 1" });
 		int unlocked;
 		SteamUserStats.GetStat("chapter_unlocked_normal", out unlocked);
-		Assert.True(achieved);
+		Assert.True(Achieved("ACH_LEVEL_1"));
 		Assert.Equal(2, unlocked);
 	}
 }

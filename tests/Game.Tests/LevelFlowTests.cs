@@ -70,7 +70,7 @@ public class LevelFlowTests : Play
 	public void G8_the_results_show_the_chapter_unlocks_and_a_key_starts_the_next()
 	{
 		Start();
-		Run("key N", "wait 1", "key N", "wait 1", "key N", "wait 1", "key N", "wait 7");
+		Run(Checkpoints(4), new[] { "wait 6" });
 		foreach (string label in new[] { "SCORE", "DEATH", "HIGHEST x", "TIME", "MONEY", "ACCURACY", "BEST SCORE", "BEST TIME" })
 			Assert.Single(Shown(": " + label), l => l.Contains("endLevelScoreLabels"));
 		Assert.Equal(2, PlayerPrefs.GetInt("chapter_unlocked_normal"));
@@ -84,7 +84,7 @@ public class LevelFlowTests : Play
 	public void G8_after_the_last_chapter_the_credits_roll_then_the_menu_comes_back()
 	{
 		Start(8);
-		Run("key N", "wait 1", "key N", "wait 1", "key N", "wait 7", "key Space", "wait 120");
+		Run(Checkpoints(3), new[] { "wait 6", "key Space", "wait 120" });
 		Assert.Single(Shown("UI/credit2: ALEX MORIN"));
 		Assert.Equal(1, PlayerPrefs.GetInt("hardUnlock"));
 		Assert.Equal(0, PlayerPrefs.GetInt("saveLevel"));
@@ -99,9 +99,8 @@ public class LevelFlowTests : Play
 	public void A_chapter_unlocks_the_next_for_its_difficulty_only_once(int diff, int unlocked, string key, int expected)
 	{
 		PlayerPrefs.SetInt(key, unlocked);
-		host.Load("game");
-		GameObject.Find("GameParams").GetComponent<GameParams>().diff = diff;
-		Run("wait 3.6", "key Space", "wait 0.5", "key N", "wait 1", "key N", "wait 1", "key N", "wait 1", "key N", "wait 2");
+		StartGame(p => p.diff = diff, 0.5f);
+		Run(Checkpoints(4), new[] { "wait 1" });
 		Assert.Equal(expected, PlayerPrefs.GetInt(key));
 	}
 }

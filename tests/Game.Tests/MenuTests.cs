@@ -7,13 +7,6 @@ using Xunit;
 // Down selects the first entry of a page.
 public class MenuTests : Play
 {
-	static readonly string[] Wait = { "wait 0.5" };
-	static string[] Down(int n) { return Times(n, "key DownArrow"); }
-	static string[] Right(int n) { return Times(n, "key RightArrow"); }
-	static readonly string[] Enter = { "key Return" };
-
-	GameParams Params { get { return GameObject.Find("GameParams").GetComponent<GameParams>(); } }
-
 	[Fact]
 	public void M1_the_menu_opens_on_its_first_page_with_its_music()
 	{
@@ -172,8 +165,6 @@ public class MenuTests : Play
 		Assert.Equal(KeyCode.W, Key("k_up"));
 		Assert.EndsWith("k_up: W", Shown("k_up:").Last());
 	}
-
-	static KeyCode Key(string pref) { return ((KeyCode[])System.Enum.GetValues(typeof(KeyCode)))[PlayerPrefs.GetInt(pref)]; }
 
 	[Fact]
 	public void M10_a_pad_button_is_rebound_and_reset_restores_the_bumpers()

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,12 +6,8 @@ using Xunit;
 // home: Solo 640 460, Multi 640 400, Options 640 340. Key L: the flythrough (scene "trav").
 public class OldMenuTests : Play
 {
-	static readonly string[] Wait = { "wait 0.5" };
 	static string[] Click(int x, int y) { return new[] { "mouse " + x + " " + y, "click left" }; }
 	static readonly string[] Solo = Click(640, 460), Multi = Click(640, 400), Options = Click(640, 340), Start = Click(840, 200);
-
-	GameParams Params { get { return GameObject.Find("GameParams").GetComponent<GameParams>(); } }
-	static int Index(KeyCode k) { return Array.IndexOf(Enum.GetValues(typeof(KeyCode)), k); }
 
 	[Fact]
 	public void M13_solo_start_loads_the_loading_scene_with_difficulty_and_name()
@@ -80,7 +75,7 @@ public class OldMenuTests : Play
 		Run(Wait, Options, Click(640, 200), Click(440, 600), new[] { "key Z" }, Click(640, 120),
 			Click(560, 348), Click(560, 276), Click(840, 348), Click(920, 468), Click(640, 140), Click(560, 468), Click(560, 420));
 		Assert.Single(Shown("Controls/Up: Z"));
-		Assert.Equal(Index(KeyCode.Z), PlayerPrefs.GetInt("k_up"));
+		Assert.Equal(KeyCode.Z, Key("k_up"));
 		Assert.Equal(2, PlayerPrefs.GetInt("QualityIndex"));
 		Assert.Equal(2, QualitySettings.GetQualityLevel());
 		Assert.True(Camera.main.GetComponent<AntialiasingAsPostEffect>().enabled);
@@ -98,10 +93,10 @@ public class OldMenuTests : Play
 	{
 		host.Load("menu");
 		Run(Wait, Options, Click(640, 200), Click(440, 600), new[] { "key Escape" });
-		Assert.Equal(Index(KeyCode.W), PlayerPrefs.GetInt("k_up"));
+		Assert.Equal(KeyCode.W, Key("k_up"));
 		Assert.Equal(2, Shown("Controls/Up: W").Length);
 		Run(Click(440, 600), new[] { "key S" });
-		Assert.Equal(Index(KeyCode.S), PlayerPrefs.GetInt("k_up"));
+		Assert.Equal(KeyCode.S, Key("k_up"));
 		Assert.Equal(Color.red, GameObject.Find("Controls/Down").GetComponent<TextMesh>().color);
 	}
 

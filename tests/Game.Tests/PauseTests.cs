@@ -8,10 +8,6 @@ using Xunit;
 // options; controls = the 14 keys, reset, gamepad, back; pad), the help, the screenshots and the chat.
 public class PauseTests : Play
 {
-
-	static string[] Down(int n) { return Times(n, "key DownArrow"); }
-	static readonly string[] Enter = { "key Return" };
-
 	[Fact]
 	public void G12_escape_opens_and_closes_the_pause_menu_whose_quit_leads_to_the_menu()
 	{

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Steamworks;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,20 @@ public abstract class Play : IDisposable
 	protected static string[] Times(int n, string command) { return Enumerable.Repeat(command, n).ToArray(); }
 	protected void Run(params string[][] groups) { host.Run(groups.SelectMany(g => g)); }
 
+	// Menu steps: the menu's first half second, Down, Right, Return.
+	protected static readonly string[] Wait = { "wait 0.5" };
+	protected static string[] Down(int n) { return Times(n, "key DownArrow"); }
+	protected static string[] Right(int n) { return Times(n, "key RightArrow"); }
+	protected static readonly string[] Enter = { "key Return" };
+
+	// The GameParams object (the menu's settings for the game).
+	protected GameParams Params { get { return GameObject.Find("GameParams").GetComponent<GameParams>(); } }
+
+	// The key that a PlayerPrefs key ("k_up") holds (its index among the KeyCodes).
+	protected static KeyCode Key(string pref) { return ((KeyCode[])Enum.GetValues(typeof(KeyCode)))[PlayerPrefs.GetInt(pref)]; }
+
+	protected static bool Achieved(string id) { bool got; SteamUserStats.GetAchievement(id, out got); return got; }
+
 	// Scene "game": its GameManager, the local player.
 	protected GameManager Game { get { return GameObject.Find("GameManager").GetComponent<GameManager>(); } }
 	protected CharController Self { get { return Game.selfPlayer.GetComponent<CharController>(); } }
@@ -48,6 +63,9 @@ public abstract class Play : IDisposable
 		Run("wait 3.6", "key Space", "wait " + after.ToString(System.Globalization.CultureInfo.InvariantCulture));
 	}
 
+	// Scene "game": completes n checkpoints with N, a second apart.
+	protected static string[] Checkpoints(int n) { return Enumerable.Repeat(new[] { "key N", "wait 1" }, n).SelectMany(c => c).ToArray(); }
+
 	// The mouse on that point of the ground.
 	protected static string[] Aim(Vector3 ground)
 	{
@@ -55,7 +73,8 @@ public abstract class Play : IDisposable
 		return new[] { "mouse " + (int)s.x + " " + (int)s.y, "wait 0.1" };
 	}
 
-	// Fires at the living enemies (those that `which` picks), in turn, until none is left or the time is out.
+	// Fires at the living enemies (those that `which` picks; the mouse on their feet), in turn, until none is left or the
+	// time is out.
 	protected void ShootEnemies(float seconds, Func<CharController, bool> which = null)
 	{
 		for (float t = 0; t < seconds; t += 0.4f)
@@ -63,7 +82,7 @@ public abstract class Play : IDisposable
 			CharController e = UnityEngine.Object.FindObjectsOfType<AIControl>().Select(a => a.GetComponent<CharController>())
 				.FirstOrDefault(c => !c.dead && (which == null || which(c)));
 			if (e == null) return;
-			Run(Aim(e.transform.position + Vector3.up), new[] { "click left", "wait 0.23" });
+			Run(Aim(e.transform.position), new[] { "click left", "wait 0.23" });
 		}
 	}
 
