@@ -38,8 +38,9 @@ public class DirectionalLightMap : MonoBehaviour {
 	public static bool Sample(Color[] colors, Vector2 offSet, out Color c) {
 		Vector3 pos = Camera.main.transform.position;
 		int index = 256 * (Mathf.FloorToInt(pos.z + offSet.y) - 1) + Mathf.FloorToInt(pos.x + offSet.x);
-		c = index >= 0 && index < colors.Length ? colors[index] : Color.black;
-		return index >= 0 && index < colors.Length;
+		bool onMap = index >= 0 && index < colors.Length;
+		c = onMap ? colors[index] : Color.black;
+		return onMap;
 	}
 
 	public void EnableCloud() {
