@@ -164,7 +164,7 @@ static partial class GameScene
 		boss.popPrefab = bandit;
 		bossGame.farmvillianSpawns = Points("ChickenSpawn", at, Row(6, new Vector3(-7.5f, 0, 18), new Vector3(3, 0, 0)));
 		bossGame.farmvillianCages = Animated(Points("Cage", at, Row(6, new Vector3(-7.5f, 0, 18), new Vector3(3, 0, 0))), "Cage_open");
-		bossGame.farmvillianwhitespawns = Points("BanditSpawn", at, Row(8, new Vector3(-10.5f, 0, 22), new Vector3(3, 0, 0)));
+		bossGame.farmvillianwhitespawns = Points("BanditSpawn", at, Row(8, new Vector3(-10.5f, 0, 10), new Vector3(3, 0, 0)));
 		BossCheckpoint(chapter, at, boss, "Kill the Farmer", "Tuez le fermier");
 	}
 
@@ -199,7 +199,7 @@ static partial class GameScene
 		crank.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
 		crank.SetActive(false);
 		bossGame.Manivelle = crank;
-		bossGame.GeneralBlueAddSpawns = Points("BlueSpawn", at, new Vector3(-10, 0, 25), new Vector3(0, 0, 28), new Vector3(10, 0, 25));
+		bossGame.GeneralBlueAddSpawns = Points("BlueSpawn", at, new Vector3(-8, 0, 10), new Vector3(0, 0, 13), new Vector3(8, 0, 10));
 		BossCheckpoint(chapter, at, boss, "Kill General Blue", "Tuez le General Blue");
 	}
 

@@ -281,8 +281,16 @@ static partial class GameScene
 	// The player: a template that GameManager instantiates through the network.
 	static GameObject Player()
 	{
-		GameObject p = new GameObject("Player", typeof(NetworkView), typeof(Animator));
+		GameObject p = new GameObject("Player", typeof(NetworkView), typeof(Animator), typeof(AudioSource));
 		p.isPrefab = true;
+		// The skeleton's chain down to the head, which BIG HEADS scales.
+		Transform bone = p.transform;
+		foreach (string b in new[] { "", " Pelvis", " Spine", " Spine1", " Spine2", " Spine3", " Neck", " Head" })
+		{
+			Transform child = new GameObject("Bip001" + b).transform;
+			child.SetParent(bone, false);
+			bone = child;
+		}
 		p.AddComponent<CharacterController>().center = new Vector3(0, 1, 0);
 		Character(p);
 		p.AddComponent<PlayerSkills>();

@@ -175,6 +175,9 @@ static class MenewScene
 		e.rightArrow = Child(go, ">", go.transform.position);
 		e.leftArrow.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.5f, 0.2f);
 		e.rightArrow.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.5f, 0.2f);
+		// setLabel switches the arrows of an entry with labels; one without has none
+		e.leftArrow.SetActive(labels.Length > 0);
+		e.rightArrow.SetActive(labels.Length > 0);
 		Array.Resize(ref entries, entries.Length + 1);
 		entries[entries.Length - 1] = e;
 		page.menuElements = entries;
@@ -198,7 +201,7 @@ static class MenewScene
 
 	static MenuElement Difficulty(MenuPage page, string name, string arrow)
 	{
-		MenuElement e = Option(page, name, arrow, 1, new[] { "EASY", "NORMAL", "HARD" }, new[] { "FACILE", "NORMAL", "DIFFICILE" });
+		MenuElement e = Option(page, name, arrow, 0, new[] { "EASY", "NORMAL", "HARD" }, new[] { "FACILE", "NORMAL", "DIFFICILE" });
 		e.checkHardAvailability = true;
 		return e;
 	}

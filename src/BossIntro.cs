@@ -16,6 +16,10 @@ public class BossIntro : MonoBehaviour {
 		nameText.text = bossName;
 		tagText.text = tag;
 		introText.text = intro;
+		//the previous card is fading out: its hide is cancelled and this one fades in
+		if(gameObject.activeInHierarchy && !running) {
+			OnEnable();
+		}
 		gameObject.SetActive(true);
 	}
 

@@ -262,16 +262,16 @@ public class CharController : MonoBehaviour {
 		if(canNotDie && newHp < 1){
 			newHp = 1;
 		}
+		//an extra life: back to full, never reported as 0
+		if(newHp < 1 && !dead && AIextraLife > 0){
+			AIextraLife--;
+			newHp = baseHP;
+		}
 		if(bossAIScript){
 			bossAIScript.HpLoss(newHp);
 		}
 		SetHp(newHp);
 		if(hitPoints > 0 || dead){
-			return;
-		}
-		if(AIextraLife > 0){
-			AIextraLife--;
-			SetHp(baseHP);
 			return;
 		}
 		if(gameMgr.gameParams && gameMgr.gameParams.custoBulletKinetic == 1){

@@ -96,7 +96,7 @@ public class CheckPoint : MonoBehaviour {
 
 		if(objective == ObjectiveType.time){
 			//the clock stops while the game doesn't run (intro, boss intro)
-			if(!gameMgr.gameIsRunning || gameMgr.paused){
+			if(!gameMgr.selfPlayer || !gameMgr.selfPlayer.GetComponent<PlayerControl>().gameIsRunning || gameMgr.paused){
 				startTime += Time.deltaTime;
 			}
 			if(Network.isServer && Time.time - startTime >= objectiveParam){

@@ -767,12 +767,12 @@ public class Menu : MonoBehaviour {
             {
                 gameParams.chapterStart = chapterPage + 1;
                 gameParams.checkPointStart = 0;
-                gameParams.playerName = nameToEdit;
 
 				if (nameToEdit != string.Empty)
                     PlayerPrefs.SetString("name", nameToEdit);
                 else
                     nameToEdit = PlayerPrefs.GetString("name");
+                gameParams.playerName = nameToEdit;
 
                 Application.LoadLevel("loading");
             }

@@ -42,6 +42,9 @@ public class BossTests : Play
 		Assert.Equal(checkpoint + 1, Game.levels[chapter - 1].GetCurrentCheckpointIndex());
 	}
 
+	// The adds stand within their aggro distance of the player, so they join the fight.
+	void AddsInReach() { Assert.All(Adds(), a => Assert.InRange(Vector3.Distance(a.transform.position, Self.transform.position), 0, a.GetComponent<AIControl>().movementSetup.AggroDistance)); }
+
 	bool Said(string line) { return Shown("Speech(Clone): " + line).Length > 0; }
 
 	[Theory]
@@ -101,9 +104,10 @@ public class BossTests : Play
 		Assert.Equal(20, boss.hitPoints);
 		Run("click right", "wait 1.1");
 		Assert.Equal(4, Adds().Count);
+		AddsInReach();
 		Assert.Equal(2.8f - 0.44f, Game.GeneralBlueFlag.transform.localPosition.y, 3);
 		KillAdds();
-		for (int i = 1; i < 10; i++) Run("click right", "wait 1.1");
+		for (int i = 1; i < 10; i++) { Run("click right", "wait 1.1"); KillAdds(); }
 		Assert.False(Game.Manivelle.activeSelf);
 		Assert.True(Said("The flag is down! Charge!"));
 		Hit(boss, 20);
@@ -117,6 +121,7 @@ public class BossTests : Play
 		Hit(boss, 10);
 		Assert.False(boss.dead);
 		Assert.Equal(10, boss.hitPoints);
+		Assert.True(Game.uimgr.bossUI.activeSelf);
 		Run("wait 1.2");
 		foreach (Destructible portal in Object.FindObjectsOfType<Destructible>().OrderBy(d => d.transform.position.x).ToArray())
 		{
@@ -265,6 +270,7 @@ public class BossTests : Play
 	{
 		Reach(3, 1);
 		Assert.Equal(4, Adds().Count(a => a.name == "Bandit(Clone)"));
+		AddsInReach();
 		CharController chicken = Adds().First(a => a.name == "StuffedChicken(Clone)");
 		Hit(chicken, 100);
 		Assert.False(chicken.dead);

@@ -86,6 +86,7 @@ public class CombatTests : Play
 		Random.seed = seed;
 		Run("click left");
 		Assert.True(Self.anim.GetCurrentAnimatorStateInfo(1).IsName("stuck"));
+		Assert.DoesNotContain(host.lines, l => l.Contains("Exception"));
 		Assert.Equal(6, Self.weaponList[0].currentAmmo);
 		Run(Times(19, "click left"));
 		Assert.Equal(0, Game.currentPlayerWeapon.conditionPercentage);

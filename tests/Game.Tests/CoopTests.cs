@@ -1,3 +1,4 @@
+using System.Linq;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -54,7 +55,8 @@ public class CoopTests : Play
 	public void M5_the_custom_rules_take_effect_when_the_player_spawns()
 	{
 		StartGame(p => { Host(p); p.custoHeart = 5; p.custoWeaponType = 2; p.custoWeaponQuality = 1; p.custoGravity = 2;
-			p.custoNight = 1; p.custoBaseStats = 1; p.custoInertia = 0; });
+			p.custoNight = 1; p.custoBaseStats = 1; p.custoInertia = 0; p.custoRandomSpawn = 1; });
+		Assert.Equal(Vector3.one * 2, Self.GetComponentsInChildren<Transform>().First(t => t.name == "Bip001 Head").localScale);
 		Assert.Equal(10, Self.hitPoints);
 		Assert.Single(Shown("GameManager/gunName: Standard Military Rifle"));
 		Assert.Equal(2, Self.currentWeaponLayer);

@@ -76,8 +76,9 @@ public class LevelFlowTests : Play
 		Assert.Equal(2, PlayerPrefs.GetInt("chapter_unlocked_normal"));
 		Assert.Equal(2, PlayerPrefs.GetInt("saveLevel"));
 		Assert.True(PlayerPrefs.GetInt("scoremission1") > 0);
-		Run("key Space", "wait 1");
+		Run("key Space", "wait 2");
 		Assert.Single(Shown("UI/missionTitle3D: The Satanists"));
+		Assert.Empty(Shown("Survive  0:29"));
 	}
 
 	[Fact]

@@ -95,6 +95,7 @@ public class MenuTests : Play
 		host.Load("menew");
 		Run(Wait, Down(2), Enter, Enter);
 		Assert.True(Params.coop && Params.isServer && Params.openGame);
+		Assert.Single(Shown("Host/Difficulty: EASY"));
 		Run(Down(2), Right(3), Down(3), Right(1), Down(5), Right(2), Down(3), Times(1, "key LeftArrow"));
 		Assert.Equal(new[] { 6, 1, 2, 0 }, new[] { Params.custoHeart, Params.custoGameMode, Params.custoGravity, Params.custoInertia });
 		Assert.False(GameObject.Find("Host/Chapter"));
@@ -156,7 +157,7 @@ public class MenuTests : Play
 	public void M9_a_key_is_rebound_escape_keeps_the_old_one_and_reset_restores_them()
 	{
 		host.Load("menew");
-		Run(Wait, Down(4), Enter, Enter, new[] { "key T" });
+		Run(Wait, Down(4), Enter, new[] { "key LeftArrow" }, Enter, new[] { "key T" });
 		Assert.Equal(KeyCode.T, Key("k_up"));
 		Run(Down(1), Enter, new[] { "key Escape" });
 		Assert.Equal(KeyCode.S, Key("k_down"));
@@ -164,6 +165,7 @@ public class MenuTests : Play
 		Run(Down(13), Enter);
 		Assert.Equal(KeyCode.W, Key("k_up"));
 		Assert.EndsWith("k_up: W", Shown("k_up:").Last());
+		Assert.DoesNotContain(host.lines, l => l.Contains("Exception"));
 	}
 
 	[Fact]

@@ -9,16 +9,19 @@ public class OldMenuTests : Play
 	static string[] Click(int x, int y) { return new[] { "mouse " + x + " " + y, "click left" }; }
 	static readonly string[] Solo = Click(640, 460), Multi = Click(640, 400), Options = Click(640, 340), Start = Click(840, 200);
 
-	[Fact]
-	public void M13_solo_start_loads_the_loading_scene_with_difficulty_and_name()
+	// A name typed, or the field emptied (a backspace): the saved name, "Player" at first.
+	[Theory]
+	[InlineData("Ann", "Ann")]
+	[InlineData("\b", "Player")]
+	public void M13_solo_start_loads_the_loading_scene_with_difficulty_and_name(string typed, string name)
 	{
 		host.Load("menu");
-		Run(Wait, Solo, Click(640, 380), Click(640, 300), new[] { "type Ann" }, Start, new[] { "wait 0.2" });
+		Run(Wait, Solo, Click(640, 380), Click(640, 300), new[] { "type " + typed }, Start, new[] { "wait 0.2" });
 		Assert.Single(Shown("scene loading"));
 		Assert.Equal(new[] { 1, 0, -1 }, new[] { Params.chapterStart, Params.checkPointStart, Params.diff });
 		Assert.True(Params.isServer && !Params.openGame);
-		Assert.Equal("Ann", Params.playerName);
-		Assert.Equal("Ann", PlayerPrefs.GetString("name"));
+		Assert.Equal(name, Params.playerName);
+		Assert.Equal(name, PlayerPrefs.GetString("name"));
 		Assert.Equal(-1, PlayerPrefs.GetInt("lastDiff"));
 	}
 
