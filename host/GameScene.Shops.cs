@@ -221,7 +221,7 @@ static partial class GameScene
 		e.nMaxItems = levels;
 		e.price = new int[levels];
 		for (int i = 0; i < levels; i++) e.price[i] = price * (i + 1);
-		e.shopItemProgress = UIText(e.transform, "progress", e.transform.position.x + 3.5f, e.transform.position.y - uiRoot.position.y, "0/" + levels);
+		e.shopItemProgress = UIText(e.transform, "progress", e.transform.position.x - uiRoot.position.x + 3.5f, e.transform.position.y - uiRoot.position.y, "0/" + levels);
 		return e;
 	}
 

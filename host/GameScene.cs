@@ -67,6 +67,8 @@ static partial class GameScene
 
 		GameObject gm = new GameObject("GameManager", typeof(NetworkView), typeof(AudioSource), typeof(NetworkManager), typeof(Chat), typeof(MasterServerSetup));
 		GameManager gameMgr = gm.AddComponent<GameManager>();
+		// key N completes the current checkpoint
+		gameMgr.cheat = true;
 		gm.AddComponent<ItemManager>();
 		gameMgr.uimgr = ui;
 		gameMgr.lightScript = lightMap;
@@ -118,6 +120,8 @@ static partial class GameScene
 	{
 		CheckPoint cp = gameMgr.freeRoamLevel.checkpoints[0];
 		cp.killsPerStar = 1;
+		cp.objective = CheckPoint.ObjectiveType.kill;
+		cp.objectiveParam = 2;
 		foreach (GameObject star in gameMgr.uimgr.wantedStars) star.SetActive(false);
 		Kill(cp, 25);
 		gameMgr.zonePortals = new GameObject[8];

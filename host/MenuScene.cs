@@ -102,8 +102,8 @@ static class MenuScene
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = page.transform;
-		float unit = Screen.height / 2f / (Depth * Mathf.Tan(30f * Mathf.Deg2Rad));
-		go.transform.position = new Vector3((x - Screen.width / 2f) / unit, (y - Screen.height / 2f) / unit, 0f);
+		float unit = 720 / 2f / (Depth * Mathf.Tan(30f * Mathf.Deg2Rad));
+		go.transform.position = new Vector3((x - 1280 / 2f) / unit, (y - 720 / 2f) / unit, 0f);
 		go.AddComponent<TextMesh>().text = text;
 		return go;
 	}

@@ -390,7 +390,7 @@ public class AIControl : MonoBehaviour {
 			
 			if(found){
 				lastShotTime = Time.time;
-				Vector3 aim = transform.position + (transform.forward - transform.position).normalized;
+				Vector3 aim = transform.position + transform.forward.normalized;
 				aim.y++;
 				control.BarrageShoot(aim);
 				if(weaponSetup.chargeFX){
@@ -405,7 +405,7 @@ public class AIControl : MonoBehaviour {
 		if(ignorePlayer){return;}
 		
 		if(delayedAggro>0){
-			delayAggroCounter = delayAggroCounter + Time.deltaTime;
+			delayAggroCounter = delayAggroCounter + 0.1f;
 			if(delayAggroCounter>=delayedAggro){
 				aggro = true;
 				delayedAggro = 0;
@@ -592,8 +592,8 @@ public class AIControl : MonoBehaviour {
 		if(asay != null){
 			Destroy(asay.gameObject);	
 		}
-		AIDialogUIFX npcText = Instantiate(aiSay, Vector3.zero, Quaternion.identity) as AIDialogUIFX;
-		npcText.Init(transform, surrenderPhrases[i], gameMgr.uimgr.camera);
+		asay = Instantiate(aiSay, Vector3.zero, Quaternion.identity) as AIDialogUIFX;
+		asay.Init(transform, surrenderPhrases[i % surrenderPhrases.Length], gameMgr.uimgr.camera);
 	}
 	
 	[RPC]
@@ -603,7 +603,7 @@ public class AIControl : MonoBehaviour {
 		}
 		asay = Instantiate(aiSay, Vector3.zero, Quaternion.identity) as AIDialogUIFX;
 		string[] phrases = oneliners.text.Split("\n"[0]);
-		asay.Init(transform, phrases[i], gameMgr.uimgr.camera);	
+		asay.Init(transform, phrases[i % phrases.Length], gameMgr.uimgr.camera);	
 	}
 	
 	[RPC]
@@ -869,7 +869,7 @@ public class AIControl : MonoBehaviour {
 				
 				//change of position on contact
 				if(timeAtContact == 0){
-					timeAtContact = Random.Range(1f, changePositionOnContactDelay);
+					timeAtContact = Time.time - changePositionOnContactDelay + Random.Range(1f, changePositionOnContactDelay);
 				}
 				else if(changePositionOnContactDelay>0 && Time.time - timeAtContact > changePositionOnContactDelay && !waitToReachDest && agent.speed>0){
 					
@@ -1022,7 +1022,7 @@ public class AIControl : MonoBehaviour {
 			control.SetLookAtTarget(null);
 		}
 		else{
-			Vector3 dir = transform.forward * 10;
+			Vector3 dir = transform.position + transform.forward * 10;
 			NavMeshHit hit;
 			NavMesh.SamplePosition(dir, out hit, 1, 1);
 			Vector3 finalPosition = hit.position;

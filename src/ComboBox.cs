@@ -11,8 +11,8 @@ public class ComboBox {
 	}
 
 	public int List(Rect rect, GUIContent buttonContent, GUIContent[] listContent, GUIStyle listStyle) {
-		//any click while the list is open closes it
-		bool done = isClickedComboButton && Input.GetMouseButtonDown(0);
+		//any click while the list is open closes it, once the buttons have had its release
+		bool done = isClickedComboButton && Input.GetMouseButtonUp(0);
 
 		if(GUI.Button(rect, buttonContent)) {
 			isClickedComboButton = true;

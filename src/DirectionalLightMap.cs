@@ -37,8 +37,9 @@ public class DirectionalLightMap : MonoBehaviour {
 	//the map's pixel under the camera, read as FogMap reads its map; false off the map
 	public static bool Sample(Color[] colors, Vector2 offSet, out Color c) {
 		Vector3 pos = Camera.main.transform.position;
-		int index = 256 * (Mathf.FloorToInt(pos.z + offSet.y) - 1) + Mathf.FloorToInt(pos.x + offSet.x);
-		bool onMap = index >= 0 && index < colors.Length;
+		int x = Mathf.FloorToInt(pos.x + offSet.x);
+		int index = 256 * (Mathf.FloorToInt(pos.z + offSet.y) - 1) + x;
+		bool onMap = x >= 0 && x < 256 && index >= 0 && index < colors.Length;
 		c = onMap ? colors[index] : Color.black;
 		return onMap;
 	}

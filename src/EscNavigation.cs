@@ -187,7 +187,7 @@ public class EscNavigation : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		if (!usingPad && (InputManager.ActiveDevice.LeftStickX + InputManager.ActiveDevice.LeftStickY !=0 || InputManager.ActiveDevice.DPad.HasChanged || Input.GetKeyDown (KeyCode.DownArrow) || Input.GetKeyDown (KeyCode.UpArrow))) {
+		if (!usingPad && (InputManager.ActiveDevice.LeftStickX != 0 || InputManager.ActiveDevice.LeftStickY != 0 || InputManager.ActiveDevice.DPad.HasChanged || Input.GetKeyDown (KeyCode.DownArrow) || Input.GetKeyDown (KeyCode.UpArrow))) {
 			usingPad = true;
 			waitForClickRelease = false;
 			mousePos = gameMgr.selfPlayer.GetComponent<PlayerControl> ().mousePosition;
@@ -236,8 +236,8 @@ public class EscNavigation : MonoBehaviour {
 	
 	KeyCode FetchKey() {
 		for(int i = 0; i < validKeyCodes.Length; i++) {
-			if(Input.GetKey((KeyCode)i)) {
-				return (KeyCode)i;
+			if(Input.GetKey(validKeyCodes[i])) {
+				return validKeyCodes[i];
 			}
 		}
 		if (Input.GetMouseButton (0)) {

@@ -20,7 +20,7 @@ public class FogMap : MonoBehaviour {
         int x = Mathf.FloorToInt(pos.x + offSet.x);
         int y = Mathf.FloorToInt(pos.z + offSet.y);
         int index = 256 * (y - 1) + x;
-        if (index >= 0 && index < colors.Length)
+        if (x >= 0 && x < 256 && index >= 0 && index < colors.Length)
         {
             gFog.globalFogColor = colors[index]; ;
             int start = Mathf.FloorToInt(10 + 10 * colors[index].a * 100 / 100);

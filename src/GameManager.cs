@@ -410,10 +410,12 @@ public class GameManager : MonoBehaviour
 	{
 		tombStones.Add(g);
 
+		int removed = 0;
 		if (tombStones.Count > 4)
 		{
 			Destroy(tombStones[0]);
 			tombStones.RemoveAt(0);
+			removed = 1;
 		}
 		
 		int i = 0;
@@ -423,7 +425,7 @@ public class GameManager : MonoBehaviour
 			PlayerPrefs.SetFloat("T" + i.ToString() + "Y", t.transform.position.y);
 			PlayerPrefs.SetFloat("T" + i.ToString() + "Z", t.transform.position.z);
 			PlayerPrefs.SetFloat("T" + i.ToString() + "R", t.transform.rotation.eulerAngles.y);
-			PlayerPrefs.SetInt("T" + i.ToString() + "ID", id);
+			PlayerPrefs.SetInt("T" + i.ToString() + "ID", t == g ? id : PlayerPrefs.GetInt("T" + (i + removed).ToString() + "ID"));
 			i++;
 		}
 		
@@ -2159,7 +2161,14 @@ public class GameManager : MonoBehaviour
 	[RPC]
 	void DisableCheckpoint(string n)
 	{
-		levels[currentLevel - 1].GetCurrentCheckpoint().RemoteDisableCheckpoint(n);
+		if (gameParams && gameParams.custoGameMode == 1)
+		{
+			freeRoamLevel.GetCurrentCheckpoint().RemoteDisableCheckpoint(n);
+		}
+		else
+		{
+			levels[currentLevel - 1].GetCurrentCheckpoint().RemoteDisableCheckpoint(n);
+		}
 	}
 	
 	[RPC]
@@ -2532,8 +2541,8 @@ public class GameManager : MonoBehaviour
 					currentPlayerWeapon.baseStat02 = 2;
 					currentPlayerWeapon.baseStat03 = 2;
 					currentPlayerWeapon.conditionStat01 = 1;
-					currentPlayerWeapon.conditionStat01 = 1;
-					currentPlayerWeapon.conditionStat01 = 1;
+					currentPlayerWeapon.conditionStat02 = 1;
+					currentPlayerWeapon.conditionStat03 = 1;
 					currentPlayerWeapon.conditionPercentage = 100;
 					savedConditionPercentage = 100;
 					currentPlayerWeapon.weaponLevel = 5;
@@ -2549,7 +2558,7 @@ public class GameManager : MonoBehaviour
 						currentPlayerWeapon.name = "Revolver M&L Custom Edition Collector";
 					}
 
-					currentPlayerWeapon.weaponQuality = PlayerWeapon.WeaponQuality.military;
+					currentPlayerWeapon.weaponQuality = PlayerWeapon.WeaponQuality.limited;
 					currentPlayerWeapon.weaponType = PlayerWeapon.WeaponType.Revolver;
 					currentPlayerWeapon.baseStat01 = 5;
 					currentPlayerWeapon.baseStat02 = 5;
@@ -2600,8 +2609,8 @@ public class GameManager : MonoBehaviour
 					currentPlayerWeapon.baseStat02 = 2;
 					currentPlayerWeapon.baseStat03 = 2;
 					currentPlayerWeapon.conditionStat01 = 1;
-					currentPlayerWeapon.conditionStat01 = 1;
-					currentPlayerWeapon.conditionStat01 = 1;
+					currentPlayerWeapon.conditionStat02 = 1;
+					currentPlayerWeapon.conditionStat03 = 1;
 					currentPlayerWeapon.conditionPercentage = 100;
 					savedConditionPercentage = 100;
 					currentPlayerWeapon.weaponLevel = 5;
@@ -2617,7 +2626,7 @@ public class GameManager : MonoBehaviour
 						currentPlayerWeapon.name = "Shogtun M&L Custom Edition Collector";
 					}
 
-					currentPlayerWeapon.weaponQuality = PlayerWeapon.WeaponQuality.military;
+					currentPlayerWeapon.weaponQuality = PlayerWeapon.WeaponQuality.limited;
 					currentPlayerWeapon.weaponType = PlayerWeapon.WeaponType.Shotgun;
 					currentPlayerWeapon.baseStat01 = 5;
 					currentPlayerWeapon.baseStat02 = 5;
@@ -2668,8 +2677,8 @@ public class GameManager : MonoBehaviour
 					currentPlayerWeapon.baseStat02 = 2;
 					currentPlayerWeapon.baseStat03 = 2;
 					currentPlayerWeapon.conditionStat01 = 1;
-					currentPlayerWeapon.conditionStat01 = 1;
-					currentPlayerWeapon.conditionStat01 = 1;
+					currentPlayerWeapon.conditionStat02 = 1;
+					currentPlayerWeapon.conditionStat03 = 1;
 					currentPlayerWeapon.conditionPercentage = 100;
 					savedConditionPercentage = 100;
 					currentPlayerWeapon.weaponLevel = 5;
@@ -2685,7 +2694,7 @@ public class GameManager : MonoBehaviour
 						currentPlayerWeapon.name = "Fusil M&L Custom Edition Collector";
 					}
 
-					currentPlayerWeapon.weaponQuality = PlayerWeapon.WeaponQuality.military;
+					currentPlayerWeapon.weaponQuality = PlayerWeapon.WeaponQuality.limited;
 					currentPlayerWeapon.weaponType = PlayerWeapon.WeaponType.Rifle;
 					currentPlayerWeapon.baseStat01 = 5;
 					currentPlayerWeapon.baseStat02 = 5;
@@ -2782,7 +2791,7 @@ public class GameManager : MonoBehaviour
 			return;
 		}
 
-		if (Input.GetKeyDown(KeyCode.N))
+		if (cheat && currentLevel > 0 && Input.GetKeyDown(KeyCode.N))
 		{
 			ReachedCheckpoint(false);
 			selfPlayer.GetComponent<CharController>().ForceRespawn(false);

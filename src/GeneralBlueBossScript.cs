@@ -128,7 +128,7 @@ public class GeneralBlueBossScript : BossAIScript
 
     public override void DoSpecial(string s)
     {
-        if (s == "ClickonFlag" && currentclick <= neededClick) {
+        if (s == "ClickonFlag" && currentclick < neededClick) {
             currentclick++;
             networkView.RPC("SetFlagPosition", RPCMode.All, 1);
             if (currentclick >= neededClick) {

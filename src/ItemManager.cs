@@ -202,7 +202,7 @@ public class ItemManager : MonoBehaviour
 			{
 				revolverAmmoButtons[j].SetBought();
 			}
-			if ((revolverAmmoButtons[j].unavailable == false && revovlerAmmoShopItems[j].bought == false) || (revovlerAmmoShopItems[j].bought == true && revovlerAmmoShopItems[j].packSize > 0))
+			if (j == 0 || (revolverAmmoButtons[j].unavailable == false && revovlerAmmoShopItems[j].bought == false) || (revovlerAmmoShopItems[j].bought == true && revovlerAmmoShopItems[j].packSize > 0))
 			{
 				int quantity = revovlerAmmoShopItems[j].quantity;
 				if (j > 0)
@@ -525,7 +525,7 @@ public class ItemManager : MonoBehaviour
 		ShopItem item17 = shopItem13;
 		revovlerUpgradeShopItems.Add(item17);
 		ShopItem shopItem14 = new ShopItem();
-		shopItem14.name = "Ammo Belt 2";
+		shopItem14.name = "Ammo Belt 3";
 		shopItem14.description = "Increase special ammunition quantity";
 		shopItem14.prereq = item17;
 		shopItem14.price = 300;
@@ -567,7 +567,7 @@ public class ItemManager : MonoBehaviour
 		ShopItem item23 = shopItem19;
 		rifleUpgradeShopItems.Add(item23);
 		ShopItem shopItem20 = new ShopItem();
-		shopItem20.name = "Ammo Belt 2";
+		shopItem20.name = "Ammo Belt 3";
 		shopItem20.description = "Increase special ammunition quantity  by 20";
 		shopItem20.prereq = item23;
 		shopItem20.price = 300;
@@ -609,7 +609,7 @@ public class ItemManager : MonoBehaviour
 		ShopItem item29 = shopItem25;
 		shotgunUpgradeShopItems.Add(item29);
 		ShopItem shopItem26 = new ShopItem();
-		shopItem26.name = "Ammo Belt 2";
+		shopItem26.name = "Ammo Belt 3";
 		shopItem26.description = "Increase special ammunition quantity  by 20";
 		shopItem26.prereq = item29;
 		shopItem26.price = 300;

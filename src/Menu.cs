@@ -526,9 +526,9 @@ public class Menu : MonoBehaviour {
     {
         for (int i = 0; i < validKeyCodes.Length; i++)
         {
-            if (Input.GetKey((KeyCode)i))
+            if (Input.GetKey(validKeyCodes[i]))
             {
-                return (KeyCode)i;
+                return validKeyCodes[i];
             }
         }
 
@@ -1084,7 +1084,7 @@ public class Menu : MonoBehaviour {
 
                 gameParams.serverIp = serverIP.text;
 
-                PlayerPrefs.SetString("savedIp", t);
+                PlayerPrefs.SetString("savedIp", serverIP.text);
                 gameParams.playerName = nameToEdit;
 
                 Application.LoadLevel("loading");

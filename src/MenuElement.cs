@@ -224,8 +224,8 @@ public class MenuElement : MonoBehaviour {
 
 	KeyCode FetchKey(){
 		for(int i=0;i<validKeyCodes.Length;i++){
-			if(Input.GetKey((KeyCode)i)){
-				return (KeyCode)i;
+			if(Input.GetKey(validKeyCodes[i])){
+				return validKeyCodes[i];
 			}
 		}
 		if(Input.GetMouseButton(0)){

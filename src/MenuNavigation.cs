@@ -276,7 +276,7 @@ public class MenuNavigation : MonoBehaviour
 		else
 		{
 			PlayerPrefs.SetFloat("musicvolume",0.5f);
-			gameParams.audio.volume = 2f;
+			gameParams.audio.volume = 0.25f;
 		}
 		
 		
@@ -448,7 +448,7 @@ public class MenuNavigation : MonoBehaviour
 	{
 		if (waitforPadRelease)
 		{
-			if (InputManager.ActiveDevice.LeftStickX + InputManager.ActiveDevice.LeftStickY == 0)	
+			if (InputManager.ActiveDevice.LeftStickX == 0 && InputManager.ActiveDevice.LeftStickY == 0)	
 				waitforPadRelease = false;
 			
 			return;
@@ -580,7 +580,7 @@ public class MenuNavigation : MonoBehaviour
 		
 		if (!usingPad)
 		{
-			if (InputManager.ActiveDevice.LeftStickX + InputManager.ActiveDevice.LeftStickY != 0 ||
+			if (InputManager.ActiveDevice.LeftStickX != 0 || InputManager.ActiveDevice.LeftStickY != 0 ||
 				InputManager.ActiveDevice.DPad.HasChanged
 			    || Input.GetKeyDown(KeyCode.DownArrow)
 			    || Input.GetKeyDown(KeyCode.UpArrow)
@@ -639,8 +639,8 @@ public class MenuNavigation : MonoBehaviour
 	KeyCode FetchKey()
 	{
 		for(int i = 0; i < validKeyCodes.Length; i++)
-			if(Input.GetKey((KeyCode)i))
-				return (KeyCode)i;
+			if(Input.GetKey(validKeyCodes[i]))
+				return validKeyCodes[i];
 		
 		if (Input.GetMouseButton(0))
 			return KeyCode.Mouse0;

@@ -144,7 +144,7 @@ public class PlayerControl : MonoBehaviour {
 			if(padCursorMode)
 			{
 				lastMouseRect = new Rect( coordonnees.x - s/2, coordonnees.y - s/2, s, s );
-				float aspect = Screen.width/Screen.height;
+				float aspect = (float)Screen.width/Screen.height;
 				Vector2 center = new Vector2(Screen.width/2f, Screen.height/2f);
 				padShopCursorPos.x += InputManager.ActiveDevice.RightStickX*(7+padSensitivity)*aspect;
 				padShopCursorPos.y += InputManager.ActiveDevice.RightStickY*(7+padSensitivity);
@@ -166,7 +166,7 @@ public class PlayerControl : MonoBehaviour {
 			}
 			else{
 				lastMouseRect = new Rect( coordonnees.x - s/2, coordonnees.y - s/2, s, s );
-				float aspect = Screen.width/Screen.height;
+				float aspect = (float)Screen.width/Screen.height;
 				Vector2 pad = new Vector2(InputManager.ActiveDevice.RightStickX, InputManager.ActiveDevice.RightStickY);
 				pad = pad.normalized;
 				Vector2 center = new Vector2(Screen.width/2f, Screen.height/2f);
@@ -616,7 +616,7 @@ public class PlayerControl : MonoBehaviour {
 				xMove = 1;
 			}
 			
-			if(InputManager.ActiveDevice.LeftStickX + InputManager.ActiveDevice.LeftStickY!=0 && !playingWithGamePad)
+			if((InputManager.ActiveDevice.LeftStickX != 0 || InputManager.ActiveDevice.LeftStickY != 0) && !playingWithGamePad)
 			{
 				playingWithGamePad = true;
 				padShopCursorPos = new Vector2(Screen.width/2, Screen.height/2);
@@ -629,7 +629,7 @@ public class PlayerControl : MonoBehaviour {
 				zMove = InputManager.ActiveDevice.LeftStickY;
 			}
 					
-			if(xMove+zMove==0)
+			if(xMove==0 && zMove==0)
 			{
 				movedSinceLastShoot = false;
 				
@@ -906,6 +906,7 @@ public class PlayerControl : MonoBehaviour {
 	void OnDestroy()
 	{
 		StopAllCoroutines();
+		Destroy(dummyNetLookat);
 		gameMgr.RemovePlayerToAI(gameObject);
 	}
 }

@@ -171,8 +171,8 @@ public class SatanistBossScript : BossAIScript
             Transform[] ts = go.GetComponentsInChildren<Transform>();
             foreach (Transform t in ts)
             {
-                if (go.GetComponent<ParticleSystem>())
-                    go.GetComponent<ParticleSystem>().Stop();
+                if (t.GetComponent<ParticleSystem>())
+                    t.GetComponent<ParticleSystem>().Stop();
             }
             Destroy(go, 3);
         }

@@ -410,7 +410,7 @@ public class Shop : MonoBehaviour {
 	private void Navigation () {
 		Screen.showCursor = false;
 		if (!usingPad) {
-			if ((InControl.InputManager.ActiveDevice.LeftStickX + InControl.InputManager.ActiveDevice.LeftStickY != 0) || InControl.InputManager.ActiveDevice.DPad.HasChanged || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.UpArrow)) {
+			if ((InControl.InputManager.ActiveDevice.LeftStickX != 0 || InControl.InputManager.ActiveDevice.LeftStickY != 0) || InControl.InputManager.ActiveDevice.DPad.HasChanged || Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.UpArrow)) {
 				usingPad = true;
 				mousePos = gameMgr.selfPlayer.GetComponent<PlayerControl>().mousePosition;
 			}
@@ -434,7 +434,7 @@ public class Shop : MonoBehaviour {
 
 	
 	private void PadNav () {
-		if (Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKey(k_moveDown) || InControl.InputManager.ActiveDevice.DPadDown.WasPressed || (InControl.InputManager.ActiveDevice.LeftStickY.WasPressed && InControl.InputManager.ActiveDevice.LeftStickY.Value < -.1f)) {
+		if (Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(k_moveDown) || InControl.InputManager.ActiveDevice.DPadDown.WasPressed || (InControl.InputManager.ActiveDevice.LeftStickY.WasPressed && InControl.InputManager.ActiveDevice.LeftStickY.Value < -.1f)) {
 			navY--;
 			if ((navY == 2) && (gameMgr.currentPlayerWeapon.conditionPercentage == 100))
 				navY--;
@@ -442,7 +442,7 @@ public class Shop : MonoBehaviour {
 				navY = 5;
 			Over(navY);
 		}
-		else if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKey(k_moveUp) || InControl.InputManager.ActiveDevice.DPadUp.WasPressed || (InControl.InputManager.ActiveDevice.LeftStickY.WasPressed && InControl.InputManager.ActiveDevice.LeftStickY.Value > .1f)) {
+		else if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(k_moveUp) || InControl.InputManager.ActiveDevice.DPadUp.WasPressed || (InControl.InputManager.ActiveDevice.LeftStickY.WasPressed && InControl.InputManager.ActiveDevice.LeftStickY.Value > .1f)) {
 			navY++;
 			if ((navY == 2) && (gameMgr.currentPlayerWeapon.conditionPercentage == 100))
 				navY++;
@@ -450,11 +450,11 @@ public class Shop : MonoBehaviour {
 				navY = 0;
 			Over(navY);
 		}
-		else if (Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKey(k_moveLeft) || InControl.InputManager.ActiveDevice.DPadLeft.WasPressed || (InControl.InputManager.ActiveDevice.LeftStickX.WasPressed && InControl.InputManager.ActiveDevice.LeftStickX.Value < -.1f)) {
+		else if (Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(k_moveLeft) || InControl.InputManager.ActiveDevice.DPadLeft.WasPressed || (InControl.InputManager.ActiveDevice.LeftStickX.WasPressed && InControl.InputManager.ActiveDevice.LeftStickX.Value < -.1f)) {
 			if (navY == 1)
 				GoLeft();
 		}
-		else if (Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKey(k_moveRight) || Input.GetKey(k_moveRight) || InControl.InputManager.ActiveDevice.DPadRight.WasPressed || (InControl.InputManager.ActiveDevice.LeftStickX.WasPressed && InControl.InputManager.ActiveDevice.LeftStickX.Value > .1f)) {
+		else if (Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(k_moveRight) || Input.GetKeyDown(k_moveRight) || InControl.InputManager.ActiveDevice.DPadRight.WasPressed || (InControl.InputManager.ActiveDevice.LeftStickX.WasPressed && InControl.InputManager.ActiveDevice.LeftStickX.Value > .1f)) {
 			if (navY == 1)
 				GoRight();
 		}
@@ -465,7 +465,7 @@ public class Shop : MonoBehaviour {
 				Buy();
 			else if (navY == 2) {
 				Repair();
-				if (gameMgr.cash >= 30) {
+				if (gameMgr.currentPlayerWeapon.conditionPercentage == 100) {
 					navY = 0;
 					Over(navY);
 				}
@@ -579,7 +579,7 @@ public class Shop : MonoBehaviour {
 	}
 
 	void Buy() {
-		if (gameMgr.cash >= weaponInDisplay.price) {
+		if (gameMgr.cash >= weaponInDisplay.price && !shopWeaponInDisplay.sold) {
 			audio.PlayOneShot(audioBuy);
 			shopWeaponInDisplay.sold = true;
 			shopWeaponInDisplay.soldPanel.SetActive(true);

@@ -225,8 +225,8 @@ public class ShopNavigation : MonoBehaviour
 		if(n == 1){
 			m = menuPages[1].menuElements[0];
 			m.nBoughtItems = val;
-			gameMgr.selfPlayer.GetComponent<PlayerSkills>().playerMoveSpeed += 0.2f*val;
-			gameMgr.selfPlayer.GetComponent<CharacterMotorC>().movement.maxForwardSpeed += 0.2f*val;
+			gameMgr.selfPlayer.GetComponent<PlayerSkills>().playerMoveSpeed += 0.1f*val;
+			gameMgr.selfPlayer.GetComponent<CharacterMotorC>().movement.maxForwardSpeed += 0.1f*val;
 		}else if(n == 2){
 			m = menuPages[1].menuElements[1];
 			m.nBoughtItems = val;
@@ -266,7 +266,7 @@ public class ShopNavigation : MonoBehaviour
 		}else if(n == 11){
 			m = menuPages[3].menuElements[2];
 			m.nBoughtItems = val;
-			gameMgr.selfPlayer.GetComponent<PlayerSkills>().rifleDistance += 0.5f*val;	
+			gameMgr.selfPlayer.GetComponent<PlayerSkills>().rifleDistance += 0.25f*val;	
 		}else if(n == 12){
 			m = menuPages[3].menuElements[3];
 			m.nBoughtItems = val;

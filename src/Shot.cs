@@ -519,8 +519,9 @@ public class Shot : MonoBehaviour {
 							if(touchedTarget >= maxRifleTarget){
 								DestroyThis();
 							}
+						} else {
+							DestroyThis();
 						}
-						DestroyThis();
 					} else {
 						meleeCharcHit = other.GetComponent<CharController>();
 					}

@@ -1649,7 +1649,7 @@ public class UIManager : MonoBehaviour
   {
     yield return new WaitForSeconds(3);
     string[] dialogs  = (string[])h["dialogs"];
-    foreach(string s in dialogs)
+    foreach(string s in dialogs ?? new string[0])
     {
 	    intro.text = s;
 	    intro.gameObject.SetActive(true);
@@ -1667,6 +1667,7 @@ public class UIManager : MonoBehaviour
     inIntroSeq = false;
     StopCoroutine("StartSequence");
     StopCoroutine("Story");
+    StopCoroutine("CutSceneSKipper");
     blackPlane.SetActive(false);
     Camera.main.GetComponent<GlobalFog>().enabled = true;
     if(PlayerPrefs.GetInt("QualityIndex") > 0)

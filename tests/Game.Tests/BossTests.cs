@@ -110,6 +110,12 @@ public class BossTests : Play
 		for (int i = 1; i < 10; i++) { Run("click right", "wait 1.1"); KillAdds(); }
 		Assert.False(Game.Manivelle.activeSelf);
 		Assert.True(Said("The flag is down! Charge!"));
+		// a teammate's click that comes after the tenth
+		int adds = Adds().Count;
+		Game.networkView.RPC("RPCClickedOnGeneralBlueFlag", RPCMode.Server);
+		Run("wait 0.1");
+		Assert.Equal(adds, Adds().Count);
+		Assert.Single(Shown("Speech(Clone): The flag is down! Charge!"));
 		Hit(boss, 20);
 		Ended();
 	}

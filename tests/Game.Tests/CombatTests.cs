@@ -26,6 +26,10 @@ public class CombatTests : Play
 		Assert.InRange(Vector3.Distance(Self.transform.position, new Vector3(3, 0, 6)), 4, 5.5f);
 		Run("wait 2");
 		Assert.Equal(2, Shown("UI/rollUI/rolls: ●●●").Length);
+		Input.Press(KeyCode.A);
+		Input.Press(KeyCode.W);
+		Run("wait 0.1");
+		Assert.True(Self.GetComponent<PlayerControl>().movedSinceLastShoot);
 	}
 
 	// Co-op, host a game with CAMERA HIGH, RIGHT or LEFT: W still moves the player up the screen (the camera's way).
@@ -57,6 +61,21 @@ public class CombatTests : Play
 		Assert.NotEmpty(Shown("UI/ammoText:  | 1.0"));
 		Run("wait 1");
 		Assert.Equal(6, Self.weaponList[0].currentAmmo);
+	}
+
+	// A bandit whose aggro is delayed (an inspector value, in seconds) turns on the player once the delay is out.
+	[Fact]
+	public void A_delayed_aggro_starts_once_its_seconds_are_out()
+	{
+		StartGame(null, 1.2f);
+		Run("hold W 1.2");
+		AIControl bandit = Named("Bandit")[0].GetComponent<AIControl>();
+		bandit.aggro = false;
+		bandit.delayedAggro = 1;
+		Run("wait 0.8");
+		Assert.False(bandit.aggro);
+		Run("wait 0.4");
+		Assert.True(bandit.aggro);
 	}
 
 	// What the shops call: the shotgun is drawn after the switch time and fires its five pellets a shot.

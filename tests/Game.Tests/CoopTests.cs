@@ -87,9 +87,14 @@ public class CoopTests : Play
 		Run("hold D 2", "wait 1");
 		Assert.False(Game.TerrainZones[0].activeSelf);
 		Assert.True(Game.TerrainZones[6].activeSelf);
-		Run("hold W 2");
+		Run("hold A 2", "hold W 2");
 		ShootEnemies(15);
 		Assert.Contains(Shown("UI/wantedLevelUI/stars: "), l => l.EndsWith("★★"));
+		// N has no checkpoint to complete; the server's word that a group is done reaches free roam's checkpoint
+		Run("key N", "wait 0.1");
+		Game.networkView.RPC("DisableCheckpoint", RPCMode.All, "checkpoint1");
+		Assert.DoesNotContain(host.lines, l => l.Contains("Exception"));
+		Assert.False(Game.freeRoamLevel.GetCurrentCheckpoint().transform.FindChild("checkpoint1").gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -42,6 +42,10 @@ public class LevelFlowTests : Play
 	public void G20_N_completes_the_checkpoint_saves_the_progress_and_scores_the_hearts()
 	{
 		Start(1, 3);
+		Game.cheat = false;
+		Run("key N", "wait 0.5");
+		Assert.Empty(Shown("Open the crates"));
+		Game.cheat = true;
 		Run("key N", "wait 0.5");
 		Assert.NotEmpty(Shown("ScoreFX(Clone): +600"));
 		Assert.Contains(Shown("Open the crates"), l => l.EndsWith("0/2"));

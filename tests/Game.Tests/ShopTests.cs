@@ -43,6 +43,18 @@ public class ShopTests : Play
 		Assert.Equal(1.9f, Skills.playerRollSpeed, 3);
 	}
 
+	// A held movement key moves one row; on BUY, a second Return does not buy the sold weapon again.
+	[Fact]
+	public void The_gunsmiths_keys_move_one_row_a_press_and_a_sold_weapon_is_bought_once()
+	{
+		Start(10000);
+		Open("hold D 1");
+		Run("key DownArrow", "hold S 0.3", "key Return");
+		Assert.Equal(new[] { 0, 1 }, new[] { Game.runspeed, Game.stamina });
+		Run(Keys("DownArrow", "DownArrow", "Return", "Return"));
+		Assert.Equal(10000 - 50 - Game.currentPlayerWeapon.price, Game.cash);
+	}
+
 	[Fact]
 	public void A_gunsmith_skill_costs_50_more_a_level_stops_at_10_and_needs_the_cash()
 	{
@@ -126,7 +138,7 @@ public class ShopTests : Play
 		PlayerPrefs.SetInt("stat_1", 3);
 		PlayerPrefs.SetInt("stat_8", 1);
 		Start();
-		Assert.Equal(6.6f, Skills.playerMoveSpeed, 3);
+		Assert.Equal(6.3f, Skills.playerMoveSpeed, 3);
 		Assert.False(Game.shop.menuPages[0].menuElements[2].isShopItem);
 		Open("hold S 1");
 		Run(Keys("DownArrow", "Return", "Return"));
