@@ -390,7 +390,7 @@ public class AIControl : MonoBehaviour {
 			
 			if(found){
 				lastShotTime = Time.time;
-				Vector3 aim = transform.position + transform.forward.normalized;
+				Vector3 aim = transform.position + transform.forward;
 				aim.y++;
 				control.BarrageShoot(aim);
 				if(weaponSetup.chargeFX){

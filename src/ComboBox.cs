@@ -11,7 +11,7 @@ public class ComboBox {
 	}
 
 	public int List(Rect rect, GUIContent buttonContent, GUIContent[] listContent, GUIStyle listStyle) {
-		//any click while the list is open closes it, once the buttons have had its release
+		//any click while the list is open closes it, on the release that the entry buttons answer
 		bool done = isClickedComboButton && Input.GetMouseButtonUp(0);
 
 		if(GUI.Button(rect, buttonContent)) {
