@@ -119,13 +119,13 @@ public class PlayerControl : MonoBehaviour {
 		else if( gameMgr.uimgr.hideAimCursor && !playingWithGamePad){
 			int s = 64;
 			Vector2 diff = (Vector2)Input.mousePosition - lp;
-			Rect rrrase = new Rect( lastMouseRect.x + diff.x, lastMouseRect.y - diff.y, s, s );
-			GUI.DrawTexture(rrrase, cursorStandard);
+			Rect cursorRect = new Rect( lastMouseRect.x + diff.x, lastMouseRect.y - diff.y, s, s );
+			GUI.DrawTexture(cursorRect, cursorStandard);
 		
-			mousePosition = new Vector2(rrrase.x+s/2, Screen.height-(rrrase.y+32));
-			Vector3 mosicakakoi = gameMgr.uimgr.camera.ScreenToWorldPoint(mousePosition);
-			mosicakakoi.z = 6.0f;
-			gameMgr.uimgr.cursorFX.transform.position = mosicakakoi;
+			mousePosition = new Vector2(cursorRect.x+s/2, Screen.height-(cursorRect.y+32));
+			Vector3 cursorWorldPos = gameMgr.uimgr.camera.ScreenToWorldPoint(mousePosition);
+			cursorWorldPos.z = 6.0f;
+			gameMgr.uimgr.cursorFX.transform.position = cursorWorldPos;
 		}
 		
 		else if(playingWithGamePad)
@@ -145,7 +145,6 @@ public class PlayerControl : MonoBehaviour {
 			{
 				lastMouseRect = new Rect( coordonnees.x - s/2, coordonnees.y - s/2, s, s );
 				float aspect = (float)Screen.width/Screen.height;
-				Vector2 center = new Vector2(Screen.width/2f, Screen.height/2f);
 				padShopCursorPos.x += InputManager.ActiveDevice.RightStickX*(7+padSensitivity)*aspect;
 				padShopCursorPos.y += InputManager.ActiveDevice.RightStickY*(7+padSensitivity);
 				if(padShopCursorPos.x<s*2)
@@ -166,7 +165,6 @@ public class PlayerControl : MonoBehaviour {
 			}
 			else{
 				lastMouseRect = new Rect( coordonnees.x - s/2, coordonnees.y - s/2, s, s );
-				float aspect = (float)Screen.width/Screen.height;
 				Vector2 pad = new Vector2(InputManager.ActiveDevice.RightStickX, InputManager.ActiveDevice.RightStickY);
 				pad = pad.normalized;
 				Vector2 center = new Vector2(Screen.width/2f, Screen.height/2f);
@@ -188,8 +186,8 @@ public class PlayerControl : MonoBehaviour {
 				if(pad.magnitude>0.2f){
 					Matrix4x4 oldM = GUI.matrix;
 					Vector2 rot = new Vector2(lastMouseRect.x + 32, lastMouseRect.y + 32);
-					Vector2 tangl = padShopCursorPos - center;
-					float degree = Mathf.Atan2(tangl.x, tangl.y)*57.29578f;
+					Vector2 fromCenter = padShopCursorPos - center;
+					float degree = Mathf.Atan2(fromCenter.x, fromCenter.y)*Mathf.Rad2Deg;
 					GUIUtility.RotateAroundPivot(degree, rot);
 					GUI.DrawTexture(lastMouseRect, cursorPad);
 				}
@@ -846,7 +844,7 @@ public class PlayerControl : MonoBehaviour {
 
 		if(playingWithGamePad){
 			
-			Ray ray = mainCam.ScreenPointToRay((Vector3)mousePosition);
+			Ray ray = mainCam.ScreenPointToRay(mousePosition);
 			RaycastHit hit;
 			
 			int mask = 1 << 11; // ground mask
@@ -855,16 +853,16 @@ public class PlayerControl : MonoBehaviour {
 			if (Physics.Raycast(ray, out hit,100f, mask))
 			{
 				
-				Vector3 camHeight = hit.point;
-				camHeight.y+=1.5f;
-				playerAim.transform.position = camHeight;
+				Vector3 aimPoint = hit.point;
+				aimPoint.y+=1.5f;
+				playerAim.transform.position = aimPoint;
 				control.currentAimPosition = playerAim.transform.position;
 			}
 			
 		}
 		else{
 			
-			Ray ray = mainCam.ScreenPointToRay((Vector3)lp);
+			Ray ray = mainCam.ScreenPointToRay(lp);
 			RaycastHit hit;
 			
 			int mask = 1 << 11; // ground mask
@@ -873,9 +871,9 @@ public class PlayerControl : MonoBehaviour {
 			if (Physics.Raycast(ray, out hit,100f, mask))
 			{
 				
-				Vector3 camHeight = hit.point;
-				camHeight.y+=1.5f;
-				playerAim.transform.position = camHeight;
+				Vector3 aimPoint = hit.point;
+				aimPoint.y+=1.5f;
+				playerAim.transform.position = aimPoint;
 				control.currentAimPosition = playerAim.transform.position;
 			}
 			
