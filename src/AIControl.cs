@@ -461,9 +461,7 @@ public class AIControl : MonoBehaviour {
 				Vector3 pos = transform.position;
 				Vector3 dir = target.transform.position - pos;
 				dir = (Vector3.Cross(dir, transform.up)).normalized;
-				Vector3 destination = (target.transform.position)+ dir*5;
-				
-				Vector3 finalDestination = destination;
+				Vector3 finalDestination = (target.transform.position)+ dir*5;
 				
 				looking = true;
 				control.SetAeroDestination(finalDestination);
@@ -813,10 +811,10 @@ public class AIControl : MonoBehaviour {
 		}
 		
 		if(waitToReachDest && target){
-			Vector3 targetPosition = target.position - transform.position;
-			Vector3 targetDest = agent.destination - transform.position;
-			float angleFromTarget = Vector3.Angle(targetPosition, targetDest);
-			if(angleFromTarget > 120f && looking && control.anim.GetFloat("Speed")>0.2f && looking){
+			Vector3 toTarget = target.position - transform.position;
+			Vector3 toDest = agent.destination - transform.position;
+			float angleFromTarget = Vector3.Angle(toTarget, toDest);
+			if(angleFromTarget > 120f && looking && control.anim.GetFloat("Speed")>0.2f){
 				looking = false;
 				control.SetLookAtTarget(null);
 			}
@@ -1022,9 +1020,9 @@ public class AIControl : MonoBehaviour {
 			control.SetLookAtTarget(null);
 		}
 		else{
-			Vector3 dir = transform.position + transform.forward * 10;
+			Vector3 ahead = transform.position + transform.forward * 10;
 			NavMeshHit hit;
-			NavMesh.SamplePosition(dir, out hit, 1, 1);
+			NavMesh.SamplePosition(ahead, out hit, 1, 1);
 			Vector3 finalPosition = hit.position;
 			if(agent){
 				agent.destination = finalPosition;

@@ -10,9 +10,9 @@ public class ExplosiveCrateSpawner : MonoBehaviour {
     {
         if (Network.isServer)
         {
-            GameObject prefab = (GameObject)(Network.Instantiate(ExplosiveCratePrefab, transform.position, transform.localRotation, 0));
-            transform.parent.transform.parent.GetComponent<CheckPoint>().explosiveCrates.Add(prefab);
-            prefab.name = gameObject.name;
+            GameObject crate = (GameObject)(Network.Instantiate(ExplosiveCratePrefab, transform.position, transform.localRotation, 0));
+            transform.parent.transform.parent.GetComponent<CheckPoint>().explosiveCrates.Add(crate);
+            crate.name = gameObject.name;
         }
     }
 	// Update is called once per frame

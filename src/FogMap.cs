@@ -22,7 +22,7 @@ public class FogMap : MonoBehaviour {
         int index = 256 * (y - 1) + x;
         if (x >= 0 && x < 256 && index >= 0 && index < colors.Length)
         {
-            gFog.globalFogColor = colors[index]; ;
+            gFog.globalFogColor = colors[index];
             int start = Mathf.FloorToInt(10 + 10 * colors[index].a * 100 / 100);
             gFog.startDistance = start;
         }

@@ -45,7 +45,7 @@ public class Level : MonoBehaviour {
 			//this is a client, spawn wherever the server told me to spawn
 		}
 		
-		currentCheckPoint = (CheckPoint)checkpoints[currentIndex];
+		currentCheckPoint = checkpoints[currentIndex];
 		currentCheckPoint.Init();
 	
 		currentCheckPoint.gameObject.SetActive(true);
@@ -79,7 +79,7 @@ public class Level : MonoBehaviour {
 			}
 			
 			//start next chekcpoint
-			currentCheckPoint = (CheckPoint)checkpoints[currentIndex];
+			currentCheckPoint = checkpoints[currentIndex];
 			currentCheckPoint.gameObject.SetActive(true);
 			currentCheckPoint.active = true;
 			currentCheckPoint.Init();

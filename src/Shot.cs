@@ -339,7 +339,7 @@ public class Shot : MonoBehaviour {
 
 			transform.position += direction*Time.deltaTime*speed;
 			if(lookat){
-				transform.transform.LookAt(lookat);
+				transform.LookAt(lookat);
 			}
 		
 			if((maxTime > 0 && ((Time.time - startTime) > maxTime)) || (Vector3.Distance(startPos, transform.position) >= maxDistance && !isMelee) ){
