@@ -317,8 +317,6 @@ public class GameManager : MonoBehaviour
 
 	public void CheckToActiveCharIkAIList()
 	{
-		int index=0;
-
 		for(int i=0;i<activeCharIkAIList.Count;i++)
 		{
 			if(i<10)
@@ -329,7 +327,6 @@ public class GameManager : MonoBehaviour
 			{
 				activeCharIkAIList[i].noIK = true;
 			}
-			index++;
 		}
 	}
 	
@@ -490,7 +487,7 @@ public class GameManager : MonoBehaviour
 		AICorpse.Clear();
 		splatList.Clear();
 
-		if (gameParams && gameParams.coop && gameParams.custoGameMode == 1)
+		if (gameParams && gameParams.coop && gameParams.custoGameMode == GameParams.CustomGameMode._WantedLevel)
 		{
 			FreeRoamLevelZone(zoneOnRepop);
 			Level currentLevelobj = freeRoamLevel;
@@ -582,10 +579,10 @@ public class GameManager : MonoBehaviour
 
 			uimgr.StartGame(levelname, objectivename, levels[currentLevel - 1].GetCurrentCheckpoint().objective, levels[currentLevel - 1].GetCurrentCheckpoint().objectiveParam, 0, false, null, currentLevel, levels[currentLevel - 1].GetCurrentCheckpoint().sayOnstart);
 			
-			if (currentMusic == null || currentMusic !=  musics[(int)levels[currentLevel-1].GetCurrentCheckpoint().music])
+			if (currentMusic == null || currentMusic !=  musics[levels[currentLevel-1].GetCurrentCheckpoint().music])
 			{
 				StartCoroutine("MusicFadeOut",currentMusic);
-				StartCoroutine("MusicFadeIn" , musics [(int) levels[currentLevel-1].GetCurrentCheckpoint().music]);
+				StartCoroutine("MusicFadeIn" , musics [levels[currentLevel-1].GetCurrentCheckpoint().music]);
 			}
 			
 			if (selfPlayer.GetComponent<CharController>().dead)
@@ -918,7 +915,7 @@ public class GameManager : MonoBehaviour
 		//custoGameMode : 1 : freeRoam
 		//custoGameMode : 2 : speedrun
 
-		if (gameParams && gameParams.custoGameMode == 1)
+		if (gameParams && gameParams.custoGameMode == GameParams.CustomGameMode._WantedLevel)
 		{
 			easyFactor = 1;
 		}
@@ -989,12 +986,12 @@ public class GameManager : MonoBehaviour
 		StopCoroutine("MusicFadeOut");
 		StopCoroutine("MusicFadeIn");
 		
-		if (currentMusic == null ||  currentMusic !=  musics [(int)levels[currentLevel-1].GetCurrentCheckpoint().music]) {		
+		if (currentMusic == null ||  currentMusic !=  musics [levels[currentLevel-1].GetCurrentCheckpoint().music]) {		
 			if (currentMusic != null)
 			{
 				StartCoroutine("MusicFadeOut",currentMusic);
 			}
-			StartCoroutine("MusicFadeIn" , musics [(int) levels [currentLevel-1].GetCurrentCheckpoint().music]);
+			StartCoroutine("MusicFadeIn" , musics [levels [currentLevel-1].GetCurrentCheckpoint().music]);
 		}
 		
 		
@@ -1794,7 +1791,7 @@ public class GameManager : MonoBehaviour
 
 		Level currentLevelobj;
 
-		if (gameParams && gameParams.custoGameMode == 1)
+		if (gameParams && gameParams.custoGameMode == GameParams.CustomGameMode._WantedLevel)
 		{
 			currentLevelobj = freeRoamLevel;
 
@@ -1851,7 +1848,7 @@ public class GameManager : MonoBehaviour
 		
 		Level currentLevelobj;
 
-		if (gameParams && gameParams.custoGameMode == 1)
+		if (gameParams && gameParams.custoGameMode == GameParams.CustomGameMode._WantedLevel)
 		{
 			currentLevelobj = freeRoamLevel;
 		}
@@ -1950,7 +1947,7 @@ public class GameManager : MonoBehaviour
 	{
 		Level currentLevelobj;
 
-		if (gameParams && gameParams.custoGameMode == 1)
+		if (gameParams && gameParams.custoGameMode == GameParams.CustomGameMode._WantedLevel)
 		{
 			currentLevelobj = freeRoamLevel;
 		}
@@ -1968,7 +1965,7 @@ public class GameManager : MonoBehaviour
 
 		Level currentLevelobj;
 
-		if (gameParams && gameParams.custoGameMode == 1)
+		if (gameParams && gameParams.custoGameMode == GameParams.CustomGameMode._WantedLevel)
 		{
 			currentLevel = 0;
 			currentLevelobj = freeRoamLevel;
@@ -2161,7 +2158,7 @@ public class GameManager : MonoBehaviour
 	[RPC]
 	void DisableCheckpoint(string n)
 	{
-		if (gameParams && gameParams.custoGameMode == 1)
+		if (gameParams && gameParams.custoGameMode == GameParams.CustomGameMode._WantedLevel)
 		{
 			freeRoamLevel.GetCurrentCheckpoint().RemoteDisableCheckpoint(n);
 		}
@@ -2176,7 +2173,7 @@ public class GameManager : MonoBehaviour
 	{
 		float retParam = 0;
 		
-		if (gameParams && gameParams.custoGameMode == 1)
+		if (gameParams && gameParams.custoGameMode == GameParams.CustomGameMode._WantedLevel)
 		{
 			retParam = freeRoamLevel.GetCurrentCheckpoint().killCounter;
 		}
@@ -2206,7 +2203,7 @@ public class GameManager : MonoBehaviour
 	{
 		string name = string.Empty;
 
-		if (gameParams && gameParams.custoGameMode == 1)
+		if (gameParams && gameParams.custoGameMode == GameParams.CustomGameMode._WantedLevel)
 		{
 			name = freeRoamLevel.name;
 			uimgr.StartGame(name, string.Empty, freeRoamLevel.GetCurrentCheckpoint().objective, freeRoamLevel.GetCurrentCheckpoint().objectiveParam, param, false, freeRoamLevel.introtexts, 0,string.Empty);
@@ -2299,7 +2296,7 @@ public class GameManager : MonoBehaviour
 	{
 		PlayerData pd = new PlayerData();
 		pd.networkPlayer = networkPlayer;
-		pd.vetworkViewID = vId;
+		pd.networkViewID = vId;
 		playerDataList.Add(pd);
 
 		int i = 0;
@@ -2307,7 +2304,7 @@ public class GameManager : MonoBehaviour
 		foreach (PlayerData pdd in playerDataList)
 		{
 			i++;
-			networkView.RPC("SetRemotePlayerInfo",RPCMode.All,pdd.vetworkViewID,i);
+			networkView.RPC("SetRemotePlayerInfo",RPCMode.All,pdd.networkViewID,i);
 		}
 	}
 	
@@ -2320,9 +2317,8 @@ public class GameManager : MonoBehaviour
 	[RPC]
 	void SpawnLocalPlayer(int id, NetworkPlayer networkPlayer ,int custoBaseStats, int custoBulletKinetic, int custoCamera, int custoGameMode, int custoGravity, int custoHeart, int custoInertia, int custoMoneyDrop, int custoWeaponQuality, int custoWeaponType, int custoNight, int custoRandomSpawn)
 	{
-		GameObject go = (GameObject) Network.Instantiate
+		selfPlayer = (GameObject) Network.Instantiate
 			(playerPrefab, spawnPosition.position, spawnPosition.transform.rotation, 0);
-		selfPlayer = go;
 		selfPlayer.GetComponent<PlayerControl>().playerID = id + 1;
 		
 		if (PlayerPrefs.GetInt("weapon_save") == 1 && gameParams && !gameParams.coop)
@@ -2449,7 +2445,7 @@ public class GameManager : MonoBehaviour
 				//custoGameMode : 1 : freeRoam
 				//custoGameMode : 2 : speedrun
 				
-				if (custoGameMode == 1)
+				if (custoGameMode == GameParams.CustomGameMode._WantedLevel)
 				{
 					foreach (GameObject card in cards)
 					{

@@ -3,5 +3,5 @@ using UnityEngine;
 class PlayerData
 {
 	public NetworkPlayer networkPlayer;
-	public NetworkViewID vetworkViewID;
+	public NetworkViewID networkViewID;
 }
