@@ -69,7 +69,7 @@ public class CorruptedSheriffBossScript : BossAIScript {
 	
 	void PopSniper(){
 		
-		Sniper snipper = null;
+		Sniper freeSniper = null;
 		foreach(Sniper sniper in sniperList){
 			
 			if(sniper.control  == null && sniper.open){
@@ -84,16 +84,16 @@ public class CorruptedSheriffBossScript : BossAIScript {
 		
 		for(int i = 0; i < 7;i++){
 			if(sniperList[i].control == null){
-				snipper = sniperList[i];
+				freeSniper = sniperList[i];
 				break;
 			}
 		}
 		
-		if(snipper == null){
+		if(freeSniper == null){
 			return;
 		}
 		
-		Transform tr = snipper.spawn.transform;
+		Transform tr = freeSniper.spawn.transform;
 		GameObject o = Network.Instantiate(sniperPrefab,tr.position,tr.rotation,0) as GameObject;
 		o.GetComponent<NavMeshAgent>().speed = 0;
 		o.GetComponent<AIControl>().aggro = true;
@@ -103,10 +103,10 @@ public class CorruptedSheriffBossScript : BossAIScript {
 		o.GetComponent<NavMeshAgent>().updatePosition = false;
 		o.GetComponent<NavMeshAgent>().speed = 0;
 		o.GetComponent<NavMeshAgent>().radius = 0;
-		snipper.control = o.GetComponent<CharController>();
+		freeSniper.control = o.GetComponent<CharController>();
 		
-		networkView.RPC("OpenVolet",RPCMode.All,snipper.voletID);
-		snipper.open = true;
+		networkView.RPC("OpenVolet",RPCMode.All,freeSniper.voletID);
+		freeSniper.open = true;
 		sniperList = ShuffleList(sniperList);
 	}
 	
@@ -180,7 +180,7 @@ public class CorruptedSheriffBossScript : BossAIScript {
 		totalHpLoss += prevHp-n;
 		prevHp = n;
 		
-		if(msg2 == false && totalHpLoss > Mathf.RoundToInt((float)(totalHP/2))){
+		if(msg2 == false && totalHpLoss > Mathf.RoundToInt(totalHP/2)){
 			msg2 = true;
 
 

@@ -121,7 +121,7 @@ public class CoyotePackBossScript : BossAIScript {
 		totalHpLoss += prevHp-n;
 		prevHp = n;
 		
-		if(totalHpLoss > Mathf.RoundToInt((float)(totalHP/8)) ){
+		if(totalHpLoss > Mathf.RoundToInt(totalHP/8) ){
 		}
 	}
 	

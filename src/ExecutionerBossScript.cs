@@ -96,7 +96,7 @@ public class ExecutionerBossScript : BossAIScript {
 		totalHpLoss += prevHp-n;
 		prevHp = n;
 		
-		if(msg2 == false && totalHpLoss > Mathf.RoundToInt((float)(totalHP/2))){
+		if(msg2 == false && totalHpLoss > Mathf.RoundToInt(totalHP/2)){
 			msg2 = true;
 
 

@@ -160,7 +160,7 @@ public class FarmerBossScript : BossAIScript {
 		totalHpLoss += prevHp-n;
 		prevHp = n;
 		
-		if(totalHpLoss > Mathf.RoundToInt((float)(totalHP/6))){
+		if(totalHpLoss > Mathf.RoundToInt(totalHP/6)){
 			
 			PopBandit();
 			

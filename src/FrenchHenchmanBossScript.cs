@@ -124,7 +124,7 @@ public class FrenchHenchmanBossScript : BossAIScript
         }
         totalHpLoss += prevHp - n;
         prevHp = n;
-        if (totalHpLoss > Mathf.RoundToInt((float) (totalHP / 6))) {
+        if (totalHpLoss > Mathf.RoundToInt(totalHP / 6)) {
             totalHpLoss = 0;
             if (!saidmsg2) {
                 saidmsg2 = true;

@@ -91,8 +91,7 @@ public class GeneralBlueBossScript : BossAIScript
             ai.gameMgr.Manivelle.audio.Play();
             Vector3 t = ai.gameMgr.GeneralBlueFlag.transform.localPosition;
             if (t.y > -1.6) {
-                float a = 4.4f / neededClick;
-                t.y -= a;
+                t.y -= 4.4f / neededClick;
                 ai.gameMgr.GeneralBlueFlag.transform.localPosition = t;
             }
         }

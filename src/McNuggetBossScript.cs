@@ -103,7 +103,7 @@ public class McNuggetBossScript : BossAIScript
         }
         totalHpLoss += prevHp - n;
         prevHp = n;
-        if (totalHpLoss > Mathf.RoundToInt((float) (totalHP / 8)) && phase < 2) {
+        if (totalHpLoss > Mathf.RoundToInt(totalHP / 8) && phase < 2) {
             setPhase(2);
             if (!saidmsg1) {
                 saidmsg1 = true;
@@ -112,9 +112,9 @@ public class McNuggetBossScript : BossAIScript
             else if (!saidmsg3){
                 saidmsg3 = true;
                 ai.networkView.RPC("BroadCastAISAY", RPCMode.All, 3);
-            };
+            }
         }
-        else if (totalHpLoss > Mathf.RoundToInt((float) (totalHP / 8)) * 3 && phase < 3) {
+        else if (totalHpLoss > Mathf.RoundToInt(totalHP / 8) * 3 && phase < 3) {
             setPhase(3);
             if (!saidmsg2) {
                 saidmsg2 = true;

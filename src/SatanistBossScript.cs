@@ -100,7 +100,7 @@ public class SatanistBossScript : BossAIScript
 
         for (int i = 0; i < pentaCircle.Length; ++i)
         {
-            Transform p = (pentaCircle[i] as Transform);
+            Transform p = pentaCircle[i];
             if (p != circle.transform)
             {
                 GameObject g = Network.Instantiate(slowSatanistPrefab, p.transform.position, Quaternion.identity, 0) as GameObject;

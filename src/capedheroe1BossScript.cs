@@ -229,7 +229,7 @@ public class capedheroe1BossScript : BossAIScript
     }
     void Run()
     {
-        networkView.RPC("SetNetInvincible", RPCMode.All, (int)10);
+        networkView.RPC("SetNetInvincible", RPCMode.All, 10);
         GetComponent<CharController>().SetLookAtTarget(null);
         ai.ignorePlayer = true;
         GetComponent<NavMeshAgent>().destination = fuitePos;
