@@ -235,6 +235,6 @@ public class CheckPoint : MonoBehaviour {
 	[RPC]
 	void SetWantedLevel(int n) {
 		wantedLevel = n;
-		gameMgr.uimgr.SetWantedStart(n);
+		gameMgr.uimgr.SetWantedStars(n);
 	}
 }

@@ -18,7 +18,7 @@ public class UIManager : MonoBehaviour
 	public GameObject playerArrowMarkersUI;
 	public GameObject[] playerArrowMarkers;
   public GameObject     thanks;
-  private Vector3       thanksStarPos;
+  private Vector3       thanksStartPos;
   public GameObject     bossUI;
   public TextMesh       bossName;
   public GameObject     bossBar;
@@ -98,7 +98,7 @@ public class UIManager : MonoBehaviour
   void Awake () 
   { 
     missionTitleStartPos = missionTitle3D.transform.position;
-    thanksStarPos = this.thanks.transform.position;
+    thanksStartPos = this.thanks.transform.position;
     bossBarInitScale = bossBar.transform.localScale;
     bossUIInitScale = bossUI.transform.localScale;
     comboTextInitScale =  comboText.transform.localScale;
@@ -458,8 +458,8 @@ public class UIManager : MonoBehaviour
   IEnumerator DamageOverlayDisplay()
   {
     float intensity = 0;
-    float quote = Random.Range(1.2f, 1.5f);
-    while(intensity < quote)
+    float peakIntensity = Random.Range(1.2f, 1.5f);
+    while(intensity < peakIntensity)
     {
       intensity += Time.deltaTime*10;
       Camera.main.GetComponent<ScreenOverlay>().intensity = intensity;
@@ -924,12 +924,12 @@ public class UIManager : MonoBehaviour
   
   private IEnumerator EndSequence(string l)
   {
-    if((bool)GameObject.Find("GameParams") && !GameObject.Find("GameParams").GetComponent<GameParams>().coop || !(bool)GameObject.Find("GameParams"))
+    if(GameObject.Find("GameParams") && !GameObject.Find("GameParams").GetComponent<GameParams>().coop || !GameObject.Find("GameParams"))
     {
       MyCharacter self = gameMgr.selfPlayer.GetComponent<MyCharacter>();
       int mission = gameMgr.currentLevel;
       
-      if((bool)GameObject.Find("GameParams") && !GameObject.Find("GameParams").GetComponent<GameParams>().coop)
+      if(GameObject.Find("GameParams") && !GameObject.Find("GameParams").GetComponent<GameParams>().coop)
       {
         self.saveBestScore(mission);
         self.saveBestTime(mission);
@@ -947,7 +947,7 @@ public class UIManager : MonoBehaviour
       yield return new WaitForSeconds(1f);
       endLevelUI.gameObject.SetActive(true);
       endLevelTitle.gameObject.SetActive(true);
-      endLevelTitle.text = l.Split('\n')[0].ToString();
+      endLevelTitle.text = l.Split('\n')[0];
       iTween.FadeFrom(endLevelTitle.gameObject, iTween.Hash("alpha", 0, "time", 2));
       yield return new WaitForSeconds(2f);
       endLevelCompleted.gameObject.SetActive(true);
@@ -1062,8 +1062,7 @@ public class UIManager : MonoBehaviour
       yield return new WaitForSeconds(lapse);
       endLevelScoreValues[7].gameObject.SetActive(true);
 			System.TimeSpan timeSpanB = System.TimeSpan.FromSeconds(self.GetBestTime (mission));
-    	string missionTimeB = string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpanB.Hours, timeSpanB.Minutes, timeSpanB.Seconds);	
-    	endLevelScoreValues[7].text = missionTimeB.ToString();
+    	endLevelScoreValues[7].text = string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpanB.Hours, timeSpanB.Minutes, timeSpanB.Seconds);
       iTween.ScaleFrom(endLevelScoreValues[7].gameObject, iTween.Hash("x", 0, "y", 0, "time", 0.2f, "easetype", "easeOutBounce"));
       yield return new WaitForSeconds(lapse);
       
@@ -1118,10 +1117,10 @@ public class UIManager : MonoBehaviour
       endLevelCompleted.gameObject.SetActive(false);
       endLevelUI.gameObject.SetActive(false);
       multiScore.SetActive(true);
-      multiScoreTitle.text = l.Split('\n')[0].ToString() + " STANDINGS";
+      multiScoreTitle.text = l.Split('\n')[0] + " STANDINGS";
       if(PlayerPrefs.GetString("lang") == "fr")
       {
-      	multiScoreTitle.text = l.Split('\n')[0].ToString() + " RESULTATS";
+      	multiScoreTitle.text = l.Split('\n')[0] + " RESULTATS";
       }
       
       int score1 = 0;
@@ -1142,7 +1141,7 @@ public class UIManager : MonoBehaviour
           {
             n1 = n1.Substring(0, 8);
           }
-          multiScoreP1Name.text = (string)n1;
+          multiScoreP1Name.text = n1;
           iTween.ScaleTo(multiScoreP1, iTween.Hash("scale", new Vector3(0.66f, 0.66f, 0.66f), "time", 0.2f, "easetype", iTween.EaseType.easeInOutElastic));
         }
         else if((int)h["id"] == 2)
@@ -1157,7 +1156,7 @@ public class UIManager : MonoBehaviour
           {
             n2 = n2.Substring(0, 8);
           }
-          multiScoreP2Name.text = (string)n2;
+          multiScoreP2Name.text = n2;
           iTween.ScaleTo(multiScoreP2, iTween.Hash("scale", new Vector3(0.66f, 0.66f, 0.66f), "time", 0.2f, "easetype", iTween.EaseType.easeInOutElastic));
         }
         else if((int)h["id"] == 3)
@@ -1172,7 +1171,7 @@ public class UIManager : MonoBehaviour
           {
             n3 = n3.Substring(0, 8);
           }
-          multiScoreP3Name.text = (string)n3;
+          multiScoreP3Name.text = n3;
           iTween.ScaleTo(multiScoreP3, iTween.Hash("scale", new Vector3(0.66f, 0.66f, 0.66f), "time", 0.2f, "easetype", iTween.EaseType.easeInOutElastic));
         }
         else if((int)h["id"] == 4)
@@ -1187,7 +1186,7 @@ public class UIManager : MonoBehaviour
           {
             n4 = n4.Substring(0, 8);
           }
-          multiScoreP4Name.text = (string)n4;
+          multiScoreP4Name.text = n4;
           iTween.ScaleTo(multiScoreP4, iTween.Hash("scale", new Vector3(0.66f, 0.66f, 0.66f), "time", 0.2f, "easetype", iTween.EaseType.easeInOutElastic));
         }
       }
@@ -1215,7 +1214,7 @@ public class UIManager : MonoBehaviour
       {
         string s = string.Format("{0:#,0}", score1);
         s = s.Replace(',', ' ');
-        multiScoreP1Text.text = s.ToString();
+        multiScoreP1Text.text = s;
         iTween.ScaleFrom(multiScoreP1Text.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.2f, "easetype", iTween.EaseType.easeInOutElastic));
         yield return new WaitForSeconds(1f);
       }
@@ -1223,7 +1222,7 @@ public class UIManager : MonoBehaviour
       {
         string s = string.Format("{0:#,0}", score2);
         s = s.Replace(',', ' ');
-        multiScoreP2Text.text = s.ToString();
+        multiScoreP2Text.text = s;
         iTween.ScaleFrom(multiScoreP2Text.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.2f, "easetype", iTween.EaseType.easeInOutElastic));
         yield return new WaitForSeconds(1f);
       }
@@ -1231,7 +1230,7 @@ public class UIManager : MonoBehaviour
       {
         string s = string.Format("{0:#,0}", score3);
         s = s.Replace(',', ' ');
-        multiScoreP3Text.text = s.ToString();
+        multiScoreP3Text.text = s;
         iTween.ScaleFrom(multiScoreP3Text.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.2f, "easetype", iTween.EaseType.easeInOutElastic));
         yield return new WaitForSeconds(1f);
       }
@@ -1239,7 +1238,7 @@ public class UIManager : MonoBehaviour
       {
         string s = string.Format("{0:#,0}", score4);
         s = s.Replace(',', ' ');
-        multiScoreP4Text.text = s.ToString();
+        multiScoreP4Text.text = s;
         iTween.ScaleFrom(multiScoreP4Text.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.2f, "easetype", iTween.EaseType.easeInOutElastic));
         yield return new WaitForSeconds(1f);
       }
@@ -1409,8 +1408,7 @@ public class UIManager : MonoBehaviour
     gameMgr.selfPlayer.GetComponent<NavMeshAgent>().baseOffset = 0;
     gameMgr.selfPlayer.GetComponent<NavMeshAgent>().height = 2;
     gameMgr.selfPlayer.GetComponent<NavMeshAgent>().radius = 0.5f;
-    Vector3 p = gameMgr.selfPlayer.transform.position;
-    gameMgr.selfPlayer.GetComponent<NavMeshAgent>().Warp(p);
+    gameMgr.selfPlayer.GetComponent<NavMeshAgent>().Warp(gameMgr.selfPlayer.transform.position);
     gameMgr.selfPlayer.GetComponent<NavMeshAgent>().updatePosition = true;
     gameMgr.selfPlayer.GetComponent<NavMeshAgent>().updateRotation = true;
     gameMgr.selfPlayer.GetComponent<NavMeshAgent>().SetDestination(new Vector3(238, 5, 254));
@@ -1888,7 +1886,7 @@ public class UIManager : MonoBehaviour
     gameUI.SetActive(true);
   }
 	
-	public void SetWantedStart(int n) 
+	public void SetWantedStars(int n) 
 	{
     foreach(GameObject stars in wantedStars)
     {
@@ -2109,8 +2107,7 @@ public class UIManager : MonoBehaviour
 	    onScreenPos.z = 10f;
 	    playerArrowMarkers[i].transform.position = onScreenPos;
 	    Vector3 relativePos = pos - gameMgr.selfPlayer.transform.position;
-	    Vector3 otherVec = Vector3.forward;
-	    float angle = Vector3.Angle(relativePos, otherVec);
+	    float angle = Vector3.Angle(relativePos, Vector3.forward);
 	    float sign = Mathf.Sign(Vector3.Dot(relativePos, Vector3.right));
 	    float res = sign*angle;
       playerArrowMarkers[i].transform.position = Vector3.SmoothDamp(playerArrowMarkers[i].transform.position, onScreenPos, ref velocity, 0.3f);
