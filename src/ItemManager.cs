@@ -42,9 +42,9 @@ public class ItemManager : MonoBehaviour
 
 	public System.Collections.Generic.List<ShopItem> weaponShopItems;
 
-	private System.Collections.Generic.List<ShopItem> revovlerAmmoShopItems;
+	private System.Collections.Generic.List<ShopItem> revolverAmmoShopItems;
 
-	private System.Collections.Generic.List<ShopItem> revovlerUpgradeShopItems;
+	private System.Collections.Generic.List<ShopItem> revolverUpgradeShopItems;
 
 	private System.Collections.Generic.List<ShopItem> rifleAmmoShopItems;
 
@@ -87,7 +87,7 @@ public class ItemManager : MonoBehaviour
 		switch (g)
 		{
 			case 1:
-				return revovlerAmmoShopItems[gun1Ammo].name;
+				return revolverAmmoShopItems[gun1Ammo].name;
 			case 2:
 				return rifleAmmoShopItems[gun2Ammo].name;
 			case 3:
@@ -103,22 +103,22 @@ public class ItemManager : MonoBehaviour
 		CharController charController = GetComponent<GameManager>().selfPlayer.GetComponent<CharController>();
 		if (charController.weaponList[0].currentAmmoType == 0)
 		{
-			revovlerAmmoShopItems[1].bought = false;
-			revovlerAmmoShopItems[2].bought = false;
-			revovlerAmmoShopItems[1].quantity = 0;
-			revovlerAmmoShopItems[2].quantity = 0;
+			revolverAmmoShopItems[1].bought = false;
+			revolverAmmoShopItems[2].bought = false;
+			revolverAmmoShopItems[1].quantity = 0;
+			revolverAmmoShopItems[2].quantity = 0;
 		}
 		else if (charController.weaponList[0].currentAmmoType == 1)
 		{
-			revovlerAmmoShopItems[1].quantity = charController.weaponList[0].carryAmmo;
-			revovlerAmmoShopItems[2].quantity = 0;
-			revovlerAmmoShopItems[2].bought = false;
+			revolverAmmoShopItems[1].quantity = charController.weaponList[0].carryAmmo;
+			revolverAmmoShopItems[2].quantity = 0;
+			revolverAmmoShopItems[2].bought = false;
 		}
 		else if (charController.weaponList[0].currentAmmoType == 2)
 		{
-			revovlerAmmoShopItems[2].quantity = charController.weaponList[0].carryAmmo;
-			revovlerAmmoShopItems[1].quantity = 0;
-			revovlerAmmoShopItems[1].bought = false;
+			revolverAmmoShopItems[2].quantity = charController.weaponList[0].carryAmmo;
+			revolverAmmoShopItems[1].quantity = 0;
+			revolverAmmoShopItems[1].bought = false;
 		}
 		if (charController.weaponList[1].currentAmmoType == 0)
 		{
@@ -184,13 +184,13 @@ public class ItemManager : MonoBehaviour
 				weaponsButtons[i].SetBuyAble();
 			}
 		}
-		for (int j = 0; j < revovlerAmmoShopItems.Count; j++)
+		for (int j = 0; j < revolverAmmoShopItems.Count; j++)
 		{
-			revolverAmmoButtons[j].shopItem = revovlerAmmoShopItems[j];
-			revolverAmmoButtons[j].tile.text = revovlerAmmoShopItems[j].name;
-			revolverAmmoButtons[j].description.text = revovlerAmmoShopItems[j].description;
+			revolverAmmoButtons[j].shopItem = revolverAmmoShopItems[j];
+			revolverAmmoButtons[j].tile.text = revolverAmmoShopItems[j].name;
+			revolverAmmoButtons[j].description.text = revolverAmmoShopItems[j].description;
 			revolverAmmoButtons[j].setImage(W1ammoImages[j]);
-			if (revovlerAmmoShopItems[j].prereq != null && !revovlerAmmoShopItems[j].prereq.bought)
+			if (revolverAmmoShopItems[j].prereq != null && !revolverAmmoShopItems[j].prereq.bought)
 			{
 				revolverAmmoButtons[j].SetUnavailable();
 			}
@@ -198,20 +198,19 @@ public class ItemManager : MonoBehaviour
 			{
 				revolverAmmoButtons[j].unavailable = false;
 			}
-			if (revovlerAmmoShopItems[j].bought)
+			if (revolverAmmoShopItems[j].bought)
 			{
 				revolverAmmoButtons[j].SetBought();
 			}
-			if (j == 0 || (revolverAmmoButtons[j].unavailable == false && revovlerAmmoShopItems[j].bought == false) || (revovlerAmmoShopItems[j].bought == true && revovlerAmmoShopItems[j].packSize > 0))
+			if (j == 0 || (revolverAmmoButtons[j].unavailable == false && revolverAmmoShopItems[j].bought == false) || (revolverAmmoShopItems[j].bought == true && revolverAmmoShopItems[j].packSize > 0))
 			{
-				int quantity = revovlerAmmoShopItems[j].quantity;
 				if (j > 0)
 				{
-					if (revovlerAmmoShopItems[j].packSize > 0)
+					if (revolverAmmoShopItems[j].packSize > 0)
 					{
-						revolverAmmoButtons[j].quantity.text = quantity + "/" + weaponShopItems[0].max;
+						revolverAmmoButtons[j].quantity.text = revolverAmmoShopItems[j].quantity + "/" + weaponShopItems[0].max;
 					}
-					revolverAmmoButtons[j].price.text = revovlerAmmoShopItems[j].price + "$";
+					revolverAmmoButtons[j].price.text = revolverAmmoShopItems[j].price + "$";
 					revolverAmmoButtons[j].SetBuyAble();
 				}
 				else
@@ -221,12 +220,12 @@ public class ItemManager : MonoBehaviour
 				}
 			}
 		}
-		for (int k = 0; k < revovlerUpgradeShopItems.Count; k++)
+		for (int k = 0; k < revolverUpgradeShopItems.Count; k++)
 		{
-			revolverUpButtons[k].shopItem = revovlerUpgradeShopItems[k];
-			revolverUpButtons[k].tile.text = revovlerUpgradeShopItems[k].name;
-			revolverUpButtons[k].description.text = revovlerUpgradeShopItems[k].description;
-			if (revovlerUpgradeShopItems[k].prereq != null && !revovlerUpgradeShopItems[k].prereq.bought)
+			revolverUpButtons[k].shopItem = revolverUpgradeShopItems[k];
+			revolverUpButtons[k].tile.text = revolverUpgradeShopItems[k].name;
+			revolverUpButtons[k].description.text = revolverUpgradeShopItems[k].description;
+			if (revolverUpgradeShopItems[k].prereq != null && !revolverUpgradeShopItems[k].prereq.bought)
 			{
 				revolverUpButtons[k].SetUnavailable();
 			}
@@ -234,17 +233,17 @@ public class ItemManager : MonoBehaviour
 			{
 				revolverUpButtons[k].unavailable = false;
 			}
-			if (revovlerUpgradeShopItems[k].bought)
+			if (revolverUpgradeShopItems[k].bought)
 			{
 				revolverUpButtons[k].SetBought();
 			}
-			if ((revolverUpButtons[k].unavailable == false && revovlerUpgradeShopItems[k].bought == false) || (revovlerUpgradeShopItems[k].bought == true && revovlerUpgradeShopItems[k].packSize > 0))
+			if ((revolverUpButtons[k].unavailable == false && revolverUpgradeShopItems[k].bought == false) || (revolverUpgradeShopItems[k].bought == true && revolverUpgradeShopItems[k].packSize > 0))
 			{
-				if (revovlerUpgradeShopItems[k].packSize > 0)
+				if (revolverUpgradeShopItems[k].packSize > 0)
 				{
-					revolverUpButtons[k].quantity.text = revovlerUpgradeShopItems[k].quantity + charController.weaponList[0].currentAmmo + "/" + weaponShopItems[0].max;
+					revolverUpButtons[k].quantity.text = revolverUpgradeShopItems[k].quantity + charController.weaponList[0].currentAmmo + "/" + weaponShopItems[0].max;
 				}
-				revolverUpButtons[k].price.text = revovlerUpgradeShopItems[k].price + "$";
+				revolverUpButtons[k].price.text = revolverUpgradeShopItems[k].price + "$";
 				revolverUpButtons[k].SetBuyAble();
 			}
 		}
@@ -268,10 +267,9 @@ public class ItemManager : MonoBehaviour
 			}
 			if ((rifleAmmoButtons[l].unavailable == false && rifleAmmoShopItems[l].bought == false) || (rifleAmmoShopItems[l].bought == true && rifleAmmoShopItems[l].packSize > 0))
 			{
-				int quantity2 = rifleAmmoShopItems[l].quantity;
 				if (rifleAmmoShopItems[l].packSize > 0)
 				{
-					rifleAmmoButtons[l].quantity.text = quantity2 + "/" + weaponShopItems[1].max;
+					rifleAmmoButtons[l].quantity.text = rifleAmmoShopItems[l].quantity + "/" + weaponShopItems[1].max;
 				}
 				rifleAmmoButtons[l].price.text = rifleAmmoShopItems[l].price + "$";
 				rifleAmmoButtons[l].SetBuyAble();
@@ -324,68 +322,67 @@ public class ItemManager : MonoBehaviour
 			}
 			if ((shotgunAmmoButtons[n].unavailable == false && shotgunAmmoShopItems[n].bought == false) || (shotgunAmmoShopItems[n].bought == true && shotgunAmmoShopItems[n].packSize > 0))
 			{
-				int quantity3 = shotgunAmmoShopItems[n].quantity;
 				if (shotgunAmmoShopItems[n].packSize > 0)
 				{
-					shotgunAmmoButtons[n].quantity.text = quantity3 + "/" + weaponShopItems[2].max;
+					shotgunAmmoButtons[n].quantity.text = shotgunAmmoShopItems[n].quantity + "/" + weaponShopItems[2].max;
 				}
 				shotgunAmmoButtons[n].price.text = shotgunAmmoShopItems[n].price + "$";
 				shotgunAmmoButtons[n].SetBuyAble();
 			}
 		}
-		for (int num = 0; num < shotgunUpgradeShopItems.Count; num++)
+		for (int i = 0; i < shotgunUpgradeShopItems.Count; i++)
 		{
-			shotgunUpButtons[num].shopItem = shotgunUpgradeShopItems[num];
-			shotgunUpButtons[num].tile.text = shotgunUpgradeShopItems[num].name;
-			shotgunUpButtons[num].description.text = shotgunUpgradeShopItems[num].description;
-			if (shotgunUpgradeShopItems[num].prereq != null && !shotgunUpgradeShopItems[num].prereq.bought)
+			shotgunUpButtons[i].shopItem = shotgunUpgradeShopItems[i];
+			shotgunUpButtons[i].tile.text = shotgunUpgradeShopItems[i].name;
+			shotgunUpButtons[i].description.text = shotgunUpgradeShopItems[i].description;
+			if (shotgunUpgradeShopItems[i].prereq != null && !shotgunUpgradeShopItems[i].prereq.bought)
 			{
-				shotgunUpButtons[num].SetUnavailable();
+				shotgunUpButtons[i].SetUnavailable();
 			}
 			else
 			{
-				shotgunUpButtons[num].unavailable = false;
+				shotgunUpButtons[i].unavailable = false;
 			}
-			if (shotgunUpgradeShopItems[num].bought)
+			if (shotgunUpgradeShopItems[i].bought)
 			{
-				shotgunUpButtons[num].SetBought();
+				shotgunUpButtons[i].SetBought();
 			}
-			if ((shotgunUpButtons[num].unavailable == false && shotgunUpgradeShopItems[num].bought == false) || (shotgunUpgradeShopItems[num].bought == true && shotgunUpgradeShopItems[num].packSize > 0))
+			if ((shotgunUpButtons[i].unavailable == false && shotgunUpgradeShopItems[i].bought == false) || (shotgunUpgradeShopItems[i].bought == true && shotgunUpgradeShopItems[i].packSize > 0))
 			{
-				if (shotgunUpgradeShopItems[num].packSize > 0)
+				if (shotgunUpgradeShopItems[i].packSize > 0)
 				{
-					shotgunUpButtons[num].quantity.text = shotgunUpgradeShopItems[num].quantity + charController.weaponList[2].currentAmmo + "/" + weaponShopItems[2].max;
+					shotgunUpButtons[i].quantity.text = shotgunUpgradeShopItems[i].quantity + charController.weaponList[2].currentAmmo + "/" + weaponShopItems[2].max;
 				}
-				shotgunUpButtons[num].price.text = shotgunUpgradeShopItems[num].price + "$";
-				shotgunUpButtons[num].SetBuyAble();
+				shotgunUpButtons[i].price.text = shotgunUpgradeShopItems[i].price + "$";
+				shotgunUpButtons[i].SetBuyAble();
 			}
 		}
-		for (int num2 = 0; num2 < boostShopItems.Count; num2++)
+		for (int i = 0; i < boostShopItems.Count; i++)
 		{
-			itemsButtons[num2].shopItem = boostShopItems[num2];
-			itemsButtons[num2].tile.text = boostShopItems[num2].name;
-			itemsButtons[num2].description.text = boostShopItems[num2].description;
-			itemsButtons[num2].setImage(itemsImages[num2]);
-			if (boostShopItems[num2].prereq != null && !boostShopItems[num2].prereq.bought)
+			itemsButtons[i].shopItem = boostShopItems[i];
+			itemsButtons[i].tile.text = boostShopItems[i].name;
+			itemsButtons[i].description.text = boostShopItems[i].description;
+			itemsButtons[i].setImage(itemsImages[i]);
+			if (boostShopItems[i].prereq != null && !boostShopItems[i].prereq.bought)
 			{
-				itemsButtons[num2].SetUnavailable();
+				itemsButtons[i].SetUnavailable();
 			}
 			else
 			{
-				itemsButtons[num2].unavailable = false;
+				itemsButtons[i].unavailable = false;
 			}
-			if (boostShopItems[num2].bought)
+			if (boostShopItems[i].bought)
 			{
-				itemsButtons[num2].SetBought();
+				itemsButtons[i].SetBought();
 			}
-			if ((itemsButtons[num2].unavailable == false && boostShopItems[num2].bought == false) || (boostShopItems[num2].bought == true && boostShopItems[num2].packSize > 0))
+			if ((itemsButtons[i].unavailable == false && boostShopItems[i].bought == false) || (boostShopItems[i].bought == true && boostShopItems[i].packSize > 0))
 			{
-				if (boostShopItems[num2].packSize > 0)
+				if (boostShopItems[i].packSize > 0)
 				{
-					itemsButtons[num2].quantity.text = boostShopItems[num2].quantity + "/" + boostShopItems[num2].max;
+					itemsButtons[i].quantity.text = boostShopItems[i].quantity + "/" + boostShopItems[i].max;
 				}
-				itemsButtons[num2].price.text = boostShopItems[num2].price + "$";
-				itemsButtons[num2].SetBuyAble();
+				itemsButtons[i].price.text = boostShopItems[i].price + "$";
+				itemsButtons[i].SetBuyAble();
 			}
 		}
 	}
@@ -394,8 +391,8 @@ public class ItemManager : MonoBehaviour
 	{
 		init = true;
 		weaponShopItems = new System.Collections.Generic.List<ShopItem>();
-		revovlerAmmoShopItems = new System.Collections.Generic.List<ShopItem>();
-		revovlerUpgradeShopItems = new System.Collections.Generic.List<ShopItem>();
+		revolverAmmoShopItems = new System.Collections.Generic.List<ShopItem>();
+		revolverUpgradeShopItems = new System.Collections.Generic.List<ShopItem>();
 		rifleAmmoShopItems = new System.Collections.Generic.List<ShopItem>();
 		rifleUpgradeShopItems = new System.Collections.Generic.List<ShopItem>();
 		shotgunAmmoShopItems = new System.Collections.Generic.List<ShopItem>();
@@ -429,220 +426,190 @@ public class ItemManager : MonoBehaviour
 			bought = true,
 			price = 20
 		};
-		revovlerAmmoShopItems.Add(item4);
+		revolverAmmoShopItems.Add(item4);
 		ShopItem shopItem = new ShopItem();
 		shopItem.name = "Hollow point";
 		shopItem.description = "Increased damage";
 		shopItem.price = 60;
 		shopItem.packSize = 100;
-		ShopItem item5 = shopItem;
-		revovlerAmmoShopItems.Add(item5);
+		revolverAmmoShopItems.Add(shopItem);
 		ShopItem shopItem2 = new ShopItem();
 		shopItem2.name = "High velocity";
 		shopItem2.description = "Stronger stopping power";
 		shopItem2.price = 100;
 		shopItem2.packSize = 100;
-		ShopItem item6 = shopItem2;
-		revovlerAmmoShopItems.Add(item6);
+		revolverAmmoShopItems.Add(shopItem2);
 		ShopItem shopItem3 = new ShopItem();
 		shopItem3.name = "Standard rifle bullet";
 		shopItem3.description = "Can pierce up to 2 targets";
 		shopItem3.prereq = item2;
 		shopItem3.price = 20;
 		shopItem3.packSize = 100;
-		ShopItem item7 = shopItem3;
-		rifleAmmoShopItems.Add(item7);
+		rifleAmmoShopItems.Add(shopItem3);
 		ShopItem shopItem4 = new ShopItem();
 		shopItem4.name = "Explosive round";
 		shopItem4.description = "Explode on impact";
 		shopItem4.prereq = item2;
 		shopItem4.price = 60;
 		shopItem4.packSize = 100;
-		ShopItem item8 = shopItem4;
-		rifleAmmoShopItems.Add(item8);
+		rifleAmmoShopItems.Add(shopItem4);
 		ShopItem shopItem5 = new ShopItem();
 		shopItem5.name = "Super Sonic";
 		shopItem5.description = "Nothing can stop them";
 		shopItem5.prereq = item2;
 		shopItem5.price = 100;
 		shopItem5.packSize = 100;
-		ShopItem item9 = shopItem5;
-		rifleAmmoShopItems.Add(item9);
+		rifleAmmoShopItems.Add(shopItem5);
 		ShopItem shopItem6 = new ShopItem();
 		shopItem6.name = "Std BuckShot";
 		shopItem6.description = "shotgun shell with 10 pellets";
 		shopItem6.prereq = item3;
 		shopItem6.price = 20;
 		shopItem6.packSize = 100;
-		ShopItem item10 = shopItem6;
-		shotgunAmmoShopItems.Add(item10);
+		shotgunAmmoShopItems.Add(shopItem6);
 		ShopItem shopItem7 = new ShopItem();
 		shopItem7.name = "Slug round";
 		shopItem7.description = "Devastating Single target";
 		shopItem7.prereq = item3;
 		shopItem7.price = 60;
 		shopItem7.packSize = 100;
-		ShopItem item11 = shopItem7;
-		shotgunAmmoShopItems.Add(item11);
+		shotgunAmmoShopItems.Add(shopItem7);
 		ShopItem shopItem8 = new ShopItem();
 		shopItem8.name = "Double Carnage";
 		shopItem8.description = "16 Wide spread high damage pellets";
 		shopItem8.prereq = item3;
 		shopItem8.price = 100;
 		shopItem8.packSize = 100;
-		ShopItem item12 = shopItem8;
-		shotgunAmmoShopItems.Add(item12);
+		shotgunAmmoShopItems.Add(shopItem8);
 		ShopItem shopItem9 = new ShopItem();
 		shopItem9.name = "7 rounds Cylinder";
 		shopItem9.description = "Larger Cylinder upgrade, increase reload time";
 		shopItem9.price = 100;
-		ShopItem item13 = shopItem9;
-		revovlerUpgradeShopItems.Add(item13);
+		revolverUpgradeShopItems.Add(shopItem9);
 		ShopItem shopItem10 = new ShopItem();
 		shopItem10.name = "8 rounds Cylinder";
 		shopItem10.description = "Larger Cylinder upgrade, increase reload time";
-		shopItem10.prereq = item13;
+		shopItem10.prereq = shopItem9;
 		shopItem10.price = 200;
-		ShopItem item14 = shopItem10;
-		revovlerUpgradeShopItems.Add(item14);
+		revolverUpgradeShopItems.Add(shopItem10);
 		ShopItem shopItem11 = new ShopItem();
 		shopItem11.name = "Speed Loader";
 		shopItem11.description = "decrease reload time";
 		shopItem11.price = 100;
-		ShopItem item15 = shopItem11;
-		revovlerUpgradeShopItems.Add(item15);
+		revolverUpgradeShopItems.Add(shopItem11);
 		ShopItem shopItem12 = new ShopItem();
 		shopItem12.name = "Ammo Belt 1";
 		shopItem12.description = "Increase special ammunition quantity";
 		shopItem12.price = 100;
-		ShopItem item16 = shopItem12;
-		revovlerUpgradeShopItems.Add(item16);
+		revolverUpgradeShopItems.Add(shopItem12);
 		ShopItem shopItem13 = new ShopItem();
 		shopItem13.name = "Ammo Belt 2";
 		shopItem13.description = "Increase special ammunition quantity";
-		shopItem13.prereq = item16;
+		shopItem13.prereq = shopItem12;
 		shopItem13.price = 200;
-		ShopItem item17 = shopItem13;
-		revovlerUpgradeShopItems.Add(item17);
+		revolverUpgradeShopItems.Add(shopItem13);
 		ShopItem shopItem14 = new ShopItem();
 		shopItem14.name = "Ammo Belt 3";
 		shopItem14.description = "Increase special ammunition quantity";
-		shopItem14.prereq = item17;
+		shopItem14.prereq = shopItem13;
 		shopItem14.price = 300;
-		ShopItem item18 = shopItem14;
-		revovlerUpgradeShopItems.Add(item18);
+		revolverUpgradeShopItems.Add(shopItem14);
 		ShopItem shopItem15 = new ShopItem();
 		shopItem15.name = "Telescopic sight";
 		shopItem15.description = "Scope for increased accuracy";
 		shopItem15.prereq = item2;
 		shopItem15.price = 100;
-		ShopItem item19 = shopItem15;
-		rifleUpgradeShopItems.Add(item19);
+		rifleUpgradeShopItems.Add(shopItem15);
 		ShopItem shopItem16 = new ShopItem();
 		shopItem16.name = "Semi Auto Mod";
 		shopItem16.description = "Improve reloading speed";
 		shopItem16.prereq = item2;
 		shopItem16.price = 100;
-		ShopItem item20 = shopItem16;
-		rifleUpgradeShopItems.Add(item20);
+		rifleUpgradeShopItems.Add(shopItem16);
 		ShopItem shopItem17 = new ShopItem();
 		shopItem17.name = "Large stock";
 		shopItem17.description = "Increase melee Damage";
 		shopItem17.prereq = item2;
 		shopItem17.price = 100;
-		ShopItem item21 = shopItem17;
-		rifleUpgradeShopItems.Add(item21);
+		rifleUpgradeShopItems.Add(shopItem17);
 		ShopItem shopItem18 = new ShopItem();
 		shopItem18.name = "Ammo Belt 1";
 		shopItem18.description = "Increase special ammunition quantity by 20";
 		shopItem18.prereq = item2;
 		shopItem18.price = 100;
-		ShopItem item22 = shopItem18;
-		rifleUpgradeShopItems.Add(item22);
+		rifleUpgradeShopItems.Add(shopItem18);
 		ShopItem shopItem19 = new ShopItem();
 		shopItem19.name = "Ammo Belt 2";
 		shopItem19.description = "Increase special ammunition quantity  by 20";
-		shopItem19.prereq = item22;
+		shopItem19.prereq = shopItem18;
 		shopItem19.price = 200;
-		ShopItem item23 = shopItem19;
-		rifleUpgradeShopItems.Add(item23);
+		rifleUpgradeShopItems.Add(shopItem19);
 		ShopItem shopItem20 = new ShopItem();
 		shopItem20.name = "Ammo Belt 3";
 		shopItem20.description = "Increase special ammunition quantity  by 20";
-		shopItem20.prereq = item23;
+		shopItem20.prereq = shopItem19;
 		shopItem20.price = 300;
-		ShopItem item24 = shopItem20;
-		rifleUpgradeShopItems.Add(item24);
+		rifleUpgradeShopItems.Add(shopItem20);
 		ShopItem shopItem21 = new ShopItem();
 		shopItem21.name = "Magazine lenght";
 		shopItem21.description = "adds 1 rounds to the magazine tube";
 		shopItem21.prereq = item3;
 		shopItem21.price = 100;
-		ShopItem item25 = shopItem21;
-		shotgunUpgradeShopItems.Add(item25);
+		shotgunUpgradeShopItems.Add(shopItem21);
 		ShopItem shopItem22 = new ShopItem();
 		shopItem22.name = "Magazine lenght";
 		shopItem22.description = "adds 1 rounds to the magazine tube";
-		shopItem22.prereq = item25;
+		shopItem22.prereq = shopItem21;
 		shopItem22.price = 100;
-		ShopItem item26 = shopItem22;
-		shotgunUpgradeShopItems.Add(item26);
+		shotgunUpgradeShopItems.Add(shopItem22);
 		ShopItem shopItem23 = new ShopItem();
 		shopItem23.name = "Loading port spring";
 		shopItem23.description = "improve reloading speed";
 		shopItem23.prereq = item3;
 		shopItem23.price = 100;
-		ShopItem item27 = shopItem23;
-		shotgunUpgradeShopItems.Add(item27);
+		shotgunUpgradeShopItems.Add(shopItem23);
 		ShopItem shopItem24 = new ShopItem();
 		shopItem24.name = "Ammo Belt 1";
 		shopItem24.prereq = item3;
 		shopItem24.description = "Increase special ammunition quantity by 20";
 		shopItem24.price = 100;
-		ShopItem item28 = shopItem24;
-		shotgunUpgradeShopItems.Add(item28);
+		shotgunUpgradeShopItems.Add(shopItem24);
 		ShopItem shopItem25 = new ShopItem();
 		shopItem25.name = "Ammo Belt 2";
 		shopItem25.description = "Increase special ammunition quantity  by 20";
-		shopItem25.prereq = item28;
+		shopItem25.prereq = shopItem24;
 		shopItem25.price = 200;
-		ShopItem item29 = shopItem25;
-		shotgunUpgradeShopItems.Add(item29);
+		shotgunUpgradeShopItems.Add(shopItem25);
 		ShopItem shopItem26 = new ShopItem();
 		shopItem26.name = "Ammo Belt 3";
 		shopItem26.description = "Increase special ammunition quantity  by 20";
-		shopItem26.prereq = item29;
+		shopItem26.prereq = shopItem25;
 		shopItem26.price = 300;
-		ShopItem item30 = shopItem26;
-		shotgunUpgradeShopItems.Add(item30);
+		shotgunUpgradeShopItems.Add(shopItem26);
 		ShopItem shopItem27 = new ShopItem();
 		shopItem27.name = "Lucky Charm";
 		shopItem27.description = "Increase all random rolls chance by 5%";
 		shopItem27.price = 100;
-		ShopItem item31 = shopItem27;
-		boostShopItems.Add(item31);
+		boostShopItems.Add(shopItem27);
 		ShopItem shopItem28 = new ShopItem();
 		shopItem28.name = "Steel chest-plate";
 		shopItem28.description = "classic one shot absorber";
 		shopItem28.price = 100;
 		shopItem28.packSize = 1;
 		shopItem28.max = 1;
-		ShopItem item32 = shopItem28;
-		boostShopItems.Add(item32);
+		boostShopItems.Add(shopItem28);
 		ShopItem shopItem29 = new ShopItem();
 		shopItem29.name = "Clairvoyance Elixir";
 		shopItem29.description = "Makes you invicible for a few seconds";
 		shopItem29.price = 500;
 		shopItem29.packSize = 1;
 		shopItem29.max = 2;
-		ShopItem item33 = shopItem29;
-		boostShopItems.Add(item33);
+		boostShopItems.Add(shopItem29);
 		ShopItem shopItem30 = new ShopItem();
 		shopItem30.name = "training plan";
 		shopItem30.description = "faster forward roll recovery";
 		shopItem30.price = 100;
-		ShopItem item34 = shopItem30;
-		boostShopItems.Add(item34);
+		boostShopItems.Add(shopItem30);
 	}
 
 	private void clickonWep1(Vector3 pos)
@@ -654,35 +621,29 @@ public class ItemManager : MonoBehaviour
 		{
 			GetComponent<GameManager>().selfPlayer.GetComponent<PlayerControl>().EquipWeapon(1);
 		}
-		ShopMenuButton[] array = rifleAmmoButtons;
-		foreach (ShopMenuButton shopMenuButton in array)
+		foreach (ShopMenuButton button in rifleAmmoButtons)
 		{
-			shopMenuButton.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array2 = shotgunAmmoButtons;
-		foreach (ShopMenuButton shopMenuButton2 in array2)
+		foreach (ShopMenuButton button in shotgunAmmoButtons)
 		{
-			shopMenuButton2.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array3 = rifleUpButtons;
-		foreach (ShopMenuButton shopMenuButton3 in array3)
+		foreach (ShopMenuButton button in rifleUpButtons)
 		{
-			shopMenuButton3.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array4 = shotgunUpButtons;
-		foreach (ShopMenuButton shopMenuButton4 in array4)
+		foreach (ShopMenuButton button in shotgunUpButtons)
 		{
-			shopMenuButton4.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array5 = revolverAmmoButtons;
-		foreach (ShopMenuButton shopMenuButton5 in array5)
+		foreach (ShopMenuButton button in revolverAmmoButtons)
 		{
-			shopMenuButton5.gameObject.SetActive(true);
+			button.gameObject.SetActive(true);
 		}
-		ShopMenuButton[] array6 = revolverUpButtons;
-		foreach (ShopMenuButton shopMenuButton6 in array6)
+		foreach (ShopMenuButton button in revolverUpButtons)
 		{
-			shopMenuButton6.gameObject.SetActive(true);
+			button.gameObject.SetActive(true);
 		}
 	}
 
@@ -695,35 +656,29 @@ public class ItemManager : MonoBehaviour
 		{
 			GetComponent<GameManager>().selfPlayer.GetComponent<PlayerControl>().EquipWeapon(2);
 		}
-		ShopMenuButton[] array = revolverAmmoButtons;
-		foreach (ShopMenuButton shopMenuButton in array)
+		foreach (ShopMenuButton button in revolverAmmoButtons)
 		{
-			shopMenuButton.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array2 = shotgunAmmoButtons;
-		foreach (ShopMenuButton shopMenuButton2 in array2)
+		foreach (ShopMenuButton button in shotgunAmmoButtons)
 		{
-			shopMenuButton2.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array3 = revolverUpButtons;
-		foreach (ShopMenuButton shopMenuButton3 in array3)
+		foreach (ShopMenuButton button in revolverUpButtons)
 		{
-			shopMenuButton3.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array4 = shotgunUpButtons;
-		foreach (ShopMenuButton shopMenuButton4 in array4)
+		foreach (ShopMenuButton button in shotgunUpButtons)
 		{
-			shopMenuButton4.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array5 = rifleAmmoButtons;
-		foreach (ShopMenuButton shopMenuButton5 in array5)
+		foreach (ShopMenuButton button in rifleAmmoButtons)
 		{
-			shopMenuButton5.gameObject.SetActive(true);
+			button.gameObject.SetActive(true);
 		}
-		ShopMenuButton[] array6 = rifleUpButtons;
-		foreach (ShopMenuButton shopMenuButton6 in array6)
+		foreach (ShopMenuButton button in rifleUpButtons)
 		{
-			shopMenuButton6.gameObject.SetActive(true);
+			button.gameObject.SetActive(true);
 		}
 	}
 
@@ -736,35 +691,29 @@ public class ItemManager : MonoBehaviour
 		{
 			GetComponent<GameManager>().selfPlayer.GetComponent<PlayerControl>().EquipWeapon(3);
 		}
-		ShopMenuButton[] array = revolverAmmoButtons;
-		foreach (ShopMenuButton shopMenuButton in array)
+		foreach (ShopMenuButton button in revolverAmmoButtons)
 		{
-			shopMenuButton.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array2 = rifleAmmoButtons;
-		foreach (ShopMenuButton shopMenuButton2 in array2)
+		foreach (ShopMenuButton button in rifleAmmoButtons)
 		{
-			shopMenuButton2.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array3 = revolverUpButtons;
-		foreach (ShopMenuButton shopMenuButton3 in array3)
+		foreach (ShopMenuButton button in revolverUpButtons)
 		{
-			shopMenuButton3.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array4 = rifleUpButtons;
-		foreach (ShopMenuButton shopMenuButton4 in array4)
+		foreach (ShopMenuButton button in rifleUpButtons)
 		{
-			shopMenuButton4.gameObject.SetActive(false);
+			button.gameObject.SetActive(false);
 		}
-		ShopMenuButton[] array5 = shotgunAmmoButtons;
-		foreach (ShopMenuButton shopMenuButton5 in array5)
+		foreach (ShopMenuButton button in shotgunAmmoButtons)
 		{
-			shopMenuButton5.gameObject.SetActive(true);
+			button.gameObject.SetActive(true);
 		}
-		ShopMenuButton[] array6 = shotgunUpButtons;
-		foreach (ShopMenuButton shopMenuButton6 in array6)
+		foreach (ShopMenuButton button in shotgunUpButtons)
 		{
-			shopMenuButton6.gameObject.SetActive(true);
+			button.gameObject.SetActive(true);
 		}
 	}
 
@@ -774,8 +723,8 @@ public class ItemManager : MonoBehaviour
 		{
 			return;
 		}
-		PlayerControl component = GetComponent<GameManager>().selfPlayer.GetComponent<PlayerControl>();
-		Vector2 mousePosition = component.mousePosition;
+		PlayerControl playerControl = GetComponent<GameManager>().selfPlayer.GetComponent<PlayerControl>();
+		Vector2 mousePosition = playerControl.mousePosition;
 		Ray ray = UICam.ScreenPointToRay(mousePosition);
 		RaycastHit hitInfo;
 		if (!Physics.Raycast(ray, out hitInfo, 100f, 8192))
@@ -795,23 +744,20 @@ public class ItemManager : MonoBehaviour
 				marker.SetActive(true);
 				pickwep.SetActive(false);
 			}
-			GameObject[] array = shopSelectors;
-			foreach (GameObject gameObject in array)
+			foreach (GameObject selector in shopSelectors)
 			{
-				gameObject.SetActive(true);
+				selector.SetActive(true);
 				Vector3 position = shopSelectors[0].transform.position;
 				position.x = topButton[0].tile.transform.position.x;
-				gameObject.transform.position = position;
+				selector.transform.position = position;
 			}
-			ShopMenuButton[] array2 = itemsButtons;
-			foreach (ShopMenuButton shopMenuButton in array2)
+			foreach (ShopMenuButton button in itemsButtons)
 			{
-				shopMenuButton.gameObject.SetActive(false);
+				button.gameObject.SetActive(false);
 			}
-			ShopMenuButton[] array3 = weaponsButtons;
-			foreach (ShopMenuButton shopMenuButton2 in array3)
+			foreach (ShopMenuButton button in weaponsButtons)
 			{
-				shopMenuButton2.gameObject.SetActive(true);
+				button.gameObject.SetActive(true);
 			}
 			return;
 		}
@@ -820,23 +766,20 @@ public class ItemManager : MonoBehaviour
 			marker.SetActive(false);
 			pickcat.SetActive(false);
 			pickwep.SetActive(false);
-			GameObject[] array4 = shopSelectors;
-			foreach (GameObject gameObject2 in array4)
+			foreach (GameObject selector in shopSelectors)
 			{
-				gameObject2.SetActive(true);
+				selector.SetActive(true);
 				Vector3 position2 = shopSelectors[1].transform.position;
 				position2.x = topButton[1].tile.transform.position.x;
-				gameObject2.transform.position = position2;
+				selector.transform.position = position2;
 			}
-			ShopMenuButton[] array5 = weaponsButtons;
-			foreach (ShopMenuButton shopMenuButton3 in array5)
+			foreach (ShopMenuButton button in weaponsButtons)
 			{
-				shopMenuButton3.gameObject.SetActive(false);
+				button.gameObject.SetActive(false);
 			}
-			ShopMenuButton[] array6 = itemsButtons;
-			foreach (ShopMenuButton shopMenuButton4 in array6)
+			foreach (ShopMenuButton button in itemsButtons)
 			{
-				shopMenuButton4.gameObject.SetActive(true);
+				button.gameObject.SetActive(true);
 			}
 			return;
 		}
@@ -850,16 +793,16 @@ public class ItemManager : MonoBehaviour
 			return;
 		}
 		pickwep.SetActive(false);
-		ShopMenuButton component2 = hitInfo.transform.GetComponent<ShopMenuButton>();
-		if (component2 == weaponsButtons[0])
+		ShopMenuButton clickedButton = hitInfo.transform.GetComponent<ShopMenuButton>();
+		if (clickedButton == weaponsButtons[0])
 		{
 			clickonWep1(hitInfo.transform.position);
 		}
-		else if (component2 == weaponsButtons[1])
+		else if (clickedButton == weaponsButtons[1])
 		{
 			clickonWep2(hitInfo.transform.position);
 		}
-		else if (component2 == weaponsButtons[2])
+		else if (clickedButton == weaponsButtons[2])
 		{
 			clickonWep3(hitInfo.transform.position);
 		}
@@ -941,7 +884,7 @@ public class ItemManager : MonoBehaviour
 			charController.ManualReloadWeapon(play: true);
 			gun3Ammo = 0;
 		}
-		else if (s == revovlerAmmoShopItems[1])
+		else if (s == revolverAmmoShopItems[1])
 		{
 			if (charController.weaponList[0].currentAmmoType != 1)
 			{
@@ -958,7 +901,7 @@ public class ItemManager : MonoBehaviour
 			charController.ManualReloadWeapon(play: true);
 			gun1Ammo = 1;
 		}
-		else if (s == revovlerAmmoShopItems[2])
+		else if (s == revolverAmmoShopItems[2])
 		{
 			if (charController.weaponList[0].currentAmmoType != 2)
 			{
@@ -1077,43 +1020,43 @@ public class ItemManager : MonoBehaviour
 			charController.ManualReloadWeapon(play: true);
 			gun3Ammo = 2;
 		}
-		else if (s == revovlerUpgradeShopItems[0])
+		else if (s == revolverUpgradeShopItems[0])
 		{
 			charController.weaponList[0].capacity = 7;
 			charController.currentWeaponCapacity = 7;
 			charController.ManualReloadWeapon(play: false);
 			charController.weaponList[0].carryAmmo += 6;
 		}
-		else if (s == revovlerUpgradeShopItems[1])
+		else if (s == revolverUpgradeShopItems[1])
 		{
 			charController.weaponList[0].capacity = 8;
 			charController.currentWeaponCapacity = 8;
 			charController.ManualReloadWeapon(play: false);
 			charController.weaponList[0].carryAmmo += 7;
 		}
-		else if (s == revovlerUpgradeShopItems[2])
+		else if (s == revolverUpgradeShopItems[2])
 		{
 			charController.weaponList[0].reloadTime -= 0.5f;
 			charController.currentReloadTime = charController.weaponList[0].reloadTime;
 		}
-		else if (s == revovlerUpgradeShopItems[3])
+		else if (s == revolverUpgradeShopItems[3])
 		{
 			weaponShopItems[0].max += 100;
-			revovlerUpgradeShopItems[3].max = weaponShopItems[0].max;
+			revolverUpgradeShopItems[3].max = weaponShopItems[0].max;
 			revolverAmmoButtons[1].shopItem.max = weaponShopItems[0].max;
 			revolverAmmoButtons[2].shopItem.max = weaponShopItems[0].max;
 		}
-		else if (s == revovlerUpgradeShopItems[4])
+		else if (s == revolverUpgradeShopItems[4])
 		{
 			weaponShopItems[0].max += 100;
-			revovlerUpgradeShopItems[4].max = weaponShopItems[0].max;
+			revolverUpgradeShopItems[4].max = weaponShopItems[0].max;
 			revolverAmmoButtons[1].shopItem.max = weaponShopItems[0].max;
 			revolverAmmoButtons[2].shopItem.max = weaponShopItems[0].max;
 		}
-		else if (s == revovlerUpgradeShopItems[5])
+		else if (s == revolverUpgradeShopItems[5])
 		{
 			weaponShopItems[0].max += 100;
-			revovlerUpgradeShopItems[5].max = weaponShopItems[0].max;
+			revolverUpgradeShopItems[5].max = weaponShopItems[0].max;
 			revolverAmmoButtons[1].shopItem.max = weaponShopItems[0].max;
 			revolverAmmoButtons[2].shopItem.max = weaponShopItems[0].max;
 		}
@@ -1225,13 +1168,13 @@ public class ItemManager : MonoBehaviour
 		{
 			Buy(weaponShopItem);
 		}
-		foreach (ShopItem revovlerAmmoShopItem in revovlerAmmoShopItems)
+		foreach (ShopItem revolverAmmoShopItem in revolverAmmoShopItems)
 		{
-			Buy(revovlerAmmoShopItem);
+			Buy(revolverAmmoShopItem);
 		}
-		foreach (ShopItem revovlerUpgradeShopItem in revovlerUpgradeShopItems)
+		foreach (ShopItem revolverUpgradeShopItem in revolverUpgradeShopItems)
 		{
-			Buy(revovlerUpgradeShopItem);
+			Buy(revolverUpgradeShopItem);
 		}
 		foreach (ShopItem rifleAmmoShopItem in rifleAmmoShopItems)
 		{
