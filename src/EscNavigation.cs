@@ -579,8 +579,7 @@ public class EscNavigation : MonoBehaviour {
 	void QuitGame () {
 		gameMgr.selfPlayer.GetComponent<PlayerControl> ().sendLookBool = false;
 		Network.Disconnect ();
-		GameObject go = GameObject.Find ("GameParams");
-		Destroy (go);
+		Destroy (GameObject.Find ("GameParams"));
 		Application.LoadLevel ("menew");
 	}
 
@@ -643,7 +642,7 @@ public class EscNavigation : MonoBehaviour {
 		gameMgr.currentMusic.volume = (float)n/10f;
 	}
 	void SetPadSensitivy (int n) {
-		PlayerPrefs.SetInt ("padSensitivity", (int)(n+1));
+		PlayerPrefs.SetInt ("padSensitivity", n+1);
 		gameMgr.selfPlayer.GetComponent<PlayerControl> ().padSensitivity = (n+1);
 	}
 	void SetVsync (int n) {

@@ -120,7 +120,7 @@ public class Menu : MonoBehaviour {
     private string ipToEdit = "enter ip adress here";
     private string nameToEdit = string.Empty;
 
-    string t = string.Empty;
+    string savedIp = string.Empty;
 
     Color diffColor;
 
@@ -147,45 +147,45 @@ public class Menu : MonoBehaviour {
         //Check language
         if (Application.systemLanguage.ToString() != "French")
         {
-            PlayerPrefs.SetInt("k_up", (int)GetKeyCodeIndex(KeyCode.W));
-            PlayerPrefs.SetInt("k_down", (int)GetKeyCodeIndex(KeyCode.S));
-            PlayerPrefs.SetInt("k_left", (int)GetKeyCodeIndex(KeyCode.A));
-            PlayerPrefs.SetInt("k_right", (int)GetKeyCodeIndex(KeyCode.D));
-            PlayerPrefs.SetInt("k_draw", (int)GetKeyCodeIndex(KeyCode.E));
-            PlayerPrefs.SetInt("k_roll", (int)GetKeyCodeIndex(KeyCode.Space));
+            PlayerPrefs.SetInt("k_up", GetKeyCodeIndex(KeyCode.W));
+            PlayerPrefs.SetInt("k_down", GetKeyCodeIndex(KeyCode.S));
+            PlayerPrefs.SetInt("k_left", GetKeyCodeIndex(KeyCode.A));
+            PlayerPrefs.SetInt("k_right", GetKeyCodeIndex(KeyCode.D));
+            PlayerPrefs.SetInt("k_draw", GetKeyCodeIndex(KeyCode.E));
+            PlayerPrefs.SetInt("k_roll", GetKeyCodeIndex(KeyCode.Space));
             
-            PlayerPrefs.SetInt("k_w1", (int)GetKeyCodeIndex(KeyCode.Alpha1));
-            PlayerPrefs.SetInt("k_w2", (int)GetKeyCodeIndex(KeyCode.Alpha2));
-            PlayerPrefs.SetInt("k_w3", (int)GetKeyCodeIndex(KeyCode.Alpha3));
+            PlayerPrefs.SetInt("k_w1", GetKeyCodeIndex(KeyCode.Alpha1));
+            PlayerPrefs.SetInt("k_w2", GetKeyCodeIndex(KeyCode.Alpha2));
+            PlayerPrefs.SetInt("k_w3", GetKeyCodeIndex(KeyCode.Alpha3));
             
-            PlayerPrefs.SetInt("k_potion1", (int)GetKeyCodeIndex(KeyCode.F));
-            PlayerPrefs.SetInt("k_potion2", (int)GetKeyCodeIndex(KeyCode.G));
+            PlayerPrefs.SetInt("k_potion1", GetKeyCodeIndex(KeyCode.F));
+            PlayerPrefs.SetInt("k_potion2", GetKeyCodeIndex(KeyCode.G));
             
-            PlayerPrefs.SetInt("k_reload", (int)GetKeyCodeIndex(KeyCode.R));
+            PlayerPrefs.SetInt("k_reload", GetKeyCodeIndex(KeyCode.R));
             
-            PlayerPrefs.SetInt("k_shoot", (int)GetKeyCodeIndex(KeyCode.Mouse0));
-            PlayerPrefs.SetInt("k_melee", (int)GetKeyCodeIndex(KeyCode.Mouse1));
+            PlayerPrefs.SetInt("k_shoot", GetKeyCodeIndex(KeyCode.Mouse0));
+            PlayerPrefs.SetInt("k_melee", GetKeyCodeIndex(KeyCode.Mouse1));
         }
         else
         {
-            PlayerPrefs.SetInt("k_up", (int)GetKeyCodeIndex(KeyCode.Z));
-            PlayerPrefs.SetInt("k_down", (int)GetKeyCodeIndex(KeyCode.S));
-            PlayerPrefs.SetInt("k_left", (int)GetKeyCodeIndex(KeyCode.Q));
-            PlayerPrefs.SetInt("k_right", (int)GetKeyCodeIndex(KeyCode.D));
-            PlayerPrefs.SetInt("k_draw", (int)GetKeyCodeIndex(KeyCode.E));
-            PlayerPrefs.SetInt("k_roll", (int)GetKeyCodeIndex(KeyCode.Space));
+            PlayerPrefs.SetInt("k_up", GetKeyCodeIndex(KeyCode.Z));
+            PlayerPrefs.SetInt("k_down", GetKeyCodeIndex(KeyCode.S));
+            PlayerPrefs.SetInt("k_left", GetKeyCodeIndex(KeyCode.Q));
+            PlayerPrefs.SetInt("k_right", GetKeyCodeIndex(KeyCode.D));
+            PlayerPrefs.SetInt("k_draw", GetKeyCodeIndex(KeyCode.E));
+            PlayerPrefs.SetInt("k_roll", GetKeyCodeIndex(KeyCode.Space));
             
-            PlayerPrefs.SetInt("k_w1", (int)GetKeyCodeIndex(KeyCode.Alpha1));
-            PlayerPrefs.SetInt("k_w2", (int)GetKeyCodeIndex(KeyCode.Alpha2));
-            PlayerPrefs.SetInt("k_w3", (int)GetKeyCodeIndex(KeyCode.Alpha3));
+            PlayerPrefs.SetInt("k_w1", GetKeyCodeIndex(KeyCode.Alpha1));
+            PlayerPrefs.SetInt("k_w2", GetKeyCodeIndex(KeyCode.Alpha2));
+            PlayerPrefs.SetInt("k_w3", GetKeyCodeIndex(KeyCode.Alpha3));
             
-            PlayerPrefs.SetInt("k_potion1", (int)GetKeyCodeIndex(KeyCode.F));
-            PlayerPrefs.SetInt("k_potion2", (int)GetKeyCodeIndex(KeyCode.G));
+            PlayerPrefs.SetInt("k_potion1", GetKeyCodeIndex(KeyCode.F));
+            PlayerPrefs.SetInt("k_potion2", GetKeyCodeIndex(KeyCode.G));
             
-            PlayerPrefs.SetInt("k_reload", (int)GetKeyCodeIndex(KeyCode.R));
+            PlayerPrefs.SetInt("k_reload", GetKeyCodeIndex(KeyCode.R));
             
-            PlayerPrefs.SetInt("k_shoot", (int)GetKeyCodeIndex(KeyCode.Mouse0));
-            PlayerPrefs.SetInt("k_melee", (int)GetKeyCodeIndex(KeyCode.Mouse1));
+            PlayerPrefs.SetInt("k_shoot", GetKeyCodeIndex(KeyCode.Mouse0));
+            PlayerPrefs.SetInt("k_melee", GetKeyCodeIndex(KeyCode.Mouse1));
         }
         
         upkey.color = Color.white;
@@ -556,7 +556,7 @@ public class Menu : MonoBehaviour {
         if (Input.GetKey(KeyCode.Joystick1Button4))
             return KeyCode.Joystick1Button4;
 
-        return (KeyCode)0;
+        return KeyCode.None;
     }
 
     int GetKeyCodeIndex(KeyCode k)
@@ -615,7 +615,7 @@ public class Menu : MonoBehaviour {
                 keyBeingRemaped.text = prevKey;
                 waitNewKeyInput = false;
             }
-            else if(Input.anyKeyDown && FetchKey() != (KeyCode)0)
+            else if(Input.anyKeyDown && FetchKey() != KeyCode.None)
             {
                 if (isKeyInUse(FetchKey()))
                 {
@@ -1046,9 +1046,9 @@ public class Menu : MonoBehaviour {
                 inJoin = true;
 
                 if (PlayerPrefs.HasKey ("savedIp"))
-                    t = PlayerPrefs.GetString("savedIp");
+                    savedIp = PlayerPrefs.GetString("savedIp");
                 else
-                    t = "000.000.000.000";
+                    savedIp = "000.000.000.000";
 
                 menuToGoOnBack = multiSelect;
 

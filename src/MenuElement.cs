@@ -85,8 +85,7 @@ public class MenuElement : MonoBehaviour {
 			}
 		}
 		if(checkQuality){
-			int q = PlayerPrefs.GetInt("QualityIndex");
-			currentHIndex=q;
+			currentHIndex=PlayerPrefs.GetInt("QualityIndex");
 		}
 		if(checkFS){
 			if(Screen.fullScreen){

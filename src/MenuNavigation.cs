@@ -477,7 +477,6 @@ public class MenuNavigation : MonoBehaviour
 		    )
 		{
 			waitforPadRelease = true;
-			waitforPadRelease = true;
 			for (int i = 0; i < menuElems.Count; i++)
 			{
 				if (menuElems[i] == GetLastElem() && i > 0)
@@ -625,7 +624,7 @@ public class MenuNavigation : MonoBehaviour
 				waitForClickRelease = false;
 			}
 		
-			else if (Input.anyKeyDown && (int)FetchKey() != 0)
+			else if (Input.anyKeyDown && FetchKey() != KeyCode.None)
 			{
 				PlayerPrefs.SetInt(currentMenuElem.prefString, GetKeyCodeIndex(FetchKey()));
 				currentMenuElem.text.text = FetchKey().ToString();
@@ -683,7 +682,7 @@ public class MenuNavigation : MonoBehaviour
 		if (Input.GetKeyDown(KeyCode.Alpha8))				return KeyCode.Alpha8;
 		if (Input.GetKeyDown(KeyCode.Alpha9))				return KeyCode.Alpha9;
 
-		return (KeyCode)0;
+		return KeyCode.None;
 	}
 
 	void GotoPage(MenuPage page, string func = "", bool silent = false)
@@ -1200,7 +1199,7 @@ public class MenuNavigation : MonoBehaviour
 	void SetMusic(int n)
 	{
 		PlayerPrefs.SetFloat("musicvolume",(float)n/10);
-		gameParams.audio.volume = (float)((float)n/10/2f);
+		gameParams.audio.volume = (float)n/10/2f;
 	}
 	
 	void LoadScore(int n)
