@@ -179,9 +179,9 @@ public class Shop : MonoBehaviour {
 				if ((stat == 2) && (pw.baseStat03 < 5))
 					pw.baseStat03++;
 			}
-			int conditionString = Random.Range(1, 3);
-			pw.weaponLevel += conditionString;
-			for (int i = 0; i < conditionString; i++) {
+			int conditionStats = Random.Range(1, 3);
+			pw.weaponLevel += conditionStats;
+			for (int i = 0; i < conditionStats; i++) {
 				int stat = Random.Range(0, 3);
 				if ((stat == 0) && (pw.baseStat01 < 5))
 					pw.conditionStat01++;
@@ -194,7 +194,7 @@ public class Shop : MonoBehaviour {
 			}
 			pw.conditionPercentage = Random.Range(0, 20);
 			pw.name = GetWeaponName(pw.weaponType, pw.weaponQuality);
-			pw.price = (baseStats*100) + (conditionString*50) + (pw.conditionPercentage*2);
+			pw.price = (baseStats*100) + (conditionStats*50) + (pw.conditionPercentage*2);
 			weaponList.Add(pw);
 		}
 		for (int count = Random.Range(4, 6), j = 0; j < count; j++) {
@@ -214,9 +214,9 @@ public class Shop : MonoBehaviour {
 				if ((stat == 2) && (pw.baseStat03 < 5))
 					pw.baseStat03++;
 			}
-			int conditionString = Random.Range(1, 3);
-			pw.weaponLevel += conditionString;
-			for (int i = 0; i < conditionString; i++) {
+			int conditionStats = Random.Range(1, 3);
+			pw.weaponLevel += conditionStats;
+			for (int i = 0; i < conditionStats; i++) {
 				int stat = Random.Range(0, 3);
 				if ((stat == 0) && ((pw.baseStat01 + pw.conditionStat01) < 5))
 					pw.conditionStat01++;
@@ -229,7 +229,7 @@ public class Shop : MonoBehaviour {
 			}
 			pw.conditionPercentage = Random.Range(10, 60);
 			pw.name = GetWeaponName(pw.weaponType, pw.weaponQuality);
-			pw.price = (baseStats*100) + (conditionString*50) + (pw.conditionPercentage*2);
+			pw.price = (baseStats*100) + (conditionStats*50) + (pw.conditionPercentage*2);
 			weaponList.Add(pw);
 		}
 		for (int count = Random.Range(1, 4), j = 0; j < count; j++) {
@@ -249,9 +249,9 @@ public class Shop : MonoBehaviour {
 				if ((stat == 2) && (pw.baseStat03 < 5))
 					pw.baseStat03++;
 			}
-			int conditionString = Random.Range(1, 5);
-			pw.weaponLevel += conditionString;
-			for (int i = 0; i < conditionString; i++) {
+			int conditionStats = Random.Range(1, 5);
+			pw.weaponLevel += conditionStats;
+			for (int i = 0; i < conditionStats; i++) {
 				int stat = Random.Range(0, 3);
 				if ((stat == 0) && ((pw.baseStat01 + pw.conditionStat01) < 5))
 					pw.conditionStat01++;
@@ -264,7 +264,7 @@ public class Shop : MonoBehaviour {
 			}
 			pw.conditionPercentage = Random.Range(50, 100);
 			pw.name = GetWeaponName(pw.weaponType, pw.weaponQuality);
-			pw.price = (baseStats*100) + (conditionString*50) + (pw.conditionPercentage*2);
+			pw.price = (baseStats*100) + (conditionStats*50) + (pw.conditionPercentage*2);
 			weaponList.Add(pw);
 		}
 
@@ -285,9 +285,9 @@ public class Shop : MonoBehaviour {
 				if ((stat == 2) && (pw.baseStat03 < 5))
 					pw.baseStat03++;
 			}
-			int conditionString = Random.Range(1, 3);
-			pw.weaponLevel += conditionString;
-			for (int i = 0; i < conditionString; i++) {
+			int conditionStats = Random.Range(1, 3);
+			pw.weaponLevel += conditionStats;
+			for (int i = 0; i < conditionStats; i++) {
 				int stat = Random.Range(0, 3);
 				if ((stat == 0) && ((pw.baseStat01 + pw.conditionStat01) < 5))
 					pw.conditionStat01++;
@@ -300,7 +300,7 @@ public class Shop : MonoBehaviour {
 			}
 			pw.conditionPercentage = 100;
 			pw.name = GetWeaponName(pw.weaponType, pw.weaponQuality);
-			pw.price = (baseStats*100) + (conditionString*50) + (pw.conditionPercentage*2);
+			pw.price = (baseStats*100) + (conditionStats*50) + (pw.conditionPercentage*2);
 			string[] ultimate = {"Anniversary edition","Competition","Custom Shop","Tactical","68"};
 			if ((Random.Range(0, 100) > 50) && (pw.weaponQuality == PlayerWeapon.WeaponQuality.custom)) {
 				pw.name += " ";
@@ -454,7 +454,7 @@ public class Shop : MonoBehaviour {
 			if (navY == 1)
 				GoLeft();
 		}
-		else if (Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(k_moveRight) || Input.GetKeyDown(k_moveRight) || InControl.InputManager.ActiveDevice.DPadRight.WasPressed || (InControl.InputManager.ActiveDevice.LeftStickX.WasPressed && InControl.InputManager.ActiveDevice.LeftStickX.Value > .1f)) {
+		else if (Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(k_moveRight) || InControl.InputManager.ActiveDevice.DPadRight.WasPressed || (InControl.InputManager.ActiveDevice.LeftStickX.WasPressed && InControl.InputManager.ActiveDevice.LeftStickX.Value > .1f)) {
 			if (navY == 1)
 				GoRight();
 		}

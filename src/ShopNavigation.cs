@@ -132,7 +132,6 @@ public class ShopNavigation : MonoBehaviour
 			}
 		}else if(Input.GetKeyDown(KeyCode.UpArrow) || InputManager.ActiveDevice.DPadUp.WasPressed){//find next up
 			waitforPadRelease = true;
-			waitforPadRelease = true;
 			for (int i = 0; i < menuElems.Count; i++) {
 				if(menuElems[i] == GetLastElem() && i>0){
 					SelectMenuElem(menuElems[i-1]);
