@@ -86,7 +86,7 @@ namespace InControl
 		public void Set(InputControlType t, float value)
 		{
 			GetControl(t).Set(value);
-			if (value != 0f) InputManager.Pressed(this, t);
+			if (value != 0f) InputManager.Pressed(t);
 		}
 	}
 
@@ -106,7 +106,7 @@ namespace InControl
 		}
 		public static void DetachPad() { pad = null; }
 
-		internal static void Pressed(InputDevice device, InputControlType t)
+		internal static void Pressed(InputControlType t)
 		{
 			foreach (PlayerActionSet set in sets.ToArray()) set.Heard(t);
 		}

@@ -46,7 +46,6 @@ namespace InControl
 		public void ListenForBinding() { owner.listening = this; }
 		public void StopListeningForBinding() { if (owner.listening == this) owner.listening = null; }
 
-		public bool IsPressed { get { return bindings.Exists(b => InputManager.ActiveDevice.GetControl(b.control).IsPressed); } }
 		public bool WasPressed { get { return bindings.Exists(b => InputManager.ActiveDevice.GetControl(b.control).WasPressed); } }
 
 		internal void Bind(InputControlType control)

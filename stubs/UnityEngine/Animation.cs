@@ -13,7 +13,6 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		public string name;
 		public AnimationClip clip;
 		public float time;
 		public float speed = 1f;
@@ -23,7 +22,7 @@ namespace UnityEngine
 		public float length { get { return clip != null ? clip.length : 1f; } }
 	}
 
-	// The legacy component: Play, CrossFade and Stop change what plays; a state that doesn't loop stops at its length.
+	// The legacy component: Play changes what plays; a state that doesn't loop stops at its length.
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
@@ -37,7 +36,6 @@ namespace UnityEngine
 				if (!states.TryGetValue(name, out s))
 				{
 					s = new AnimationState();
-					s.name = name;
 					if (clip != null && clip.name == name) s.clip = clip;
 					states[name] = s;
 				}
@@ -70,15 +68,6 @@ namespace UnityEngine
 			s.playing = true;
 			return true;
 		}
-		public void Stop()
-		{
-			foreach (AnimationState s in states.Values) { s.playing = false; s.time = 0f; }
-		}
-		public void Stop(string name)
-		{
-			AnimationState s;
-			if (states.TryGetValue(name, out s)) { s.playing = false; s.time = 0f; }
-		}
 
 		internal override void Tick()
 		{
@@ -106,9 +95,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		readonly Dictionary<int, string> playing = new Dictionary<int, string>();
-		readonly Dictionary<int, float> weights = new Dictionary<int, float>();
 
-		public float speed = 1f;
 
 		T Get<T>(string name)
 		{
@@ -121,7 +108,7 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { return Get<float>(name); }
 
-		public void SetLayerWeight(int layer, float weight) { weights[layer] = weight; }
+		public void SetLayerWeight(int layer, float weight) { }
 
 		// Layer -1 means the base layer here.
 		public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }

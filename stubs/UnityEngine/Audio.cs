@@ -32,7 +32,6 @@ namespace UnityEngine
 		public void Play() { end = Time.time + (clip != null ? clip.length : 0f); }
 		public void Stop() { end = -1f; }
 		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}
 
 	public static class AudioListener

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public float depth;
 		public RenderingPath renderingPath = RenderingPath.Forward;
 
 		// The enabled camera tagged MainCamera.

@@ -36,7 +36,7 @@ namespace UnityEngine
 			GameObject copy = new GameObject(source.name);
 			copy.tag = source.tag;
 			copy.layer = source.layer;
-			copy.self = source.self;
+			copy.selfActive = source.selfActive;
 			map[source] = copy;
 			map[source.transform] = copy.transform;
 			copy.transform.localPosition = source.transform.localPosition;

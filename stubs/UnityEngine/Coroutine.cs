@@ -14,7 +14,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -34,7 +33,6 @@ namespace UnityEngine
 			stack.Push(routine);
 		}
 
-		internal bool Runs(IEnumerator routine) { return stack.Contains(routine); }
 
 		internal void Stop()
 		{

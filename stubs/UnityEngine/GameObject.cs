@@ -7,7 +7,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool self = true;
+		internal bool selfActive = true;
 		internal bool prefab;
 		internal bool dontDestroy;
 		public string tag = "Untagged";
@@ -32,13 +32,13 @@ namespace UnityEngine
 			set { prefab = value; }
 		}
 
-		public bool activeSelf { get { return self; } }
+		public bool activeSelf { get { return selfActive; } }
 		public bool activeInHierarchy
 		{
 			get
 			{
 				for (Transform t = transform; t != null; t = t.parent)
-					if (!t.gameObject.self) return false;
+					if (!t.gameObject.selfActive) return false;
 				return !destroyed && !isPrefab;
 			}
 		}
@@ -46,11 +46,11 @@ namespace UnityEngine
 
 		public void SetActive(bool value)
 		{
-			if (self == value) return;
+			if (selfActive == value) return;
 			List<GameObject> tree = new List<GameObject>();
 			Collect(tree);
 			bool[] before = tree.ConvertAll(g => g.activeInHierarchy).ToArray();
-			self = value;
+			selfActive = value;
 			for (int i = 0; i < tree.Count; i++)
 			{
 				bool now = tree[i].activeInHierarchy;
@@ -88,23 +88,12 @@ namespace UnityEngine
 				if (t.IsInstanceOfType(c) && !c.destroyed) return c;
 			return null;
 		}
-		public Component GetComponent(string typeName)
-		{
-			foreach (Component c in components)
-				if (c.GetType().Name == typeName && !c.destroyed) return c;
-			return null;
-		}
 		public T[] GetComponents<T>()
 		{
 			List<T> l = new List<T>();
 			foreach (Component c in components)
 				if (c is T && !c.destroyed) l.Add((T)(object)c);
 			return l.ToArray();
-		}
-		public T GetComponentInChildren<T>()
-		{
-			T[] all = GetComponentsInChildren<T>();
-			return all.Length > 0 ? all[0] : default(T);
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -152,8 +141,6 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
 		public void SendMessage(string method, object value, SendMessageOptions options)
 		{
 			bool received = false;

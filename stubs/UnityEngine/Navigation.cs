@@ -139,9 +139,8 @@ namespace UnityEngine
 			}
 			else transform.position = from + to.normalized * step;
 			if (Time.deltaTime > 0f) velocity = (transform.position - from) / Time.deltaTime;
-			Vector3 flat = new Vector3(to.x, 0f, to.z);
-			if (updateRotation && flat.sqrMagnitude > 1e-6f)
-				transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * Time.deltaTime);
+			if (updateRotation && to.sqrMagnitude > 1e-6f)
+				transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(to), angularSpeed * Time.deltaTime);
 		}
 	}
 }

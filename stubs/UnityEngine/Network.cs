@@ -48,7 +48,6 @@ namespace UnityEngine
 	public class NetworkView : Behaviour
 	{
 		NetworkViewID id = Network.AllocateViewID();
-		public int group;
 		internal NetworkPlayer ownerPlayer;
 
 		public NetworkViewID viewID { get { return id; } set { id = value; } }
@@ -92,13 +91,13 @@ namespace UnityEngine
 		}
 
 		// The [RPC] method of that name taking that many arguments.
-		static MethodInfo Find(Type t, string name, int args)
+		static MethodInfo Find(Type t, string name, int argCount)
 		{
 			for (Type k = t; k != null && k != typeof(MonoBehaviour); k = k.BaseType)
 				foreach (MethodInfo m in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (m.Name != name || !m.IsDefined(typeof(RPCAttribute), true)) continue;
-					if (m.GetParameters().Length == args) return m;
+					if (m.GetParameters().Length == argCount) return m;
 				}
 			return null;
 		}
@@ -142,9 +141,9 @@ namespace UnityEngine
 		public static void Disconnect() { Disconnect(200); }
 		public static void Disconnect(int timeout)
 		{
-			bool was = isServer || isClient;
+			bool wasConnected = isServer || isClient;
 			peerType = NetworkPeerType.Disconnected;
-			if (was) SendToAll("OnDisconnectedFromServer", NetworkDisconnection.Disconnected, true);
+			if (wasConnected) SendToAll("OnDisconnectedFromServer", NetworkDisconnection.Disconnected, true);
 		}
 
 		// Instantiates the prefab here and gives each NetworkView of the copy a new view id.
@@ -155,18 +154,12 @@ namespace UnityEngine
 			foreach (NetworkView v in go.GetComponentsInChildren<NetworkView>(true))
 			{
 				v.viewID = AllocateViewID();
-				v.group = group;
 				v.ownerPlayer = player;
 			}
 			return copy;
 		}
 
 		public static void Destroy(GameObject go) { Object.Destroy(go); }
-		public static void Destroy(NetworkViewID viewID)
-		{
-			NetworkView v = NetworkView.Find(viewID);
-			if (v != null) Object.Destroy(v.gameObject);
-		}
 
 		// No RPC is buffered here: there is nothing to remove.
 		public static void RemoveRPCs(NetworkViewID viewID) { }
@@ -213,9 +206,8 @@ namespace UnityEngine
 	// No address answers a ping: done at once, time -1.
 	public sealed class Ping
 	{
-		public Ping(string address) { ip = address; }
+		public Ping(string address) { }
 
-		public string ip { get; private set; }
 		public bool isDone { get { return true; } }
 		public int time { get { return -1; } }
 	}

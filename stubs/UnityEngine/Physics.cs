@@ -16,7 +16,6 @@ namespace UnityEngine
 		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	// The argument of OnCollisionEnter: the other collider.
@@ -191,7 +190,6 @@ namespace UnityEngine
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity, -1); }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, -1); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
 		{
 			hit = new RaycastHit();
@@ -208,8 +206,6 @@ namespace UnityEngine
 			}
 			return hit.collider != null;
 		}
-
-		// The colliders whose box reaches within radius of the position, on the layers of the mask.
 
 		// A solid (not trigger) collider outside self's hierarchy whose box overlaps this box (touching is not overlapping); or null.
 		internal static Collider Solid(Collider self, Bounds box)

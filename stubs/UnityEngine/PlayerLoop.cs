@@ -13,13 +13,13 @@ namespace UnityEngine
 		static readonly List<string> sceneOrder = new List<string>();
 		static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		// Components the game or a test adds whose Awake is deferred until they are all in place.
 		static List<Component> pending;
 		static readonly List<Action> endOfFrame = new List<Action>();
 		static string nextScene;
 
 		public static bool quit { get; internal set; }
 		public static event Action<string> SceneLoaded;
-		// Components the game or a test adds whose Awake is deferred until they are all in place.
 
 		public static void RegisterScene(string name, Action builder)
 		{
@@ -78,14 +78,14 @@ namespace UnityEngine
 			if (objectOff && c is MonoBehaviour) ((MonoBehaviour)c).StopAllCoroutines();
 		}
 
-		static MethodInfo Find(Type t, string method, int args)
+		static MethodInfo Find(Type t, string method, int argCount)
 		{
-			string key = t.FullName + "." + method + "/" + args;
+			string key = t.FullName + "." + method + "/" + argCount;
 			MethodInfo m;
 			if (methods.TryGetValue(key, out m)) return m;
 			for (Type k = t; k != null && k != typeof(MonoBehaviour) && m == null; k = k.BaseType)
 				foreach (MethodInfo mi in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (mi.Name == method && mi.GetParameters().Length == args) { m = mi; break; }
+					if (mi.Name == method && mi.GetParameters().Length == argCount) { m = mi; break; }
 			methods[key] = m;
 			return m;
 		}
