@@ -3,7 +3,7 @@
 // stands); a chapter's two arenas lie 40 m apart, 100 m from the next chapter's; the boss and its adds as
 // templates; the scene objects its script reads (GameManager's boss arrays) around its arena. Art is a blank
 // placeholder.
-// The chapters (notes/bosses.md doesn't say them): 2 Executioner, Satanist; 3 Farmer, Sawsage; 4 General Blue,
+// The chapters: 2 Executioner, Satanist; 3 Farmer, Sawsage; 4 General Blue,
 // Cavalry; 5 Coyote Pack, Corrupted Sheriff; 6 Cavern (Eddy), Lava; 7 McNugget, French Henchman; 8 Liberace, Skelethal.
 using System;
 using UnityEngine;

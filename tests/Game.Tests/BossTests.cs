@@ -53,7 +53,7 @@ public class BossTests : Play
 	[InlineData(3, 2, "Sawsage", null, "ACH_BOSS_PIG")]
 	[InlineData(4, 2, "Cavalry Captain", null, null)]
 	[InlineData(7, 2, "French Henchman", "Sacre bleu...", null)]
-	public void G16_a_boss_comes_in_with_its_intro_and_hp_bar_and_dies_to_the_players_shots(int chapter, int checkpoint, string name, string deathLine, string achievement)
+	public void A_boss_comes_in_with_its_intro_and_hp_bar_and_dies_to_the_players_shots(int chapter, int checkpoint, string name, string deathLine, string achievement)
 	{
 		Reach(chapter, checkpoint);
 		Assert.Single(Shown("UI/BossIntro/nameText: " + name));
@@ -81,7 +81,7 @@ public class BossTests : Play
 	}
 
 	[Fact]
-	public void G16_Eddy_each_kicked_detonator_blows_its_rock_and_costs_a_hit_point_the_56_miners_the_last()
+	public void Eddy_each_kicked_detonator_blows_its_rock_and_costs_a_hit_point_the_56_miners_the_last()
 	{
 		Reach(6, 1);
 		Run("hold D 0.3", "click right", "wait 1.1");
@@ -97,7 +97,7 @@ public class BossTests : Play
 	}
 
 	[Fact]
-	public void G16_General_Blue_is_invincible_until_the_flag_is_cranked_down_ten_times_each_kick_brings_adds()
+	public void General_Blue_is_invincible_until_the_flag_is_cranked_down_ten_times_each_kick_brings_adds()
 	{
 		Reach(4, 1);
 		Hit(boss, 5);
@@ -121,7 +121,7 @@ public class BossTests : Play
 	}
 
 	[Fact]
-	public void G16_Skelethal_comes_back_to_life_until_the_players_shoot_his_four_portals_down()
+	public void Skelethal_comes_back_to_life_until_the_players_shoot_his_four_portals_down()
 	{
 		Reach(8, 2);
 		Hit(boss, 10);
@@ -142,7 +142,7 @@ public class BossTests : Play
 	}
 
 	[Fact]
-	public void G16_the_Fire_Eaters_tiles_fall_under_the_players_steps_each_add_killed_costs_him_a_hit_point()
+	public void The_Fire_Eaters_tiles_fall_under_the_players_steps_each_add_killed_costs_him_a_hit_point()
 	{
 		Reach(6, 2);
 		Run("wait 2");
@@ -166,7 +166,7 @@ public class BossTests : Play
 	}
 
 	[Fact]
-	public void G16_the_Sheriffs_snipers_open_a_window_every_10_s_and_it_closes_once_the_sniper_is_dead()
+	public void The_Sheriffs_snipers_open_a_window_every_10_s_and_it_closes_once_the_sniper_is_dead()
 	{
 		Reach(5, 2);
 		Run("wait 5");
@@ -184,7 +184,7 @@ public class BossTests : Play
 	}
 
 	[Fact]
-	public void G16_every_coyote_killed_costs_the_pack_a_hit_point_and_the_pack_dies_with_its_leader()
+	public void Every_coyote_killed_costs_the_pack_a_hit_point_and_the_pack_dies_with_its_leader()
 	{
 		Reach(5, 1);
 		Run("wait 2.5");
@@ -199,7 +199,7 @@ public class BossTests : Play
 	}
 
 	[Fact]
-	public void G16_the_Satanist_hides_in_his_circle_until_his_satanists_are_dead_then_wolves_come_as_he_bleeds()
+	public void The_Satanist_hides_in_his_circle_until_his_satanists_are_dead_then_wolves_come_as_he_bleeds()
 	{
 		Reach(2, 2);
 		Assert.False(boss.GetComponent<AIControl>().enabled);
@@ -217,7 +217,7 @@ public class BossTests : Play
 	}
 
 	[Fact]
-	public void G16_McNugget_turns_to_heavy_rounds_and_kamikazes_then_charges_invincible_with_cannons_then_starts_over()
+	public void McNugget_turns_to_heavy_rounds_and_kamikazes_then_charges_invincible_with_cannons_then_starts_over()
 	{
 		Reach(7, 1);
 		Hit(boss, 3);
@@ -239,7 +239,7 @@ public class BossTests : Play
 	}
 
 	[Fact]
-	public void G16_Liberace_plays_dead_and_heals_while_his_bandits_fight_then_flees_and_dies()
+	public void Liberace_plays_dead_and_heals_while_his_bandits_fight_then_flees_and_dies()
 	{
 		Reach(8, 1);
 		Hit(boss, 6);

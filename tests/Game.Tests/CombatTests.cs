@@ -12,7 +12,7 @@ public class CombatTests : Play
 	int Coins { get { return Object.FindObjectsOfType<GameObject>().Count(g => g.tag == "coin"); } }
 
 	[Fact]
-	public void G2_the_keys_move_the_player_the_mouse_aims_space_rolls_and_shift_turns_him_to_the_aim()
+	public void The_keys_move_the_player_the_mouse_aims_space_rolls_and_shift_turns_him_to_the_aim()
 	{
 		StartGame(null, 1.2f);
 		Run("hold W 1", "hold D 0.5", "wait 1");
@@ -49,7 +49,7 @@ public class CombatTests : Play
 	}
 
 	[Fact]
-	public void G3_shots_kill_the_bandits_the_bullets_count_down_and_R_reloads()
+	public void Shots_kill_the_bandits_the_bullets_count_down_and_R_reloads()
 	{
 		StartGame(null, 1.2f);
 		Run("hold W 2", "wait 1");
@@ -114,7 +114,7 @@ public class CombatTests : Play
 	}
 
 	[Fact]
-	public void G4_bandits_spawn_as_the_player_comes_near_aim_at_him_shoot_and_killed_drop_coins_and_give_score_and_combo()
+	public void Bandits_spawn_as_the_player_comes_near_aim_at_him_shoot_and_killed_drop_coins_and_give_score_and_combo()
 	{
 		StartGame(null, 1.2f);
 		Assert.Empty(Named("Bandit"));
@@ -151,7 +151,7 @@ public class CombatTests : Play
 	}
 
 	[Fact]
-	public void G5_the_hud_shows_hearts_bullets_rolls_and_explosives_flashes_red_when_hit_and_pulses_at_two_hearts()
+	public void The_hud_shows_hearts_bullets_rolls_and_explosives_flashes_red_when_hit_and_pulses_at_two_hearts()
 	{
 		StartGame(null, 1.2f);
 		Assert.Single(Shown("UI/hpUI/hearts: ♥♥♥♥♥♥"));
@@ -218,10 +218,10 @@ public class CombatTests : Play
 		Assert.Equal(new[] { 0, 1 }, new[] { m.chain, m.combo });
 	}
 
-	// G9, the left side of the path: a kicked chest throws its coins, a bomb crate refills the explosives, the cage lets
+	// The left side of the path: a kicked chest throws its coins, a bomb crate refills the explosives, the cage lets
 	// the damsel out (10000 points), shots break the bottles (combo), the lever opens the shutters.
 	[Fact]
-	public void G9_kicks_open_the_chest_the_bomb_crate_the_cage_and_the_shutters_and_shots_break_the_bottles()
+	public void Kicks_open_the_chest_the_bomb_crate_the_cage_and_the_shutters_and_shots_break_the_bottles()
 	{
 		StartGame(null, 1.2f);
 		Run("hold W 0.7", "hold A 2", "click right", "wait 1", "hold S 0.3", "hold A 0.7", "hold W 0.5");
@@ -239,7 +239,7 @@ public class CombatTests : Play
 		Assert.All(Game.Volets, v => Assert.True(v.animation.IsPlaying("Windows_anim_open")));
 	}
 
-	// The slips of ExplosiveCrate and ExplosiveTrap: on the server (a solo game) they light, blow and hurt.
+	// ExplosiveCrate and ExplosiveTrap: on the server (a solo game) they light, blow and hurt.
 	[Fact]
 	public void A_shot_lights_the_explosive_crate_which_blows_2_s_later_and_kills_the_player_within_4_m()
 	{

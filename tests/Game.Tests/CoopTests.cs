@@ -10,7 +10,7 @@ public class CoopTests : Play
 	static void Host(GameParams p) { p.coop = p.isServer = p.openGame = true; }
 
 	[Fact]
-	public void G18_the_host_is_the_server_players_join_and_leave_and_the_level_ends_on_the_standings()
+	public void The_host_is_the_server_players_join_and_leave_and_the_level_ends_on_the_standings()
 	{
 		StartGame(p => { Host(p); p.playerName = "Ann"; });
 		Assert.True(Network.isServer);
@@ -52,7 +52,7 @@ public class CoopTests : Play
 	}
 
 	[Fact]
-	public void M5_the_custom_rules_take_effect_when_the_player_spawns()
+	public void The_custom_rules_take_effect_when_the_player_spawns()
 	{
 		StartGame(p => { Host(p); p.custoHeart = 5; p.custoWeaponType = 2; p.custoWeaponQuality = 1; p.custoGravity = 2;
 			p.custoNight = 1; p.custoBaseStats = 1; p.custoInertia = 0; p.custoRandomSpawn = 1; });
@@ -70,7 +70,7 @@ public class CoopTests : Play
 	[Theory]
 	[InlineData(true, "10.0.0.7")]
 	[InlineData(false, "109775240917158933")]
-	public void M6_joining_finds_no_server_and_the_failure_leads_back_to_the_menu(bool byIp, string server)
+	public void Joining_finds_no_server_and_the_failure_leads_back_to_the_menu(bool byIp, string server)
 	{
 		LoadGame(p => { p.coop = true; p.isServer = false; p.directConnect = byIp; p.serverIp = server; });
 		Run("wait 2");
@@ -80,7 +80,7 @@ public class CoopTests : Play
 	}
 
 	[Fact]
-	public void G17_in_free_roam_zones_open_as_the_player_walks_and_kills_raise_the_wanted_level()
+	public void In_free_roam_zones_open_as_the_player_walks_and_kills_raise_the_wanted_level()
 	{
 		StartGame(p => { Host(p); p.custoGameMode = 1; p.custoHeart = 10; });
 		Assert.True(Game.TerrainZones[0].activeSelf);
@@ -98,7 +98,7 @@ public class CoopTests : Play
 	}
 
 	[Fact]
-	public void G19_a_finished_chapter_sets_its_steam_stat_and_achievement()
+	public void A_finished_chapter_sets_its_steam_stat_and_achievement()
 	{
 		StartGame();
 		Run(Checkpoints(4), new[] { "wait 1" });

@@ -6,7 +6,7 @@ public class GameStartTests : Play
 {
 
 	[Fact]
-	public void G1_the_player_spawns_with_the_default_weapon_the_intro_runs_and_a_key_skips_it_to_the_hud()
+	public void The_player_spawns_with_the_default_weapon_the_intro_runs_and_a_key_skips_it_to_the_hud()
 	{
 		host.Load("game");
 		Run("wait 3.5");
@@ -15,7 +15,7 @@ public class GameStartTests : Play
 		Assert.False(Game.gameIsRunning);
 		Run("wait 0.2", "key Space", "wait 0.5");
 		Assert.True(Game.gameIsRunning);
-		Assert.Equal(1, Game.selfPlayer.GetComponent<CharController>().currentWeaponLayer);
+		Assert.Equal(1, Self.currentWeaponLayer);
 		Assert.EndsWith("0/2", Shown("UI/missionTitleText: Kill the bandits")[0]);
 		Assert.NotEmpty(Shown("UI/cashText: 0$"));
 		Assert.Single(Shown("UI/ammoText: ∞"));
@@ -32,6 +32,6 @@ public class GameStartTests : Play
 		Run("wait 4", "key Space", "wait 1");
 		Assert.Single(Shown("GameManager/gunName: Long Tom"));
 		Assert.Single(Shown("UI/condition: 80%"));
-		Assert.Equal(2, Game.selfPlayer.GetComponent<CharController>().currentWeaponLayer);
+		Assert.Equal(2, Self.currentWeaponLayer);
 	}
 }

@@ -20,7 +20,7 @@ public class LevelFlowTests : Play
 	}
 
 	[Fact]
-	public void G7_each_objective_counts_and_when_done_starts_the_next_checkpoint()
+	public void Each_objective_counts_and_when_done_starts_the_next_checkpoint()
 	{
 		Start();
 		Run("hold W 2");
@@ -39,7 +39,7 @@ public class LevelFlowTests : Play
 	}
 
 	[Fact]
-	public void G20_N_completes_the_checkpoint_saves_the_progress_and_scores_the_hearts()
+	public void N_completes_the_checkpoint_saves_the_progress_and_scores_the_hearts()
 	{
 		Start(1, 3);
 		Game.cheat = false;
@@ -55,7 +55,7 @@ public class LevelFlowTests : Play
 	}
 
 	[Fact]
-	public void G6_losing_the_last_heart_shows_the_death_screen_and_respawns_at_the_checkpoint()
+	public void Losing_the_last_heart_shows_the_death_screen_and_respawns_at_the_checkpoint()
 	{
 		Start(1, 1);
 		Run("hold W 2");
@@ -71,7 +71,7 @@ public class LevelFlowTests : Play
 	}
 
 	[Fact]
-	public void G8_the_results_show_the_chapter_unlocks_and_a_key_starts_the_next()
+	public void The_results_show_the_chapter_unlocks_and_a_key_starts_the_next()
 	{
 		Start();
 		Run(Checkpoints(4), new[] { "wait 6" });
@@ -86,7 +86,7 @@ public class LevelFlowTests : Play
 	}
 
 	[Fact]
-	public void G8_after_the_last_chapter_the_credits_roll_then_the_menu_comes_back()
+	public void After_the_last_chapter_the_credits_roll_then_the_menu_comes_back()
 	{
 		Start(8);
 		Run(Checkpoints(3), new[] { "wait 6", "key Space", "wait 120" });

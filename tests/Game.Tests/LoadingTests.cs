@@ -7,7 +7,7 @@ public class LoadingTests : Play
 	[Theory]
 	[InlineData("en", "LOADING")]
 	[InlineData("fr", "CHARGEMENT")]
-	public void M15_loading_shows_a_tip_the_animated_word_then_loads_the_game(string lang, string word)
+	public void Loading_shows_a_tip_the_animated_word_then_loads_the_game(string lang, string word)
 	{
 		PlayerPrefs.SetString("lang", lang);
 		host.Load("loading");

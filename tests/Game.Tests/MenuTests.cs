@@ -8,7 +8,7 @@ using Xunit;
 public class MenuTests : Play
 {
 	[Fact]
-	public void M1_the_menu_opens_on_its_first_page_with_its_music()
+	public void The_menu_opens_on_its_first_page_with_its_music()
 	{
 		PlayerPrefs.SetFloat("musicvolume", 0.8f);
 		host.Load("menew");
@@ -19,7 +19,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void M2_a_new_solo_game_resets_the_saves_and_loads_the_chosen_chapter()
+	public void A_new_solo_game_resets_the_saves_and_loads_the_chosen_chapter()
 	{
 		PlayerPrefs.SetInt("saveLevel", 3);
 		PlayerPrefs.SetInt("cashbackup", 500);
@@ -40,7 +40,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void M3_continue_starts_at_the_saved_chapter_and_checkpoint()
+	public void Continue_starts_at_the_saved_chapter_and_checkpoint()
 	{
 		PlayerPrefs.SetInt("saveLevel", 4);
 		PlayerPrefs.SetInt("saveCheckpoint", 2);
@@ -61,7 +61,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void M4_chapters_stop_at_the_unlocked_one_and_hard_needs_its_unlock()
+	public void Chapters_stop_at_the_unlocked_one_and_hard_needs_its_unlock()
 	{
 		PlayerPrefs.SetInt("lastDiff", 1);
 		PlayerPrefs.SetInt("chapter_unlocked_normal", 3);
@@ -90,7 +90,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void M5_a_hosted_game_takes_the_custom_rules_and_reset_restores_them()
+	public void A_hosted_game_takes_the_custom_rules_and_reset_restores_them()
 	{
 		host.Load("menew");
 		Run(Wait, Down(2), Enter, Enter);
@@ -105,7 +105,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void M6_joining_by_ip_keeps_the_typed_address_and_loads_the_game()
+	public void Joining_by_ip_keeps_the_typed_address_and_loads_the_game()
 	{
 		host.Load("menew");
 		Run(Wait, Down(2), Enter, Down(1), Enter, new[] { "wait 0.3", "mouse 100 100", "mouse 640 360", "click left", "type 10.0.0.7", "key Return" }, Down(1), Enter, new[] { "wait 4" });
@@ -126,7 +126,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void M7_options_are_saved_and_applied()
+	public void Options_are_saved_and_applied()
 	{
 		host.Load("menew");
 		Run(Wait, Down(3), Enter, Down(1), Times(1, "key LeftArrow"), Down(1), Right(2), Down(1), Right(1), Down(1), Enter);
@@ -143,7 +143,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void M8_switching_to_french_reloads_the_menu_in_french()
+	public void Switching_to_french_reloads_the_menu_in_french()
 	{
 		host.Load("menew");
 		Run(Wait, Down(3), Enter, Down(8), Right(1), Enter, Wait);
@@ -154,7 +154,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void M9_a_key_is_rebound_escape_keeps_the_old_one_and_reset_restores_them()
+	public void A_key_is_rebound_escape_keeps_the_old_one_and_reset_restores_them()
 	{
 		host.Load("menew");
 		Run(Wait, Down(4), Enter, new[] { "key LeftArrow" }, Enter, new[] { "key T" });
@@ -169,7 +169,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void M10_a_pad_button_is_rebound_and_reset_restores_the_bumpers()
+	public void A_pad_button_is_rebound_and_reset_restores_the_bumpers()
 	{
 		host.Load("menew");
 		Run(Wait, Down(4), Enter, Down(15), Enter, Enter, new[] { "pad Action3" });
@@ -180,7 +180,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void M11_the_boards_show_the_saved_best_scores()
+	public void The_boards_show_the_saved_best_scores()
 	{
 		PlayerPrefs.SetInt("scoremission2", 12345);
 		host.Load("menew");
@@ -190,7 +190,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void M12_quit_ends_the_program()
+	public void Quit_ends_the_program()
 	{
 		host.Load("menew");
 		Run(Wait, Down(6), Enter, new[] { "wait 1" });

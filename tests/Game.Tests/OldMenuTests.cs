@@ -13,7 +13,7 @@ public class OldMenuTests : Play
 	[Theory]
 	[InlineData("Ann", "Ann")]
 	[InlineData("\b", "Player")]
-	public void M13_solo_start_loads_the_loading_scene_with_difficulty_and_name(string typed, string name)
+	public void Solo_start_loads_the_loading_scene_with_difficulty_and_name(string typed, string name)
 	{
 		host.Load("menu");
 		Run(Wait, Solo, Click(640, 380), Click(640, 300), new[] { "type " + typed }, Start, new[] { "wait 0.2" });
@@ -26,7 +26,7 @@ public class OldMenuTests : Play
 	}
 
 	[Fact]
-	public void M13_continue_starts_at_the_saved_chapter_and_checkpoint()
+	public void Continue_starts_at_the_saved_chapter_and_checkpoint()
 	{
 		PlayerPrefs.SetInt("saveLevel", 2);
 		PlayerPrefs.SetInt("saveCheckpoint", 3);
@@ -49,7 +49,7 @@ public class OldMenuTests : Play
 	}
 
 	[Fact]
-	public void M13_multi_names_the_player_and_joins_the_typed_IP()
+	public void Multi_names_the_player_and_joins_the_typed_IP()
 	{
 		host.Load("menu");
 		Run(Wait, Multi, Click(640, 460), new[] { "type Bob" }, Click(640, 320), new[] { "type 10.0.0.7" }, Click(640, 340), new[] { "wait 0.2" });
@@ -62,7 +62,7 @@ public class OldMenuTests : Play
 	}
 
 	[Fact]
-	public void M13_multi_host_opens_the_game_it_starts()
+	public void Multi_host_opens_the_game_it_starts()
 	{
 		host.Load("menu");
 		Run(Wait, Multi, Click(640, 380), Start, new[] { "wait 0.2" });
@@ -71,7 +71,7 @@ public class OldMenuTests : Play
 	}
 
 	[Fact]
-	public void M13_options_and_controls_write_their_PlayerPrefs()
+	public void Options_and_controls_write_their_PlayerPrefs()
 	{
 		host.Load("menu");
 		// controls: Up on Z; back to options: quality High, music 1/4, SFX 3/4, windowed, resolution 1600x900
@@ -104,7 +104,7 @@ public class OldMenuTests : Play
 	}
 
 	[Fact]
-	public void M14_key_L_flies_the_camera_along_its_paths_with_fades()
+	public void Key_L_flies_the_camera_along_its_paths_with_fades()
 	{
 		host.Load("menu");
 		Run(Wait, new[] { "key L", "wait 13" });

@@ -9,7 +9,7 @@ using Xunit;
 public class PauseTests : Play
 {
 	[Fact]
-	public void G12_escape_opens_and_closes_the_pause_menu_whose_quit_leads_to_the_menu()
+	public void Escape_opens_and_closes_the_pause_menu_whose_quit_leads_to_the_menu()
 	{
 		StartGame();
 		Run("key Escape", "wait 0.3");
@@ -56,7 +56,7 @@ public class PauseTests : Play
 	}
 
 	[Fact]
-	public void G13_shooting_the_help_sign_shows_the_help_and_escape_hides_it()
+	public void Shooting_the_help_sign_shows_the_help_and_escape_hides_it()
 	{
 		StartGame();
 		Run("mouse 484 250", "wait 0.2", "click left", "wait 1");
@@ -69,7 +69,7 @@ public class PauseTests : Play
 	}
 
 	[Fact]
-	public void G14_F12_and_mouse_button_4_write_screenshots_in_the_documents_folder()
+	public void F12_and_mouse_button_4_write_screenshots_in_the_documents_folder()
 	{
 		string docs = Path.Combine(Path.GetTempPath(), "docs-" + Guid.NewGuid());
 		Directory.CreateDirectory(docs);
@@ -89,7 +89,7 @@ public class PauseTests : Play
 	}
 
 	[Fact]
-	public void G15_T_opens_a_chat_line_that_keeps_the_keys_from_the_player_and_Return_sends_it()
+	public void T_opens_a_chat_line_that_keeps_the_keys_from_the_player_and_Return_sends_it()
 	{
 		StartGame();
 		Run("key T", "hold W 0.5", "type hello partner");

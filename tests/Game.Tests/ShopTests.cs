@@ -22,7 +22,7 @@ public class ShopTests : Play
 	static string[] Keys(params string[] keys) { return System.Array.ConvertAll(keys, k => "key " + k); }
 
 	[Fact]
-	public void G10_the_gunsmith_sells_skills_a_weapon_and_a_repair_that_are_saved_for_the_next_start()
+	public void The_gunsmith_sells_skills_a_weapon_and_a_repair_that_are_saved_for_the_next_start()
 	{
 		Start(1000);
 		Open("hold D 1");
@@ -68,7 +68,7 @@ public class ShopTests : Play
 	}
 
 	[Fact]
-	public void G11_the_item_shop_sells_the_rifle_its_ammo_and_a_chest_plate_with_its_own_cash()
+	public void The_item_shop_sells_the_rifle_its_ammo_and_a_chest_plate_with_its_own_cash()
 	{
 		Start();
 		Open("hold A 1");
@@ -96,7 +96,7 @@ public class ShopTests : Play
 	}
 
 	[Fact]
-	public void G11_the_upgrade_shop_sells_levels_and_the_rifle_and_saves_them()
+	public void The_upgrade_shop_sells_levels_and_the_rifle_and_saves_them()
 	{
 		Start();
 		Open("hold S 1");
