@@ -120,8 +120,6 @@ public class Menu : MonoBehaviour {
     private string ipToEdit = "enter ip adress here";
     private string nameToEdit = string.Empty;
 
-    string savedIp = string.Empty;
-
     Color diffColor;
 
     private bool inOption;
@@ -1044,11 +1042,6 @@ public class Menu : MonoBehaviour {
                     nameToEdit = PlayerPrefs.GetString("name");
 
                 inJoin = true;
-
-                if (PlayerPrefs.HasKey ("savedIp"))
-                    savedIp = PlayerPrefs.GetString("savedIp");
-                else
-                    savedIp = "000.000.000.000";
 
                 menuToGoOnBack = multiSelect;
 
